@@ -1,0 +1,10 @@
+namespace AlriDex.Revit.Unit.Model
+{
+    public enum SpecTypeKeys
+    {
+        None,
+        Length,
+        Area,
+        Volume,
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+
+namespace AlriDex.Revit.Unit.Model
+{
+    internal class UnitType
+    {
+        public UnitType(UnitTypeKeys key, Guid uid, string name)
+        {
+            Key = key;
+            Uid = uid;
+            Name = name;
+        }
+
+        public UnitTypeKeys Key { get; }
+
+        public Guid Uid { get; }
+
+        public string Name { get; }
+
+        public override string ToString()
+        {
+            return Name;
+        }
+    }
+}

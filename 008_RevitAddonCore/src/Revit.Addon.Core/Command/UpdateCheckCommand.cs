@@ -1,0 +1,60 @@
+using System.Reflection;
+
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using AlriDex.Common;
+
+using log4net;
+using Belnedex.Seacd.Revit.Plugin.Core;
+using Belnedex.Seacd.Revit.Plugin.Core.Command.SupportCommands;
+
+namespace Belnedex.Seacd.Revit.Addon.Core.Command
+{
+    /// <summary>
+    ///  バージョン確認コマンドの実装
+    /// </summary>
+    [Transaction(TransactionMode.Manual)]
+    public class UpdateCheckCommand : IExternalCommand, IExternalCommandAvailability
+    {
+        private static readonly ILog logger = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+
+        /// <summary>
+        ///  有効状態判断
+        /// </summary>
+        /// <param name="applicationData"></param>
+        /// <param name="selectedCategories"></param>
+        /// <returns></returns>
+        public bool IsCommandAvailable(UIApplication applicationData, CategorySet selectedCategories)
+        {
+            if (applicationData?.ActiveUIDocument == null)
+            {
+                return false;
+            }
+
+            if (!UpdateCheck.CanExecute(null))
+            {
+                return false;
+            }
+
+            return Application.IsLicensed();
+        }
+
+        /// <summary>
+        /// 外部コマンド
+        /// </summary>
+        /// <param name="commandData"></param>
+        /// <param name="message"></param>
+        /// <param name="elements"></param>
+        /// <returns></returns>
+        public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
+        {
+            logger.Info(LogUtilities.GetStartLog("ExternalCommandData:{0} - message:{1} - ElementSet:{2}", commandData, message, elements));
+
+            UpdateCheck.Execute(null);
+            logger.Info(LogUtilities.GetEndLog("ExternalCommandData:{0} - message:{1} - ElementSet:{2}", commandData, message, elements));
+
+            return Result.Succeeded;
+        }
+    }
+}

@@ -1,0 +1,38 @@
+namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.View
+{
+    using AlriDex.Common;
+    using System.Reflection;
+    using System.Windows;
+    using System.Windows.Controls;
+    using log4net;
+
+    public partial class DataGridTemplate : DataGrid
+    {
+        #region メンバ変数
+
+        #region log4net設定
+        /// <summary>
+        /// log4netロガー設定
+        /// </summary>
+        private ILog logger = LogManager.GetLogger(
+             MethodBase.GetCurrentMethod().ReflectedType);
+        #endregion
+
+        #endregion
+
+        #region メソッド
+
+        public DataGridTemplate()
+        {
+            logger.Info(LogUtility.GetStartLog(""));
+            InitializeComponent();
+            logger.Info(LogUtility.GetEndLog(""));
+        }
+
+        private void dataGrid_LoadingRow(object sender, DataGridRowEventArgs e)
+        {
+            e.Row.Header = (e.Row.GetIndex() + 1).ToString();
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,31 @@
+namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.View
+{
+    using AlriDex.Common;
+    using System.Reflection;
+    using System.Windows.Controls;
+    using System.Windows.Input;
+    using log4net;
+    public partial class ModelAnalysis : UserControl
+    {
+        #region メンバ変数
+        #region log4net設定
+        /// <summary>
+        /// log4netロガー設定
+        /// </summary>
+        private ILog logger = LogManager.GetLogger(
+             MethodBase.GetCurrentMethod().ReflectedType);
+        #endregion
+
+        #endregion
+        #region メソッド
+        public ModelAnalysis()
+        {
+            logger.Info(LogUtility.GetStartLog(""));
+            InitializeComponent();
+            this.Cursor = Cursors.Wait;
+            logger.Info(LogUtility.GetEndLog(""));
+        }
+        #endregion
+
+    }
+}

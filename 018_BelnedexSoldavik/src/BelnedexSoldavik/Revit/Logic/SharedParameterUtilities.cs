@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using Autodesk.Revit.DB;
+using AlriDex.Common;
+using AlriDex.Revit.Model;
+using AlriDex.WPF;
+
+namespace AlriDex.Revit.Logic
+{
+	public static class SharedParameterUtilities
+	{
+		public static DefinitionFile GetDefinitionFile(Document revitDocument, string sharedParameterFilePath, bool silent = false)
+		{
+			if (revitDocument == null)
+			{
+				return null;
+			}
+
+			DefinitionFile definitionFile = null;
+			revitDocument.Application.SharedParametersFilename = sharedParameterFilePath;
+			try
+			{
+				definitionFile = revitDocument.Application.OpenSharedParameterFile();
+				if (definitionFile != null)
+				{
+					return definitionFile;
+				}
+			}
+			catch (Exception)
+			{
+				try
+				{
+					System.IO.File.Create(sharedParameterFilePath).Close();
+					definitionFile = revitDocument.Application.OpenSharedParameterFile();
+				}
+				catch (Exception)
+				{
+					if (!silent)
+					{
+						MessageBoxUtility.ErrorMessageBox(
+							StringUtilities.GetFormatAryMessage(StringUtilities.GetMessage(RevitMessage.共通パラメータ_未インストール)),
+							string.Empty, MessageBoxButton.OK, MessageBoxImage.Hand);
+					}
+				}
+			}
+
+			return definitionFile;
+		}
+
+
+		public static bool DeleteSharedParameters(Document revitDocument, IEnumerable<IParameter> deleteParameters)
+		{
+			if (revitDocument == null)
+			{
+				return false;
+			}
+
+			return ExceptionUtilities.Try(() =>
+			{
+				foreach (var item in deleteParameters.Where(x => ConvertUtilities.ToGuid(x.RevitKey) != Guid.Empty))
+				{
+					var item2 = SharedParameterElement.Lookup(revitDocument, item.Key).GetDefinition();
+					revitDocument.Delete(item2.Id);
+				}
+			});
+		}
+	}
+}
