@@ -60,6 +60,7 @@ namespace Belnedex.LicenseSetting
             this.InitializeComponent();
 
             _configEntry = configEntry;
+            LicenseServerDir = _configEntry.LicenseServerDir;
 
             this.Icon = Resources.Setup_Install;
             this.Text = _configEntry.ProductName + " " + Application.ProductName;
@@ -1496,7 +1497,7 @@ namespace Belnedex.LicenseSetting
             {
                 Version version = _configEntry.ProductInfos[0].AppVersion;
                 ProductManageArgs unregistArgs = new ProductManageArgs(
-                    Constants.LicenseServerDir,
+                    LicenseServerDir,
                     productKey,
                     Constants.AppNumber,
                     version,

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace LicenseSetting
+namespace Belnedex.LicenseSetting
 {
     /// <summary>
     /// 製品情報を保存するクラス

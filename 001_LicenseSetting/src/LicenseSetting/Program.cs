@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-namespace LicenseSetting
+namespace Belnedex.LicenseSetting
 {
     /// <summary>
     /// アプリケーションのメインエントリポイントクラス

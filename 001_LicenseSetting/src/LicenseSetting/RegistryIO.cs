@@ -1,7 +1,7 @@
 using System;
 using Microsoft.Win32;
 
-namespace LicenseSetting
+namespace Belnedex.LicenseSetting
 {
     /// <summary>
     /// レジストリ情報を使用するクラスのベースクラス

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Xml;
 using System.IO;
 
-namespace LicenseSetting.Utilitys
+namespace Belnedex.LicenseSetting.Utilitys
 {
     /// <summary>
     /// XMLのconfigファイルを操作するクラス

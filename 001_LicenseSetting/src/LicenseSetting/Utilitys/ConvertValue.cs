@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 
-namespace LicenseSetting.Utilitys
+namespace Belnedex.LicenseSetting.Utilitys
 {
     /// <summary>
     /// 値型の相互変換を行うクラス
