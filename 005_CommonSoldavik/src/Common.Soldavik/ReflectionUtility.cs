@@ -61,7 +61,7 @@ namespace AlriDex.Common
         //  </summary>
         //=========================================================================
         #endregion
-        public static void OverrideDifferentValueProperty(object source, object dest)
+        public static void OverrideDifferentValueProperty(this object source, object dest)
         {
             OverrideProperty(source, dest, true);
         }
@@ -200,11 +200,16 @@ namespace AlriDex.Common
         }
 
         /// <summary>プロパティの値を返す。</summary>
-        public static object GetHierarchicalPropertyValue(object value, string name)
+        public static object GetHierarchicalPropertyValue(this object value, string name)
         {
             var tuple = ReflectionUtility.GetHierarchicalProperty(value, name);
             var result = tuple?.Item1?.GetValue(tuple.Item2);
             return result;
+        }
+        /// <summary>キーを表示用の文字列にして返す。（ExceptionManager の既定のキー作成）</summary>
+        public static string CreateKey(object key)
+        {
+            return key?.ToString() ?? string.Empty;
         }
         /// <summary>プロパティの値を設定する</summary>
         public static void SetHierarchicalPropertyValue(object propertyValue, string name, object value)

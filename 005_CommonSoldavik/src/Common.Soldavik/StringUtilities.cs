@@ -37,7 +37,7 @@ namespace AlriDex.Common
         /// </summary>
         /// <param name="format"></param>
         /// <returns></returns>
-        public static string GetMessage(string format, params string[] args)
+        public static string GetMessage(this string format, params string[] args)
         {
             return GetJPMessage(format, args);
         }
@@ -160,7 +160,7 @@ namespace AlriDex.Common
 
             var attributes = value.GetType()
                                   .GetField(value.ToString())
-                                  .GetCustomAttributes(typeof(DisplayAttribute), false) as DisplayAttribute[];
+                                  .GetCustomAttributes(typeof(System.ComponentModel.DataAnnotations.DisplayAttribute), false) as System.ComponentModel.DataAnnotations.DisplayAttribute[];
 
             if (attributes != null && attributes.Any())
             {

@@ -259,7 +259,7 @@ namespace AlriDex.Common
             return result;
         }
 
-        public static string DisplayName<TEnum>(this TEnum value)
+        public static string DisplayName<TEnum>(TEnum value)
             where TEnum : struct
         {
             string result = null;

@@ -36,8 +36,8 @@ namespace AlriDex.Common
         #endregion
 
         #region 共通メッセージ
-        public static readonly string CRLF = "\r\n";
-        public static readonly string CRLF2 = CRLF + CRLF;
+        public const string CRLF = "\r\n";
+        public const string CRLF2 = CRLF + CRLF;
 
         public static readonly string FAIL = "失敗しました。";
         public static readonly string SAVE_SUCCESS = "を保存しました。";
@@ -129,9 +129,9 @@ namespace AlriDex.Common
         // ガイド格納フォルダ名
         public static readonly string DirectoryResources = "Resources";
         // ガイドファイル名
-        public static readonly string ファイル_forRevit操作マニュアル_ファイル名 = "{0}操作マニュアル.pdf";
-        public static readonly string ファイル_操作マニュアル_ファイル名 = "{0}操作マニュアル.pdf";
-        public static readonly string ファイル_forRevitユーザーガイド_ファイル名 = "{0}ユーザーガイド.pdf";
+        public static readonly string ファイル_forRevit操作マニュアル_ファイル名 = "{0} 操作マニュアル.pdf";
+        public static readonly string ファイル_操作マニュアル_ファイル名 = "SeACD 操作マニュアル.pdf";
+        public static readonly string ファイル_forRevitユーザーガイド_ファイル名 = "{0} ユーザーガイド.pdf";
         public static readonly string ファイル_forRevitモデリングガイド_ファイル名 = "{0}モデリングガイド.pdf";
         public static readonly string ファイル_ユーザーガイド_ファイル名 = "ユーザーガイド.pdf";
 

@@ -54,7 +54,7 @@ namespace AlriDex.Common
             }
         }
 
-        public static IDisposable AddFirstAssignableEvent(object value, List<EventDefinition> definitions, List<Type> ignoreTypes = null)
+        public static IDisposable AddFirstAssignableEvent(this object value, List<EventDefinition> definitions, List<Type> ignoreTypes = null)
         {
             if (value == null || definitions == null)
             {
@@ -68,7 +68,7 @@ namespace AlriDex.Common
             return AddEvent(value, wat);
         }
 
-        public static IList<IDisposable> AddAllAssignableEvent(object value, IList<EventDefinition> definitions)
+        public static IList<IDisposable> AddAllAssignableEvent(this object value, IList<EventDefinition> definitions)
         {
             return definitions.Where(en => en.GetType() == value.GetType() || en.TargetType.IsAssignableFrom(value.GetType()))
                 .Select(watchEvent => AddEvent(value, watchEvent)).ToList();

@@ -134,7 +134,7 @@ namespace AlriDex.WPF {
         /// </summary>
         /// <param name="page"></param>
         /// <param name="definitions"></param>
-        public static void AddAllAssignableEventForControls(Page page, List<EventDefinition> definitions) {
+        public static void AddAllAssignableEventForControls(this Page page, List<EventDefinition> definitions) {
             OperateLogicalChildren(page, (target) => {
                 var con = (target as Control);
                 if (con != null) con.AddAllAssignableEvent(definitions);
@@ -239,5 +239,7 @@ namespace AlriDex.WPF {
         Desposeing = 16,           //終了処理中(Cloase時に加わる)
         HistoryCreating = 32,       //履歴スタックを下のプログラムから参照している間
         HistoryRestoring = 64,       //履歴スタックをundo処理から参照している間
+        NowLoading = 128,           //画面の読み込み中
+        Loaded = 256,               //画面の読み込み完了
     }
 }

@@ -84,7 +84,7 @@ namespace AlriDex.Common
         /// <param name="ex"></param>
         /// <param name="message"></param>
         /// <param name="isForce">強制的に出力するか。</param>
-        public static void DebugException(Exception ex
+        public static void DebugException(this Exception ex
                                             , string message = "■■■Exception Information■■■" + CommonParams.CRLF
                                             , bool isForce = false
                                             , Action<Exception, string> customAction = null)

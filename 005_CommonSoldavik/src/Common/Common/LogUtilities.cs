@@ -14,7 +14,7 @@ namespace AlriDex.Common
         /// システム情報の取得
         /// </summary>
         /// <returns></returns>
-        public static string GetSysmteInfometion()
+        public static string GetSystemInformation()
         {
             var sb = new StringBuilder();
 
@@ -45,7 +45,7 @@ namespace AlriDex.Common
         /// <param name="version"></param>
         /// <param name="build"></param>
         /// <returns></returns>
-        public static string GetProjectInfometion(string name, string version = "", string build = "")
+        public static string GetProjectInformation(string name, string version = "", string build = "")
         {
             var sb = new StringBuilder();
 

@@ -122,7 +122,7 @@ namespace AlriDex.Geometory
 
             var hitCount = 0;
 
-            for (var i = 0; i < poly.CartesianPoints.Count - 1; i++)
+            for (var i = 0; i < poly.CartesianPoints.Count; i++)
             {
                 if ((poly.CartesianPoints[i].Y <= point.Y && poly.NextCartesianPoint(i).Y > point.Y)
                     || (poly.CartesianPoints[i].Y > point.Y && poly.NextCartesianPoint(i).Y <= point.Y))

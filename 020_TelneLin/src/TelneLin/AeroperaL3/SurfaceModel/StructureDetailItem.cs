@@ -57,7 +57,7 @@ namespace AlriDex.SurfaceModel
         /// </summary>
         public enum UpdateType
         {
-            Update, Insert
+            Update, Insert, None
         }
         /// <summary>
         /// ParentGuid

@@ -12,9 +12,9 @@ public class CustomInstaller : System.Configuration.Install.Installer
     private const string UninstallModeCommand = "/u";
 
     // Uninstall-End Process-Mode State EXIT-CODE
-    private const int ExitCode_Uninstall = 0; // Complete-Normally
-    private const int ExitCode_NotDeleteLisence_Uninstall = 1;  // Complete-NotDeleteLisence
-    private const int ExitCode_CancelUninstall =  2;  // Cancel
+    private const int ExitCode_Uninstall = 2; // Complete-Normally
+    private const int ExitCode_NotDeleteLisence_Uninstall = 3;  // Complete-NotDeleteLisence
+    private const int ExitCode_CancelUninstall =  4;  // Cancel
 
     private class Constants
     {

@@ -60,7 +60,7 @@ namespace AlriDex.Geometory
         {
             if (ReferenceEquals(p1, null) || ReferenceEquals(p2, null))
             {
-                return false;
+                return ReferenceEquals(p1, p2);
             }
             if (EQ(p1.X, p2.X) && (EQ(p1.Y, p2.Y) && EQ(p1.Z, p2.Z)))
             {
@@ -91,7 +91,7 @@ namespace AlriDex.Geometory
         {
             if (ReferenceEquals(p1, null) || ReferenceEquals(p2, null))
             {
-                return true;
+                return !ReferenceEquals(p1, p2);
             }
             if (EQ(p1.X, p2.X) && (EQ(p1.Y, p2.Y) && EQ(p1.Z, p2.Z)))
             {
@@ -196,5 +196,150 @@ namespace AlriDex.Geometory
             }
             return false;
         }
+
+        #region ベクトル演算
+
+        /// <summary>
+        /// 原点(ゼロベクトル)
+        /// </summary>
+        public static CartesianPoint Zero
+        {
+            get
+            {
+                return new CartesianPoint(0.0, 0.0, 0.0);
+            }
+        }
+
+        /// <summary>
+        /// 加算演算子のオーバーロード
+        /// </summary>
+        public static CartesianPoint operator +(CartesianPoint p1, CartesianPoint p2)
+        {
+            return new CartesianPoint(p1.X + p2.X, p1.Y + p2.Y, p1.Z + p2.Z);
+        }
+
+        /// <summary>
+        /// 減算演算子のオーバーロード
+        /// </summary>
+        public static CartesianPoint operator -(CartesianPoint p1, CartesianPoint p2)
+        {
+            return new CartesianPoint(p1.X - p2.X, p1.Y - p2.Y, p1.Z - p2.Z);
+        }
+
+        /// <summary>
+        /// 逆向きのベクトルを返す
+        /// </summary>
+        public CartesianPoint Negate()
+        {
+            return new CartesianPoint(-this.X, -this.Y, -this.Z);
+        }
+
+        /// <summary>
+        /// スカラー倍したベクトルを返す
+        /// </summary>
+        /// <param name="a">倍率</param>
+        /// <param name="vector">ベクトル</param>
+        public static CartesianPoint Multiply(double a, CartesianPoint vector)
+        {
+            return new CartesianPoint(a * vector.X, a * vector.Y, a * vector.Z);
+        }
+
+        /// <summary>
+        /// スカラー積(内積)を算出
+        /// </summary>
+        public static double CalcScalarProduct(CartesianPoint vector1, CartesianPoint vector2)
+        {
+            return vector1.X * vector2.X + vector1.Y * vector2.Y + vector1.Z * vector2.Z;
+        }
+
+        /// <summary>
+        /// ベクトル積(外積)を算出
+        /// </summary>
+        public static CartesianPoint CalcVectorProduct(CartesianPoint vector1, CartesianPoint vector2)
+        {
+            return new CartesianPoint(
+                vector1.Y * vector2.Z - vector1.Z * vector2.Y,
+                vector1.Z * vector2.X - vector1.X * vector2.Z,
+                vector1.X * vector2.Y - vector1.Y * vector2.X);
+        }
+
+        /// <summary>
+        /// 原点からの距離(ベクトルの長さ)を算出
+        /// </summary>
+        public static double GetDistanceByZero(CartesianPoint vector)
+        {
+            return Math.Sqrt(CalcScalarProduct(vector, vector));
+        }
+
+        /// <summary>
+        /// 単位ベクトルを返す
+        /// 長さが0のときはゼロベクトルを返す
+        /// </summary>
+        public static CartesianPoint GetUnitVector(CartesianPoint vector)
+        {
+            var length = GetDistanceByZero(vector);
+            if (length == 0.0)
+            {
+                return Zero;
+            }
+            return Multiply(1 / length, vector);
+        }
+
+        #endregion
+
+        #region 誤差判定・丸め
+
+        /// <summary>
+        /// 2つの値が許容誤差内で等しいか
+        /// </summary>
+        /// <param name="value1">値1</param>
+        /// <param name="value2">値2</param>
+        /// <param name="tolerance">許容誤差</param>
+        public static bool IsAlmostEqualTo(double value1, double value2, double tolerance)
+        {
+            return Math.Abs(value1 - value2) <= tolerance;
+        }
+
+        /// <summary>
+        /// 許容誤差内で同じ座標か(XYZ)
+        /// </summary>
+        public bool IsAlmostEqual(CartesianPoint point, double tolerance)
+        {
+            return IsAlmostEqualTo(this.X, point.X, tolerance)
+                && IsAlmostEqualTo(this.Y, point.Y, tolerance)
+                && IsAlmostEqualTo(this.Z, point.Z, tolerance);
+        }
+
+        /// <summary>
+        /// 許容誤差内で同じ座標か(XYのみ)
+        /// </summary>
+        public bool IsAlmostEqualToXY(CartesianPoint point, double tolerance)
+        {
+            return IsAlmostEqualTo(this.X, point.X, tolerance)
+                && IsAlmostEqualTo(this.Y, point.Y, tolerance);
+        }
+
+        /// <summary>
+        /// 四捨五入(0から遠い方へ丸める)
+        /// </summary>
+        /// <param name="value">値</param>
+        /// <param name="decimals">小数点以下の桁数</param>
+        public static double RoundAwayFromZero(double value, int decimals)
+        {
+            return Math.Round(value, decimals, MidpointRounding.AwayFromZero);
+        }
+
+        /// <summary>
+        /// 座標の許容桁数で四捨五入した点を返す(XYZ)
+        /// </summary>
+        public static CartesianPoint GetRoundAwayFromZeroPoint(CartesianPoint point)
+        {
+            return new CartesianPoint(
+                RoundAwayFromZero(point.X, EQUAL_POINT_PERMIT_DECIMALS),
+                RoundAwayFromZero(point.Y, EQUAL_POINT_PERMIT_DECIMALS),
+                RoundAwayFromZero(point.Z, EQUAL_POINT_PERMIT_DECIMALS));
+        }
+
+        #endregion
     }
 }
