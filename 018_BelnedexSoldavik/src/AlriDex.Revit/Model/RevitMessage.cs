@@ -1,6 +1,5 @@
 using System.Windows;
 using AlriDex.Common;
-using AlriDex.WPF.Widget;
 
 namespace AlriDex.Revit.Model
 {

@@ -2,7 +2,6 @@ using Autodesk.Revit.DB;
 using Belnedex.CommonEntity;
 using AlriDex.Common;
 using AlriDex.Geometory;
-using AlriDex.WPF.Widget;
 
 namespace AlriDex.Revit.Model
 {

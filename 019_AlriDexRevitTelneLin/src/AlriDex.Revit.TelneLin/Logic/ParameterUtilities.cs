@@ -37,7 +37,14 @@ namespace AlriDex.Revit.Logic
         {UnitTypeKeys.Watts_Per_Square_Meter , UnitTypeId.WattsPerSquareMeter},
         {UnitTypeKeys.Horsepower , UnitTypeId.Horsepower},
         {UnitTypeKeys.Square_Meter_Kelvin_Per_Watt , UnitTypeId.SquareMeterKelvinsPerWatt},
-        {UnitTypeKeys.Watts_Per_Meter_Kelvin , UnitTypeId.WattsPerMeterKelvin}
+        {UnitTypeKeys.Watts_Per_Meter_Kelvin , UnitTypeId.WattsPerMeterKelvin},
+        {UnitTypeKeys.Angle_DEGREES , UnitTypeId.Degrees},
+        {UnitTypeKeys.AirflowSI , UnitTypeId.CubicMetersPerHour},
+        {UnitTypeKeys.AnalyticalModelGridCellSize , UnitTypeId.Meters},
+        {UnitTypeKeys.U_VALUE , UnitTypeId.WattsPerSquareMeterKelvin},
+        {UnitTypeKeys.THERMAL_CONDUCTIVITY , UnitTypeId.WattsPerMeterKelvin},
+        {UnitTypeKeys.AcUnitsTemperature , UnitTypeId.Celsius},
+        {UnitTypeKeys.AcUnitsRelHumidity , UnitTypeId.Percentage}
         };
 
         /// <summary>

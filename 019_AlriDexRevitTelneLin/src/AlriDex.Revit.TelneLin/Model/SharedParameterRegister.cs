@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using Autodesk.Revit.DB;
 using AlriDex.Common;
+using AlriDex.Revit.Logic;
 using log4net;
 
 namespace AlriDex.Revit.Model

@@ -97,5 +97,33 @@ namespace AlriDex.Revit.Model
         // 概要:
         //     ワット毎メートル・ケルビンの測定規格を表します。
         Watts_Per_Meter_Kelvin = 22,
+        //
+        // 概要:
+        //     角度 (度) の測定規格を表します。
+        Angle_DEGREES = 23,
+        //
+        // 概要:
+        //     風量 (毎時立方メートル) の測定規格を表します。
+        AirflowSI = 24,
+        //
+        // 概要:
+        //     分析モデルのグリッドセルサイズ (メートル) の測定規格を表します。
+        AnalyticalModelGridCellSize = 25,
+        //
+        // 概要:
+        //     熱貫流率 (ワット毎平方メートル・ケルビン) の測定規格を表します。
+        U_VALUE = 26,
+        //
+        // 概要:
+        //     熱伝導率 (ワット毎メートル・ケルビン) の測定規格を表します。
+        THERMAL_CONDUCTIVITY = 27,
+        //
+        // 概要:
+        //     空調の温度 (セルシウス度) の測定規格を表します。
+        AcUnitsTemperature = 28,
+        //
+        // 概要:
+        //     空調の相対湿度 (割合) の測定規格を表します。
+        AcUnitsRelHumidity = 29,
     }
 }

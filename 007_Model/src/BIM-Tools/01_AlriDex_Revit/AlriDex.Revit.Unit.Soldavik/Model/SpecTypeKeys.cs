@@ -6,5 +6,11 @@ namespace AlriDex.Revit.Unit.Model
         Length,
         Area,
         Volume,
+        Text,
+        DischargePerTime,
+        AirflowPerTime,
+        HVAC_AIRFLOW,
+        HVAC_AREA,
+        HVAC_VELOCITY,
     }
 }

@@ -31,6 +31,8 @@ namespace AlriDex.Revit.Unit.Model
             {UnitTypeKeys.Horsepower, Au.DisplayUnitType.DUT_HORSEPOWER},
             {UnitTypeKeys.Square_Meter_Kelvin_Per_Watt, Au.DisplayUnitType.DUT_SQUARE_METER_KELVIN_PER_WATT},
             {UnitTypeKeys.Watts_Per_Meter_Kelvin, Au.DisplayUnitType.DUT_WATTS_PER_METER_KELVIN},
+            {UnitTypeKeys.Length, Au.DisplayUnitType.DUT_MILLIMETERS},
+            {UnitTypeKeys.Height, Au.DisplayUnitType.DUT_METERS},
         };
 
         public object ToProjectUnit(object value, UnitTypeKeys unitTypeKey)

@@ -25,5 +25,9 @@ namespace AlriDex.Revit.Unit.Model
         Horsepower,
         Square_Meter_Kelvin_Per_Watt,
         Watts_Per_Meter_Kelvin,
+        Length,
+        Height,
+        Text,
+        Undefined,
     }
 }
