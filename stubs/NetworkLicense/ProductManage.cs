@@ -29,9 +29,23 @@ namespace Belnedex.NetworkLicense
             ServerConnectionDisorder,
             LicenseMismatching,
             ExpireOfLicenseContract,
+            // AcLoad for Revit の版の名前
+            NULL,
+            ERR_FAILURE,
+            ERR_SERVER_CONNECTION_DISORDER,
+            ERR_SUBSCRIPTION_LIMIT,
+            ERR_USB_DETECTION_FAILURE,
+            // AcLoad デスクトップの版の名前
+            未知または未定義の原因,
+            ネットワーク接続障害_アクティベート不可,
+            ネットワーク接続障害_リリース不可,
+            ライセンス一致チェック_ダミー,
+            契約失効,
         }
 
         public bool IsRegistory { get; private set; }
+        public bool IsActivate { get; private set; }
+        public int DaysLeftOfContract { get; private set; }
         public int UserNumber { get; private set; }
         public JustCauseTypes JustCauseType { get; private set; }
         public string JustCause { get; private set; } = "";
@@ -121,11 +135,37 @@ namespace Belnedex.NetworkLicense
         }
 
         /// <summary>
+        /// アクティベート (サーバーは拒否する)
+        /// </summary>
+        public void TryActivate(ProductManageArgs args, int activatePoint)
+        {
+            this.Refuse(args);
+        }
+
+        /// <summary>
+        /// ライセンスの解放 (サーバーは拒否する)
+        /// </summary>
+        public void Release(ProductManageArgs args)
+        {
+            this.Refuse(args);
+        }
+
+        /// <summary>
+        /// ライセンスの状態の取得 (サーバーは拒否する)
+        /// </summary>
+        public void GetStatus(ProductManageArgs args, int retryCount)
+        {
+            this.Refuse(args);
+        }
+
+        /// <summary>
         /// 要求の拒否
         /// </summary>
         private void Refuse(ProductManageArgs args)
         {
             this.IsRegistory = false;
+            this.IsActivate = false;
+            this.DaysLeftOfContract = 0;
             this.JustCauseType = JustCauseTypes.LicenseMismatching;
             this.JustCause = GetErrorMessage(this.JustCauseType) + " (" + args.ServerDir + ")";
         }
