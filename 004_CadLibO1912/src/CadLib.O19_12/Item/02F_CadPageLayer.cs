@@ -113,6 +113,7 @@ namespace Belnedex.CadDrawing
         public CadColor.ColorIndexes ColorIndex
         {
             get { return _colorIndex; }
+            set { _colorIndex = value; }
         }
 
         /// <summary>色を設定及び取得設定する。</summary>

@@ -21,6 +21,7 @@ using Belnedex.DrawingObjects.BaseCollections;
 using Belnedex.Utilities;
 
 using Exception = System.Exception;
+using OpenMode = Teigha.DatabaseServices.OpenMode;
 
 namespace Belnedex.CadDrawing
 {

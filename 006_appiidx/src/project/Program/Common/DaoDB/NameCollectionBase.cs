@@ -87,6 +87,7 @@ namespace Belnedex.AlmFileAccess
         {
             item.OwnerCollection = this;
             _itemDic.Add(item.Name.ToLower(), item);
+            _itemIndexDic = null;
         }
 
         /// <summary>
