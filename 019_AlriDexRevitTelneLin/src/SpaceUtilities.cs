@@ -391,7 +391,7 @@ namespace AlriDex.Revit.Logic
         /// <param name="ceilingParameter">The ceiling parameter.</param>
         /// <param name="parameterName">The parameter name.</param>
         /// <returns></returns>
-        public static decimal GetCeilingHeightProperty(Space space, IParameter ceilingParameter, string parameterName)
+        public static decimal GetCeilingHeightProperty(this Space space, IParameter ceilingParameter, string parameterName)
         {
             if(space == null || ceilingParameter == null || string.IsNullOrEmpty(parameterName))
                 return 0M;

@@ -18,7 +18,7 @@ namespace Teigha.Geometry
     }
 
     /// <summary>3次元の点。</summary>
-    public struct Point3d
+    public partial struct Point3d
     {
         public Point3d(double x, double y, double z)
         {
@@ -33,7 +33,7 @@ namespace Teigha.Geometry
     }
 
     /// <summary>3次元のベクトル。</summary>
-    public struct Vector3d
+    public partial struct Vector3d
     {
         public Vector3d(double x, double y, double z)
         {
@@ -70,7 +70,7 @@ namespace Teigha.Geometry
     }
 
     /// <summary>3次元の変換行列 (4x4、行優先)。</summary>
-    public struct Matrix3d
+    public partial struct Matrix3d
     {
         private readonly double[] _elements;
 

@@ -11,6 +11,7 @@ namespace Teigha.GraphicsSystem
     public enum RenderMode
     {
         Optimized2D = 0,
+        GouraudShaded = 4,
     }
 
     /// <summary>再描画の範囲。</summary>
@@ -64,7 +65,7 @@ namespace Teigha.GraphicsSystem
     }
 
     /// <summary>ビュー。</summary>
-    public class View : RXObject
+    public partial class View : RXObject
     {
         internal View()
         {
@@ -92,7 +93,7 @@ namespace Teigha.GraphicsSystem
     }
 
     /// <summary>レイアウトを描画するデバイス。</summary>
-    public class LayoutHelperDevice : Device
+    public partial class LayoutHelperDevice : Device
     {
         private readonly View _activeView = new View();
         private readonly Model _model = new Model();

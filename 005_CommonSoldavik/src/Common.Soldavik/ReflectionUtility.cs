@@ -29,7 +29,7 @@ namespace AlriDex.Common
             Jss.MaxJsonLength = int.MaxValue;
         }
 
-        public static T CopyInstance<T>(object value, bool useJavaScriptSerializer = true)
+        public static T CopyInstance<T>(this object value, bool useJavaScriptSerializer = true)
         {
             if (value == null) return default(T);
             try

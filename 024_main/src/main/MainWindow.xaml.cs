@@ -1,6 +1,5 @@
 using C1.WPF.FlexGrid;
 using AlriDex.Common;
-using AlriDex.Plugin;
 using AlriDex.WPF;
 using AlriDex.WPF.C1;
 using Belnedex.CommonEntity;
@@ -19,7 +18,6 @@ using Belnedex.Brarerex.AcLoad.Presentation.Content.Import;
 using Belnedex.Brarerex.AcLoad.Presentation.Content.IndoorData;
 using Belnedex.Brarerex.AcLoad.Presentation.Content.LoadCheck;
 using Belnedex.Brarerex.AcLoad.Presentation.Content.Option;
-using Belnedex.Brarerex.AcLoad.Presentation.Content.Progress;
 using Belnedex.Brarerex.AcLoad.Presentation.Content.RoomRegist;
 using Belnedex.Brarerex.AcLoad.Presentation.Content.ZoneRegist;
 using log4net;

@@ -5,11 +5,26 @@ namespace Autodesk.Revit.DB
     {
         INVALID = -1,
         OST_MechanicalEquipment = -2001140,
+        OST_Walls = -2000011,
+        OST_Floors = -2000032,
+        OST_Roofs = -2000035,
+        OST_Ceilings = -2000038,
+        OST_Levels = -2000240,
+        OST_BuildingPad = -2001320,
+        OST_MEPSpaces = -2003600,
     }
 
     public enum BuiltInParameter
     {
         INVALID = -1,
+        DOOR_HEIGHT = -1001300,
+        DOOR_WIDTH = -1001301,
+        ROOM_NUMBER = -1006900,
+        ROOM_NAME = -1006901,
+        ROOM_PHASE = -1006902,
+        PROJECT_ADDRESS = -1006903,
+        PROJECT_NAME = -1006904,
+        CLIENT_NAME = -1006905,
     }
 
     public enum BuiltInParameterGroup

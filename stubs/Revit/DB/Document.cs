@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace Autodesk.Revit.DB
 {
-    public class Document : IDisposable
+    public partial class Document : IDisposable
     {
         private readonly List<Element> elements = new List<Element>();
 
@@ -65,17 +65,18 @@ namespace Autodesk.Revit.DB
         public Categories Categories { get; } = new Categories();
     }
 
-    public class Category
+    public partial class Category
     {
         public ElementId Id { get; set; }
 
         public string Name { get; set; }
     }
 
-    public class Categories : IEnumerable
+    public partial class Categories : IEnumerable
     {
         private readonly List<Category> items = new List<Category>();
 
+        [System.Runtime.CompilerServices.IndexerName("ItemOf")]
         public Category this[BuiltInCategory categoryId] => items.FirstOrDefault(c => c.Id?.IntegerValue == (int)categoryId);
 
         public bool Insert(string key, Category item)

@@ -16,7 +16,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class FamilySymbol : ElementType
+    public partial class FamilySymbol : ElementType
     {
     }
 
@@ -25,7 +25,7 @@ namespace Autodesk.Revit.DB
         public Category FamilyCategory { get; set; }
     }
 
-    public class FamilyInstance : Element
+    public partial class FamilyInstance : Element
     {
     }
 

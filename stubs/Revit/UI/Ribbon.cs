@@ -3,11 +3,11 @@ using System.Windows.Media;
 
 namespace Autodesk.Revit.UI
 {
-    public abstract class RibbonItem
+    public abstract partial class RibbonItem
     {
     }
 
-    public class RibbonButton : RibbonItem
+    public partial class RibbonButton : RibbonItem
     {
         public ImageSource LargeImage { get; set; }
     }
@@ -22,7 +22,7 @@ namespace Autodesk.Revit.UI
         public string Name { get; }
     }
 
-    public abstract class ButtonData : RibbonItemData
+    public abstract partial class ButtonData : RibbonItemData
     {
         protected ButtonData(string name, string text)
             : base(name)

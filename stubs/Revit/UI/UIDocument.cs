@@ -4,7 +4,7 @@ using Autodesk.Revit.DB;
 
 namespace Autodesk.Revit.UI
 {
-    public class UIDocument
+    public partial class UIDocument
     {
         public Autodesk.Revit.UI.Selection.Selection Selection { get; } = new Autodesk.Revit.UI.Selection.Selection();
 

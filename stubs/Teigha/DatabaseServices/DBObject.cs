@@ -132,7 +132,7 @@ namespace Teigha.DatabaseServices
     }
 
     /// <summary>図形。</summary>
-    public abstract class Entity : DBObject
+    public abstract partial class Entity : DBObject
     {
         private ObjectId _layerId;
 

@@ -9,7 +9,7 @@ using Teigha.Geometry;
 namespace Teigha.DatabaseServices
 {
     /// <summary>図面データベース。</summary>
-    public class Database : IDisposable
+    public partial class Database : IDisposable
     {
         private readonly TransactionManager _transactionManager = new TransactionManager();
         private readonly BlockTable _blockTable = new BlockTable();

@@ -7,7 +7,7 @@ using Teigha.Geometry;
 namespace Teigha.DatabaseServices
 {
     /// <summary>範囲 (最小点と最大点)。</summary>
-    public struct Extents3d
+    public partial struct Extents3d
     {
         public Extents3d(Point3d min, Point3d max)
         {
@@ -242,7 +242,7 @@ namespace Teigha.DatabaseServices
     }
 
     /// <summary>ブロック参照。</summary>
-    public class BlockReference : Entity
+    public partial class BlockReference : Entity
     {
         /// <summary>ブロック定義のID。</summary>
         public ObjectId BlockTableRecord { get; set; }

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 namespace Teigha.DatabaseServices
 {
     /// <summary>データベース内のオブジェクトの ID。</summary>
-    public struct ObjectId : IEquatable<ObjectId>
+    public partial struct ObjectId : IEquatable<ObjectId>
     {
         private readonly DBObject _object;
 
@@ -83,7 +83,7 @@ namespace Teigha.DatabaseServices
     }
 
     /// <summary>ObjectId のコレクション。</summary>
-    public class ObjectIdCollection : IEnumerable<ObjectId>, IDisposable
+    public partial class ObjectIdCollection : IEnumerable<ObjectId>, IDisposable
     {
         private readonly List<ObjectId> _items = new List<ObjectId>();
 

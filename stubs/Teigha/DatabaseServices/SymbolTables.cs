@@ -17,7 +17,7 @@ namespace Teigha.DatabaseServices
     }
 
     /// <summary>記号テーブル。</summary>
-    public abstract class SymbolTable : DBObject, IEnumerable<ObjectId>
+    public abstract partial class SymbolTable : DBObject, IEnumerable<ObjectId>
     {
         private List<ObjectId> _records = new List<ObjectId>();
 
@@ -80,7 +80,7 @@ namespace Teigha.DatabaseServices
     }
 
     /// <summary>ブロック定義 (モデル空間・ペーパー空間を含む)。</summary>
-    public class BlockTableRecord : SymbolTableRecord, IEnumerable<ObjectId>
+    public partial class BlockTableRecord : SymbolTableRecord, IEnumerable<ObjectId>
     {
         /// <summary>モデル空間の名前。</summary>
         public const string ModelSpace = "*Model_Space";
@@ -125,7 +125,7 @@ namespace Teigha.DatabaseServices
     }
 
     /// <summary>画層。</summary>
-    public class LayerTableRecord : SymbolTableRecord
+    public partial class LayerTableRecord : SymbolTableRecord
     {
         public bool IsOff { get; set; }
         public bool IsLocked { get; set; }

@@ -17,7 +17,7 @@ namespace AlriDex.Common
         }
     }
 
-    public class ExceptionManager
+    public partial class ExceptionManager
     {
         public string Id { get; protected set; }
         public static Dictionary<string, ExceptionManager> ExceptionManagers { get; set; } = new Dictionary<string, ExceptionManager>();

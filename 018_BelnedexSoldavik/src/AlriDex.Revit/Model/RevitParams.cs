@@ -42,6 +42,13 @@ namespace AlriDex.Revit.Model
             壁掛け,
             天吊_隠ぺい,
             カセット,
+            天埋,
+            TentsuriYo = 天吊,
+            YukaokiYo = 床置,
+            KabekakeYo = 壁掛け,
+            InpeiYo = 天吊_隠ぺい,
+            CassetteYo = カセット,
+            TenumeYo = 天埋,
         }
 
         public enum AcInstallationTypes

@@ -11,6 +11,7 @@
   using Belnedex.CommonEntity.Building;
   using System.Drawing;
   using Poly2Tri;
+  using AlriDex.ThreeDViewer.SALFR.TelneLin;
   using Surface = AlriDex.SurfaceModel.Surface;
   
   
@@ -1096,7 +1097,7 @@
   			}
   			else
   			{
-  				if (!(AlriDex.Geometory.BasicTool.EQ(Convert.ToDouble(before.X), Convert.ToDouble(aPoint.X)) && AlriDex.Geometory.BasicTool.EQ(Convert.ToDouble(before.Y), Convert.ToDouble(aPoint.Y)) && AlriDex.Geometory.BasicTool.EQ(Convert.ToDouble(before.Z), Convert.ToDouble(aPoint.Z))))
+  				if (!(Geometory.BasicTool.EQ(Convert.ToDouble(before.X), Convert.ToDouble(aPoint.X)) && Geometory.BasicTool.EQ(Convert.ToDouble(before.Y), Convert.ToDouble(aPoint.Y)) && Geometory.BasicTool.EQ(Convert.ToDouble(before.Z), Convert.ToDouble(aPoint.Z))))
   				{
   					setPointList.Add(new AlriDex.Geometory.CartesianPoint(point));
   				}

@@ -1,4 +1,3 @@
-using AlriDex.Geometory.TelneLin;
 using System.Runtime.Serialization;
 using System.Windows.Media.Media3D;
 

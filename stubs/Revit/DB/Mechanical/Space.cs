@@ -1,7 +1,7 @@
 // スタブ: Revit API (RevitAPI.dll) の Autodesk.Revit.DB.Mechanical.Space と SpaceFilter の代わり。
 namespace Autodesk.Revit.DB.Mechanical
 {
-    public class Space : SpatialElement
+    public partial class Space : SpatialElement
     {
         public Level UpperLimit { get; set; }
 

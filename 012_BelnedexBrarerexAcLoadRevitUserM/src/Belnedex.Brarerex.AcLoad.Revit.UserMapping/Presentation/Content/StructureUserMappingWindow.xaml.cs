@@ -1,12 +1,9 @@
 using Belnedex.CommonEntity;
 using Belnedex.CommonEntity.Building;
 using Belnedex.Brarerex.AcLoad.Presentation.Content;
-using Belnedex.Brarerex.AcLoad.Revit.Command.BRAREREX.Reading.WallAssembly;
-using Belnedex.Brarerex.AcLoad.Revit.Common;
 using Belnedex.Brarerex.AcLoad.Revit.UserMapping.Model;
 using Belnedex.Brarerex.AcLoad.Revit.UserMapping.ViewModel;
 using AlriDex.Common;
-using AlriDex.WPF.Controls.Window;
 using log4net;
 using System;
 using System.Collections.Generic;

@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using Belnedex.Brarerex.AcLoad.Presentation;
-using Belnedex.Brarerex.AcLoad.Revit.Common;
 using Belnedex.Brarerex.AcLoad6.Model;
 
 namespace Belnedex.Brarerex.AcLoad.Revit.UserMapping.Presentation.Content {

@@ -8,7 +8,7 @@ namespace AlriDex.Revit.Logic
 {
 	public static class FamilyUtilities
 	{
-		public static IList<Family> GetFamilies(Document revitDocument)
+		public static IList<Family> GetFamilies(this Document revitDocument)
 		{
 			if (revitDocument == null)
 			{
@@ -21,7 +21,7 @@ namespace AlriDex.Revit.Logic
 				.ToList();
 		}
 
-		public static bool TryLoadFamily(Document revitDocument, string filePath, out Family family)
+		public static bool TryLoadFamily(this Document revitDocument, string filePath, out Family family)
 		{
 			return revitDocument.LoadFamily(filePath, new FamilyLoadOptionsImpl(), out family);
 		}

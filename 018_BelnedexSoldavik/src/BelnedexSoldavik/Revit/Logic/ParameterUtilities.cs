@@ -17,7 +17,7 @@ namespace AlriDex.Revit.Logic
 			{ Autodesk.Revit.DB.UnitType.UT_Volume,SpecTypeKeys.Volume }
 		};
 
-		public static SpecTypeKeys ToSpecTypeKey(Autodesk.Revit.DB.Definition definition)
+		public static SpecTypeKeys ToSpecTypeKey(this Autodesk.Revit.DB.Definition definition)
 		{
 			if (specTypeTable.ContainsKey(definition.UnitType))
 			{
@@ -27,12 +27,12 @@ namespace AlriDex.Revit.Logic
 			return SpecTypeKeys.Text;
 		}
 
-		public static object ToProjectUnit(object value, UnitTypeKeys unitTypeKey)
+		public static object ToProjectUnit(this object value, UnitTypeKeys unitTypeKey)
 		{
 			return unitTypeConverter.ToProjectUnit(value, unitTypeKey);
 		}
 
-		public static object ToRevitUnit(object value, UnitTypeKeys unitTypeKey)
+		public static object ToRevitUnit(this object value, UnitTypeKeys unitTypeKey)
 		{
 			return unitTypeConverter.ToRevitUnit(value, unitTypeKey);
 		}

@@ -8,7 +8,7 @@ namespace AlriDex.Revit.Logic
 {
 	public static class RevitUtilities
 	{
-		public static void SyncId(Element source, EntityBase dest)
+		public static void SyncId(this Element source, EntityBase dest)
 		{
 			if (source == null || dest == null)
 			{

@@ -60,7 +60,12 @@ namespace AlriDex.SurfaceModel
             NonSlidingDoor,
             OperableSkylight,
             FixedWindow,
-            Air
+            Air,
+            開口,
+            建具,
+            床下換気口,
+            町象替気口,
+            給気口,
         }
 
         public OpeningTypes OpeningType

@@ -11,10 +11,9 @@ using System.ComponentModel;
 using Teigha.DatabaseServices;
 using System.Windows;
 using AlriDex.ThreeDViewer.Command;
-using Belnedex.Brarerex.AcLoad6.Model.Entity.Float;
 using System.Windows.Threading;
 using System.Linq;
-using AlriDex.Geometory.Revit;
+using AlriDex.ThreeDViewer.SALFR.TelneLin.Model;
 using Teigha.Geometry;
 using System.Windows.Forms;
 using System.Threading.Tasks;
@@ -86,6 +85,9 @@ namespace AlriDex.ThreeDViewer.SALFR.TelneLin
             NotCreateRegion = 1,
             NotTriangulate = 2,
             isDuplication = 3,
+            GlError = NotCreateRegion,
+            SurfaceNull = NotTriangulate,
+            OverlaSurface = isDuplication,
         }
 
         #endregion

@@ -29,5 +29,6 @@ namespace AlriDex.Revit.Unit.Model
         Height,
         Text,
         Undefined,
+        単位面積当たりの発熱量 = Watts_Per_Square_Meter,
     }
 }
