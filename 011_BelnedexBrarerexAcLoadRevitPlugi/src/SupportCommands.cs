@@ -3,7 +3,6 @@ using Belnedex.UpdateCheck;
 using AlriDex.Common;
 using AlriDex.WPF;
 using log4net;
-using SALFR;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Input;

@@ -10,7 +10,6 @@ using Belnedex.Seacd.Logic;
 using Belnedex.Seacd.Command;
 using System.Windows.Controls.Primitives;
 using Belnedex.Seacd.Revit.Plugin.Core;
-using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using AlriDex.Common;

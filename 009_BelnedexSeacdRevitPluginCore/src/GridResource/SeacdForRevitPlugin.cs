@@ -1,26 +1,18 @@
 using GrapeCity.Windows.SpreadGrid;
 using Belnedex.Seacd.Model;
-using Belnedex.Seacd.Model.ModelConstants;
+using static Belnedex.Seacd.Model.ModelConstants;
 using Belnedex.Seacd.Revit.Plugin.Core.Command;
 using Belnedex.Seacd.Revit.Plugin.Core.Logic;
-using Belnedex.Seacd.Revit.Plugin.Core.Logic.BelnedexCommand;
 using Belnedex.Seacd.Revit.Plugin.Core.Model;
-using Belnedex.Seacd.Revit.Plugin.Core.Model.BelnedexModel;
 using Belnedex.Seacd.Revit.Plugin.Core.Properties;
 using Belnedex.Seacd.Revit.Plugin.Core.View;
 using Belnedex.Seacd.View;
 using Belnedex.Seacd.ViewModel;
-using AlriDex.Common.Seacd;
-using AlriDex.Geometory.Seacd;
 using AlriDex.Revit.Model;
-using AlriDex.Revit.Seacd;
-using AlriDex.Revit.Unit.Seacd;
-using AlriDex.Windows.Shell.Seacd;
 using AlriDex.WPF;
 using log4net;
 using System.Collections.Generic;
 using System.ComponentModel;
-using Belnedex.Seacd.Model.BelnedexGrid;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
@@ -71,7 +63,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core
             if (root == null || MainView.Current == null)
             {
                 // Seacd起動失敗
-                AlriDex.WPF.MessageBoxUtility.MessageBox(AlriDex.Common.StringUtilities.GetMessage(RevitMessage.起動処理_エラー, Application.RevitDocument.Title), "", MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                AlriDex.Common.MessageBoxUtility.MessageBox(AlriDex.Common.StringUtilities.GetMessage(RevitMessage.起動処理_エラー, Application.RevitDocument.Title), "", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                 return AlriDex.Common.PluginResult.Cancel;
             }
             logger.Info(AlriDex.Common.LogUtilities.GetEndLog("application:{0} - args:{1}", root, args));

@@ -3,9 +3,7 @@ using Belnedex.Seacd.Model;
 using Belnedex.Seacd.Revit.Plugin.Core.Model;
 using Belnedex.Seacd.Revit.Document.Model;
 using AlriDex.Common;
-using AlriDex.Plugin.Seacd.Model;
 using AlriDex.Revit.Logic;
-using AlriDex.Revit.Seacd;
 using AlriDex.Revit.Unit.Model;
 using System;
 using System.Collections.Generic;
@@ -180,7 +178,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
         /// <param name="familyManager">ファミリーマネージャ。</param>
         /// <param name="parameterKey">取得するパラメータのキー(パラメータ名やパラメータのID、GUID)。</param>
         /// <returns>ファミリパラメータ。</returns>
-        public static FamilyParameter GetFamilyParameter(FamilyManager familyManager, object parameterKey)
+        public static FamilyParameter GetFamilyParameter(this FamilyManager familyManager, object parameterKey)
         {
             try
             {

@@ -4,7 +4,6 @@ using Belnedex.DoRecord;
 using Belnedex.Seacd.Logic;
 using Belnedex.Seacd.Revit.Document.Model;
 using AlriDex.Common;
-using AlriDex.Revit.LocalMaster;
 using AlriDex.Revit.Model;
 using AlriDex.WPF;
 using System;

@@ -9,7 +9,6 @@ using AlriDex.Revit.Model;
 using kBIM = Belnedex.Brarerex.AcLoad;
 using Belnedex.Brarerex.AcLoad.Main;
 using Belnedex.Brarerex.AcLoad.Common;
-using Belnedex.Brarerex.AcLoad.Entity;
 using Belnedex.Brarerex.AcLoad.Presentation;
 using SfRRes = Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Properties.Resources;
 using Ribbon = System.Windows.Controls.Ribbon;

@@ -4,7 +4,6 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Events;
 using AlriDex.Common;
 using AlriDex.Revit.Model;
-using Belnedex.Debug;
 using Belnedex.Brarerex.AcLoad.Common;
 using Belnedex.Brarerex.AcLoad.Main;
 using Belnedex.Brarerex.AcLoad.Model;
@@ -14,10 +13,8 @@ using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model.Wizard;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Command;
-using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model.Structure;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.WebFileUpdater;
 using Belnedex.Brarerex.AcLoad.Revit.UserMapping;
-using Belnedex.Brarerex.AcLoad.Revit.UserMapping.MainWindow;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,20 +22,14 @@ using System.Linq;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Forms;
-using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.LicenseManager;
+using static Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.LicenseManager;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Properties;
 using log4net;
-using AlriDex.Revit.CreateBimData.SAL;
-using AlriDex.Revit.Model.SAL;
-using static AlriDex.Revit.Model.SAL.SfrBimData;
 using AlriDex.Geometory;
-using AlriDex.Revit.Model.Assist;
 using Belnedex.Brarerex.AcLoad6.Model.Entity;
-using AlriDex.Revit.Start;
-using AlriDex.SurfaceModel.SAL.Assist;
 using Autodesk.Revit.Exceptions;
 using System.Windows.Controls;
-using AlriDex.Common.Logic;
+using AlriDex.ThreeDViewer.SALFR.TelneLin;
 
 namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core
 {
@@ -75,7 +66,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core
         /// <summary>
         /// ユーザーマッピング Application
         /// </summary>
-        public static App UserMappingApp { get; set; } = null;
+        public static UserMapping.App UserMappingApp { get; set; } = null;
 
         /// <summary>
         /// 3次元ビューワー
@@ -163,7 +154,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core
 
         public static readonly string UserMappingAssemblyName = Path.Combine(AssemblyDirPath, "Belnedex.Brarerex.AcLoad.Revit.UserMapping.exe");
 
-        public static readonly string AppDataRootDirPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), Settings.Default.AppDataSubDirPath);
+        public static readonly string AppDataRootDirPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), Properties.Settings.Default.AppDataSubDirPath);
 
         public static readonly string Title = RevitMessage.製品名_BRAREREX_負荷計算 + RevitMessage.製品名_forRevit;
 
@@ -210,7 +201,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core
         /// <summary>
         /// 環境定義ファイルパス
         /// </summary>
-        public static readonly string EnviromentConfigFilePath = Path.Combine(ConfigDirPath, Settings.Default.EnvConfigFile);
+        public static readonly string EnviromentConfigFilePath = Path.Combine(ConfigDirPath, Properties.Settings.Default.EnvConfigFile);
 
         /// <summary>
         /// プログラム バージョン(プラグイン)

@@ -8,6 +8,14 @@ namespace AlriDex.Geometory
     public class Point : IPoint
     {
         /// <summary>
+        /// 原点を初期化します。
+        /// </summary>
+        public Point()
+            : this(decimal.Zero, decimal.Zero, decimal.Zero)
+        {
+        }
+
+        /// <summary>
         /// 平面上の点 (Z = 0) を初期化します。
         /// </summary>
         public Point(decimal x, decimal y)

@@ -11,7 +11,8 @@ namespace Belnedex.Brarerex.AcLoad.Common
     {
         #region アプリケーション
 
-        public static readonly string AppName = "BRAREREX-AL6";
+        /// <summary>製品名 (Revit から開くときは差し替える)</summary>
+        public static string AppName { get; set; } = "BRAREREX-AL6";
         public static readonly string AppTitle = "BRAREREX 負荷計算";
         public static readonly string AppExtension = ".issal6";
         public static readonly string DefaultFileName = "新規物件";
@@ -30,7 +31,7 @@ namespace Belnedex.Brarerex.AcLoad.Common
 
         /// <summary>ユーザーデータのフォルダ</summary>
         public static string AppUserDataPath { get; set; } = Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), @"Belnedex System Planning", AppName);
+            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), @"Belnedex System Planning", "BRAREREX-AL6");
 
         /// <summary>リソースの基底 URI</summary>
         public static Uri AppUri { get; set; } = new Uri("pack://application:,,,/Belnedex.Brarerex.AcLoad;component", UriKind.Absolute);

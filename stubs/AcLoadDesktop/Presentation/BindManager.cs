@@ -3,11 +3,13 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using AlriDex.Common;
 using Belnedex.Brarerex.AcLoad.Common;
 using Belnedex.Brarerex.AcLoad.Model;
 using Belnedex.Brarerex.AcLoad6.Model;
+using Belnedex.Brarerex.AcLoad6.Model.Entity;
 using Belnedex.CommonEntity;
 
 namespace Belnedex.Brarerex.AcLoad.Presentation.Content
@@ -124,6 +126,39 @@ namespace Belnedex.Brarerex.AcLoad.Presentation.Content
         public void SetPageData()
         {
             PageData = new PageData(DocData);
+        }
+
+        /// <summary>画面用データを物件データに反映します。</summary>
+        public void SetDocData(ProsessMode mode)
+        {
+            var structures = new List<StructureInfo>();
+            var materials = new List<StructureMaterial>();
+            var all = PageData.GlassStructure.Glass.NameListItemSource.Cast<GlassStructure.SymbolNameDc>()
+                .Concat(PageData.GlassStructure.AllNameListItemSources);
+            foreach (var dc in all)
+            {
+                structures.Add(dc.CopyInstance<StructureInfo>(true));
+                materials.AddRange(dc.WallMaterialItemsSource.Select(m =>
+                {
+                    var material = m.CopyInstance<StructureMaterial>(true);
+                    material.WallID = dc.ID;
+                    return material;
+                }));
+            }
+            DocData.Structures = structures;
+            DocData.StructureMaterials = materials;
+        }
+
+        /// <summary>物件データをファイルの形式に整えた写しを返します。</summary>
+        public AlmDocument Format(AlmDocument doc)
+        {
+            var copy = EntityBase.DeserializeJsonString<AlmDocument>(EntityBase.SerializeJson(doc));
+            if (copy?.Information != null)
+            {
+                copy.Information.DataID = AlmDocument.DataID;
+                copy.Information.FormatVersion = AlmDocument.FormatVersion;
+            }
+            return copy;
         }
 
         private static T LoadJson<T>(string filePath) where T : class

@@ -57,6 +57,9 @@ namespace Belnedex.Brarerex.AcLoad.Presentation
             }
         }
 
+        /// <summary>ガラス以外の構造体すべて</summary>
+        public IEnumerable<SymbolNameDc> AllNameListItemSources => nameLists.Values.SelectMany(list => list);
+
         /// <summary>ガラス</summary>
         public GlassData Glass { get; }
 

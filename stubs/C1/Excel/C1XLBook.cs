@@ -7,9 +7,7 @@ namespace C1.WPF.Excel
     /// <summary>ブックのファイル形式</summary>
     public enum FileFormat
     {
-        Biff8,
         OpenXml,
-        Csv,
     }
 
     /// <summary>Excel ブック</summary>

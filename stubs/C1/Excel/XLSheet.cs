@@ -1,13 +1,11 @@
 // スタブ: ComponentOne Excel for WPF の C1.WPF.Excel.XLSheet, XLCell, XLSheetCollection (シートとセル) の代わり。
 using System.Collections.Generic;
-using System.Linq;
 
 namespace C1.WPF.Excel
 {
     /// <summary>シートの一覧</summary>
     public class XLSheetCollection : List<XLSheet>
     {
-        public XLSheet this[string name] => this.FirstOrDefault(s => s.Name == name);
     }
 
     /// <summary>シート。セルは行・列 (0 始まり) で引く</summary>

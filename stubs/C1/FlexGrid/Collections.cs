@@ -73,8 +73,5 @@ namespace C1.WPF.FlexGrid
 
         /// <summary>列の既定の幅</summary>
         public double DefaultSize { get; set; } = DefaultColumnSize;
-
-        /// <summary>列名で列を返します。</summary>
-        public Column this[string columnName] => this.FirstOrDefault(c => c.ColumnName == columnName);
     }
 }

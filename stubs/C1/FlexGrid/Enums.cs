@@ -4,10 +4,7 @@ namespace C1.WPF.FlexGrid
     /// <summary>選択の単位</summary>
     public enum SelectionMode
     {
-        None,
-        Cell,
         CellRange,
-        Row,
         RowRange,
         ListBox,
     }
@@ -27,8 +24,5 @@ namespace C1.WPF.FlexGrid
     {
         None,
         MoveDown,
-        MoveAcross,
-        MoveAcrossOut,
-        Custom,
     }
 }

@@ -12,6 +12,7 @@ namespace Autodesk.Revit.DB
         OST_Levels = -2000240,
         OST_BuildingPad = -2001320,
         OST_MEPSpaces = -2003600,
+        OST_ProjectBasePoint = -2001271,
     }
 
     public enum BuiltInParameter
@@ -30,5 +31,7 @@ namespace Autodesk.Revit.DB
     public enum BuiltInParameterGroup
     {
         INVALID = -1,
+        PG_GEOMETRY = -5000107,
+        PG_ANALYSIS_RESULTS = -5000171,
     }
 }

@@ -89,7 +89,7 @@ namespace Autodesk.Revit.DB
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 
-    public class CategorySet : IEnumerable
+    public partial class CategorySet : IEnumerable
     {
         private readonly List<Category> items = new List<Category>();
 
@@ -142,7 +142,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class BindingMap : IEnumerable
+    public partial class BindingMap : IEnumerable
     {
         private readonly Dictionary<Definition, Binding> items = new Dictionary<Definition, Binding>();
 

@@ -93,7 +93,7 @@ namespace Autodesk.Revit.DB
         public override string ToString() => IntegerValue.ToString();
     }
 
-    public class Reference
+    public partial class Reference
     {
     }
 

@@ -82,7 +82,7 @@ namespace Autodesk.Revit.DB
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public abstract class Definition
+    public abstract partial class Definition
     {
         public string Name { get; set; }
 

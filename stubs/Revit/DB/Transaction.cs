@@ -139,7 +139,7 @@ namespace Autodesk.Revit.DB
         public IFailuresPreprocessor GetFailuresPreprocessor() => preprocessor;
     }
 
-    public class Transaction : IDisposable
+    public partial class Transaction : IDisposable
     {
         private FailureHandlingOptions failureHandlingOptions = new FailureHandlingOptions();
 

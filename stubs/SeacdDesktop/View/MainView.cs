@@ -10,7 +10,7 @@ namespace Belnedex.Seacd.View
     /// <summary>
     /// メイン画面
     /// </summary>
-    public class MainView : Window
+    public partial class MainView : Window
     {
         /// <summary>開いているメイン画面</summary>
         public static MainView Current { get; set; }

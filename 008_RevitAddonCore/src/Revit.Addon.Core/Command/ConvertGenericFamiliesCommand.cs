@@ -75,7 +75,7 @@ namespace Belnedex.Seacd.Revit.Addon.Core.Command
         /// rfaファイル変換
         /// </summary>
         /// <param name="revitDocument"></param>
-        private void ConvertFamilies(Document revitDocument)
+        private void ConvertFamilies(Autodesk.Revit.DB.Document revitDocument)
         {
             logger.Info(LogUtilities.GetStartLog());
 

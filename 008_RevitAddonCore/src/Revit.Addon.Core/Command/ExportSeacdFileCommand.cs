@@ -60,7 +60,7 @@ namespace Belnedex.Seacd.Revit.Addon.Core.Command
 
             //保存データが存在するかチェック
             var parameterManager = new CustomParameterStorage();
-            if (!parameterManager.DataExists(CustomParameterStorage.SystemReferenceKey.Project,commandData.Application.ActiveUIDocument.Document?.ProjectInformation))
+            if (!parameterManager.DataExists(CustomParameterStorage.SystemReferenceKey.Seacd,commandData.Application.ActiveUIDocument.Document?.ProjectInformation))
             {
                 MessageBoxUtility.MessageBox(StringUtilities.GetMessage(CommonMessage.メッセージ_データ未保存, RevitMessage.製品名_SeACD), 
                     Application.Title, MessageBoxButton.OK, MessageBoxImage.Asterisk);

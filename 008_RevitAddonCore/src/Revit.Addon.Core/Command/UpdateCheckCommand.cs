@@ -7,10 +7,10 @@ using AlriDex.Common;
 
 using log4net;
 using Belnedex.Seacd.Revit.Plugin.Core;
-using Belnedex.Seacd.Revit.Plugin.Core.Command.SupportCommands;
 
 namespace Belnedex.Seacd.Revit.Addon.Core.Command
 {
+    using static Belnedex.Seacd.Revit.Plugin.Core.Command.SupportCommands;
     /// <summary>
     ///  バージョン確認コマンドの実装
     /// </summary>

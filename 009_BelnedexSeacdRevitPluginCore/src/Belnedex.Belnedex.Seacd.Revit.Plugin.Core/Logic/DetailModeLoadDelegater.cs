@@ -5,8 +5,6 @@ using AlriDex.Revit.Logic;
 using AlriDex.Revit.Model;
 using Belnedex.Seacd.Model;
 using Belnedex.Seacd.Revit.Document.Model;
-using Belnedex.Seacd.Revit.Document.Model.Database;
-using Belnedex.Seacd.Revit.Document.Model.DataTransferObjects;
 using Belnedex.Seacd.Revit.Plugin.Core.Model;
 
 namespace Belnedex.Seacd.Revit.Plugin.Core.Logic

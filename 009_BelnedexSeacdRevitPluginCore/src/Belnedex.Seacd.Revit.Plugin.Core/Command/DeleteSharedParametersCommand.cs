@@ -1,6 +1,5 @@
 using Autodesk.Revit.DB;
 
-using Belnedex.Revit.Unit.Parameters.Seacd;
 using Belnedex.Seacd.Revit.Plugin.Core.Logic;
 
 using AlriDex.Common;

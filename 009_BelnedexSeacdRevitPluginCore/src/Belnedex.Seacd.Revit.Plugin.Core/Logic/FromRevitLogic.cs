@@ -7,7 +7,7 @@ using Belnedex.Seacd.Logic;
 using Belnedex.Seacd.Model;
 using Belnedex.Seacd.Revit.Document.Model;
 using Belnedex.Seacd.Revit.Plugin.Core.Command;
-using Belnedex.Seacd.Revit.Plugin.Core.ExternalEvents;
+using static Belnedex.Seacd.Revit.Plugin.Core.Logic.ExternalEvents;
 using Belnedex.Seacd.Revit.Plugin.Core.Model;
 using Belnedex.Seacd.Revit.Plugin.Core.View;
 using Belnedex.Seacd.Revit.Plugin.Core.ViewModel;
@@ -15,10 +15,8 @@ using Belnedex.Seacd.View;
 using Belnedex.Seacd.ViewModel;
 
 using AlriDex.Common;
-using AlriDex.Geometory.Model.Plane;
 using AlriDex.Revit.Logic;
 using AlriDex.Revit.Model;
-using AlriDex.WPF.Controls;
 
 using log4net;
 

@@ -5,7 +5,7 @@ using Belnedex.Seacd.Logic;
 using Belnedex.Seacd.Model;
 using Belnedex.Seacd.Revit.Document.Model;
 using Belnedex.Seacd.Revit.Plugin.Core.Command;
-using Belnedex.Seacd.Revit.Plugin.Core.ExternalEvents;
+using static Belnedex.Seacd.Revit.Plugin.Core.Logic.ExternalEvents;
 using Belnedex.Seacd.View;
 
 using AlriDex.Common;

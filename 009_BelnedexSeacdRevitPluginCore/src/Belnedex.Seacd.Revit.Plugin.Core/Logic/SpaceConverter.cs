@@ -10,7 +10,7 @@ using Autodesk.Revit.DB;
 
 using Belnedex.Seacd.Revit.Document.Model;
 using Belnedex.Seacd.Model;
-using Belnedex.Seacd.Revit.Plugin.Core.Views;
+using Belnedex.CommonEntity.Extensions;
 using System.Reflection;
 using log4net;
 using AlriDex.Common;
@@ -113,7 +113,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
             // 削除対象の部屋がある場合はメッセージボックスを出す
             if (deleteRoomUids.Any())
             {
-                AlriDex.WPF.MessageBoxUtility.MessageBox(SefrMessageConstants.室削除, Application.Title, MessageBoxButton.OK, MessageBoxImage.Warning);
+                AlriDex.Common.MessageBoxUtility.MessageBox(SefrMessageConstants.室削除, Application.Title, MessageBoxButton.OK, MessageBoxImage.Warning);
             }
 
             foreach (var deleteRoomUid in deleteRoomUids)

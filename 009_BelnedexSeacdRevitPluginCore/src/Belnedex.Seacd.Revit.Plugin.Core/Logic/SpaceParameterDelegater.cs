@@ -249,7 +249,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
       valueDictionary.Add(ParameterKeys.天井高, ceilingHeight);
 
       // 階高
-      decimal height = SpaceUtilities.GetLevelHeight(space);
+      decimal height = ParameterUtilities.ToMetersAsDecimal(SpaceUtilities.GetLevelHeight(space));
       valueDictionary.Add(ParameterKeys.階高, height);
 
       // 床面積

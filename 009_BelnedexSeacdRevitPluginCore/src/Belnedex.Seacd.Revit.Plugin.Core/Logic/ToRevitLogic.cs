@@ -1,8 +1,6 @@
 using Autodesk.Revit.DB;
 
 using Belnedex.CommonEntity;
-using Belnedex.DrawingObjects.Wpf.Controls;
-using Belnedex.Revit.Unit.Parameters.Seacd;
 using Belnedex.Seacd.Logic;
 using Belnedex.Seacd.Model;
 using Belnedex.Seacd.Revit.Document.Model;
@@ -12,12 +10,8 @@ using Belnedex.Seacd.Revit.Plugin.Core.ViewModel;
 using Belnedex.Seacd.View;
 
 using AlriDex.Common;
-using AlriDex.Geometory.Model.Plane;
-using AlriDex.Revit.Enums;
-using AlriDex.Revit.General;
 using AlriDex.Revit.Logic;
 using AlriDex.Revit.Model;
-using AlriDex.WPF.Controls;
 
 using log4net;
 

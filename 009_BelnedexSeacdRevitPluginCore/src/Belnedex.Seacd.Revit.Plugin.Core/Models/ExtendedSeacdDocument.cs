@@ -1,6 +1,6 @@
 using Autodesk.Revit.DB;
 using Belnedex.Seacd.Model;
-using Belnedex.Seacd.Model.ModelConstants;
+using static Belnedex.Seacd.Model.ModelConstants;
 using AlriDex.Common;
 using log4net;
 using System;

@@ -1,6 +1,6 @@
 using Autodesk.Revit.DB;
 using Belnedex.Seacd.Model;
-using Belnedex.Seacd.Model.ModelConstants;
+using static Belnedex.Seacd.Model.ModelConstants;
 using Belnedex.Seacd.Revit.Document.Model;
 using Belnedex.Seacd.Revit.Plugin.Core.Logic;
 using AlriDex.Common;

@@ -1,5 +1,5 @@
 using Belnedex.Seacd.Revit.Document.Model;
-using Belnedex.Seacd.Model.ModelConstants;
+using static Belnedex.Seacd.Model.ModelConstants;
 using System;
 using System.Runtime.Serialization;
 

@@ -8,7 +8,6 @@ using Belnedex.Seacd.Model;
 using Belnedex.Seacd.ViewModel;
 using AlriDex.Common;
 using AlriDex.Revit.Model;
-using AlriDex.Revit.Seacd;
 using AlriDex.WPF;
 using log4net;
 using System;
@@ -18,7 +17,6 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Input;
 using Belnedex.Seacd.Revit.Document.Model;
-using Belnedex.Seacd.Revit.Plugin.Core.Logic.CommonForSeacd;
 using Belnedex.Seacd.View;
 
 namespace Belnedex.Seacd.Revit.Plugin.Core.Command

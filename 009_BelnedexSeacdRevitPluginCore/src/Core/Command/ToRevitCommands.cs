@@ -1,5 +1,4 @@
 using Belnedex.Seacd.Revit.Document.Model;
-using Belnedex.Seacd.Revit.Plugin.Core.Logic.CommonForSeacd;
 using Belnedex.Seacd.View;
 using AlriDex.WPF;
 using log4net;
@@ -7,7 +6,7 @@ using System.Windows;
 using System.Reflection;
 using System.Windows.Input;
 using Belnedex.Seacd.Logic;
-using Belnedex.Seacd.Revit.Plugin.Core.Logic.ExternalEvents;
+using static Belnedex.Seacd.Revit.Plugin.Core.Logic.ExternalEvents;
 using AlriDex.Common;
 
 namespace Belnedex.Seacd.Revit.Plugin.Core.Command

@@ -5,9 +5,8 @@ using System.Windows;
 using System.Windows.Input;
 using System.Reflection;
 using Belnedex.Seacd.Revit.Document.Model;
-using Belnedex.Seacd.Revit.Plugin.Core.Logic.CommonForSeacd;
 using Belnedex.Seacd.Logic;
-using Belnedex.Seacd.Revit.Plugin.Core.Logic.ExternalEvents;
+using static Belnedex.Seacd.Revit.Plugin.Core.Logic.ExternalEvents;
 using AlriDex.Common;
 
 

@@ -1,4 +1,3 @@
-using Belnedex.Seacd.Model.BelnedexModel;
 using Belnedex.Seacd.ViewModel;
 using Belnedex.Seacd.View;
 using log4net;

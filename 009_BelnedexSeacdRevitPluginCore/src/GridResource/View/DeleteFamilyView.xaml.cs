@@ -1,4 +1,3 @@
-using Belnedex.Seacd.Model.BelnedexCommand;
 using log4net;
 using System;
 using System.ComponentModel;

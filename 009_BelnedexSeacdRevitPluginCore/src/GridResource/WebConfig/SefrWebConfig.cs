@@ -1,4 +1,4 @@
-using AlriDex.Revit.Unit.Seacd;
+using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.WebFileUpdater;
 using System;
 using System.IO;
 using System.Xml;

@@ -1,14 +1,6 @@
 using Belnedex.CommonEntity.Extensions;
 using Belnedex.Seacd.Model;
-using Belnedex.Seacd.Revit.DrawObject;
-using Belnedex.Seacd.Revit.Model.ServiceCollection;
-using Belnedex.Seacd.Revit.Plugin.Core.AppendixArrange;
-using Belnedex.Seacd.Revit.Service;
-using Belnedex.Seacd.Revit.Service.Logic;
-using Belnedex.Seacd.Revit.Service.Model;
 using AlriDex.Geometory;
-using AlriDex.Geometory.Plane;
-using AlriDex.Geometory.Extension;
 using AlriDex.Revit.Logic;
 using AlriDex.Revit.Model;
 using Autodesk.Revit.DB;
@@ -17,6 +9,7 @@ using log4net;
 using System;
 using System.Windows;
 using AlriDex.Common;
+using Point = AlriDex.Geometory.Point;
 
 namespace Belnedex.Seacd.Revit.Plugin.Core.Model
 {

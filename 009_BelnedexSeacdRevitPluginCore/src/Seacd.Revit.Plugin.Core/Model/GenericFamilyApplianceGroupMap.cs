@@ -1,5 +1,4 @@
 using AlriDex.Common;
-using C1.C1Excel;
 using Belnedex.Seacd.Revit.Plugin.Core;
 using Belnedex.Seacd.Revit.Plugin.Core.Logic;
 using Belnedex.Seacd.Revit.Plugin.Core.Model;

@@ -1,7 +1,6 @@
 using AlriDex.Common;
 using AlriDex.Revit.Model;
 using Autodesk.Revit.DB;
-using C1.C1Excel;
 using Belnedex.Seacd.Revit.Plugin.Core.Logic;
 using Belnedex.Seacd.Revit.Plugin.Core.Model;
 using log4net;

@@ -1,9 +1,7 @@
 using AlriDex.Common;
-using AlriDex.Revit.Logic.Conveter;
 using AlriDex.Revit.Model;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using C1.C1Excel;
 using Belnedex.Seacd.Revit.Plugin.Core.Logic;
 using Belnedex.Seacd.Revit.Plugin.Core.Model;
 using log4net;
@@ -12,7 +10,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using AlriDex.Revit.Model.Extension;
 using Belnedex.Seacd.Model;
 using static Belnedex.Seacd.Model.ModelConstants;
 

@@ -1,23 +1,16 @@
 using Belnedex.Seacd.Model;
-using Belnedex.Seacd.Revit.DrawLogic;
-using Belnedex.Seacd.Revit.DrawObject;
 using Belnedex.Seacd.Revit.Document.Model;
 using Belnedex.Seacd.Revit.Plugin.Core.Properties;
-using Belnedex.Seacd.Revit.Plugin.Core.UIModel;
 using AlriDex.Common;
 using AlriDex.Geometory;
-using AlriDex.Geometory.Extension;
-using AlriDex.Revit.Exception;
 using AlriDex.Revit.Logic;
 using AlriDex.Revit.Model;
-using AlriDex.Revit.Model.Extension;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Events;
 using log4net;
 using System;
 using System.Windows;
-using DrawingObjects = Belnedex.DrawingObjects;
 
 namespace Belnedex.Seacd.Revit.Plugin.Core.Model
 {

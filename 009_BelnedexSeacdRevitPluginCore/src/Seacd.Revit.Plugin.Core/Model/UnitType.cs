@@ -4,7 +4,6 @@ using AlriDex.Revit.Unit.Model;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using System;
-using AlriDex.Revit.Unit.Model.Extension;
 
 namespace Belnedex.Seacd.Revit.Plugin.Core.Model
 {

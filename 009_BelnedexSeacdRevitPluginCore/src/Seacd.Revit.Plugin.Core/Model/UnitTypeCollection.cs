@@ -1,12 +1,10 @@
 using AlriDex.Revit.Model;
 using AlriDex.Revit.Unit.Model;
-using AlriDex.Revit.Unit.Model.Extension;
 using Belnedex.Seacd.Revit.Plugin.Core.Logic;
 using System;
 using System.Linq;
 using System.Reflection;
 using AlriDex.Common;
-using AlriDex.Debug;
 using log4net;
 
 namespace Belnedex.Seacd.Revit.Plugin.Core.Model

@@ -15,7 +15,6 @@ using Belnedex.Seacd.Revit.Plugin.Core.Logic;
 using Belnedex.Seacd.Revit.Plugin.Core;
 using Belnedex.Seacd.Revit.Plugin.Core.Model;
 using Belnedex.Seacd.Revit.Document.Model;
-using Belnedex.Seacd.Revit.Document.Logic;
 
 namespace Belnedex.Seacd.Revit.Plugin.Report
 {

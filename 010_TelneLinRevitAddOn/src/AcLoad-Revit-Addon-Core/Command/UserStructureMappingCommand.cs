@@ -9,6 +9,7 @@ using AlriDex.Revit.Model;
 using Belnedex.Brarerex.AcLoad.Revit.UserMapping.ViewModel;
 using System.IO;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core;
+using Belnedex.Brarerex.AcLoad.Main;
 using Autodesk.Revit.UI.Selection;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model.Wizard;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic;

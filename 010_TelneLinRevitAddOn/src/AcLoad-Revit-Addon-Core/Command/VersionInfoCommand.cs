@@ -1,4 +1,6 @@
 using Autodesk.Revit.UI;
+using Autodesk.Revit.DB;
+using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core;
 using log4net;
 using AlriDex.Revit.Model;
 using System.Reflection;

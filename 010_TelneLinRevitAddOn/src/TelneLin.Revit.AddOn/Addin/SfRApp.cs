@@ -232,9 +232,9 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Addon.Core
         public static bool CanUSBLicenseExecute()
         {
             //ライセンスチェッカーの場合読む。
-            if (Application.IsLicensed() == true && Application.LicenseManager?.LicenseType == LicenseManager.LicenseTypes.Usb)
+            if (Application.IsLicensed() == true && Application.LicenseManager?.LicenseType == Plugin.Core.LicenseManager.LicenseTypes.USB)
             {
-                Application.LicenseManager.TryActivate( LicenseManager.ActivatePointTypes.All);
+                Application.LicenseManager.TryActivate( Plugin.Core.LicenseManager.ActivatePointTypes.保存後);
                 if (Application.IsLicensed() == false)
                 {
                     MessageBoxUtility.WarningMessageBox(

@@ -1,4 +1,3 @@
-using Belnedex.Brarerex.AcLoad.Core.Utility;
 using System.Windows;
 using System.Windows.Controls;
 using System.Reflection;

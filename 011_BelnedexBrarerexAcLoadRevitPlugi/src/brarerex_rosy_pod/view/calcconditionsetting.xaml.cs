@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.Misc;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model;
 
 namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.View

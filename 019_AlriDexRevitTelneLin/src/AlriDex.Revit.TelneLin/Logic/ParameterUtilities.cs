@@ -6,7 +6,7 @@ using UnitTypeKeys = AlriDex.Revit.Model.UnitTypeKeys;
 
 namespace AlriDex.Revit.Logic
 {
-    public static class ParameterUtilities
+    public static partial class ParameterUtilities
     {
         private static ForgeTypeId undefined = new ForgeTypeId();
 

@@ -87,7 +87,13 @@ namespace AlriDex.SurfaceModel
         {
             None = 0,
             Upper,
-            Lower
+            Lower,
+            // AcLoad プラグイン (011) の名前: 室の上面 (屋根・天井) と下面 (床)
+            UpperSurface = Upper,
+            上面 = Upper,
+            Roof = Upper,
+            下面 = Lower,
+            Floor = Lower,
         }
 
         /// <summary>部位の位置 </summary>

@@ -1,16 +1,13 @@
 // スタブ: BRAREREX AcLoad デスクトップ版 (Belnedex.Brarerex.AcLoad.Presentation.Content.GlassStructure) の構造体一覧の表示データ
 // (SymbolNameDc, GlassSymbolNameDc, WindowRoofSymbolNameDc, WallMaterialDc) の代わり。
 using System.Collections.Generic;
-using Belnedex.CommonEntity.Building;
+using Belnedex.Brarerex.AcLoad6.Model.Entity;
 
 namespace Belnedex.Brarerex.AcLoad.Presentation.Content.GlassStructure
 {
-    /// <summary>構造体 (名前と材料の一覧)</summary>
-    public partial class SymbolNameDc
+    /// <summary>構造体 (構造体の値と材料の一覧)</summary>
+    public partial class SymbolNameDc : StructureInfo
     {
-        public int ID { get; set; }
-        public string Name { get; set; }
-        public ComponentTypes StructureKind { get; set; }
         public List<WallMaterialDc> WallMaterialItemsSource { get; set; } = new List<WallMaterialDc>();
     }
 
@@ -25,9 +22,7 @@ namespace Belnedex.Brarerex.AcLoad.Presentation.Content.GlassStructure
     }
 
     /// <summary>構造体の材料 (層)</summary>
-    public partial class WallMaterialDc
+    public partial class WallMaterialDc : StructureMaterial
     {
-        public int? ID { get; set; }
-        public string Name { get; set; }
     }
 }

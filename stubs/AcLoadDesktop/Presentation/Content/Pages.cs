@@ -161,10 +161,10 @@ namespace Belnedex.Brarerex.AcLoad.Presentation.Content.RoomRegist
     /// <summary>室登録の共通処理</summary>
     public static partial class RoomRegist
     {
-        /// <summary>同じ名前の室があるか</summary>
-        public static bool isExistName(IEnumerable<Belnedex.Brarerex.AcLoad6.Model.Entity.Room> rooms, string name)
+        /// <summary>一覧に同じ名前があるか</summary>
+        public static bool isExistName(Dictionary<int, string> names, string name)
         {
-            return rooms.Any(r => r.Name == name);
+            return names.ContainsValue(name);
         }
     }
 }

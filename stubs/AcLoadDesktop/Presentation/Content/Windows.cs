@@ -225,6 +225,5 @@ namespace Belnedex.Brarerex.AcLoad.Presentation.Content.DistrictData
     /// <summary>外気条件の表示データ</summary>
     public partial class OutdoorConditionBindData
     {
-        public string DistrictName { get; set; }
     }
 }

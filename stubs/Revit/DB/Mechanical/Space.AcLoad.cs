@@ -32,5 +32,13 @@ namespace Autodesk.Revit.DB.Mechanical
     public class Zone : Element
     {
         public Phase Phase { get; set; }
+
+        public double CoolingSetPoint { get; set; }
+
+        public double HeatingSetPoint { get; set; }
+
+        public double DehumidificationSetPoint { get; set; }
+
+        public double HumidificationSetPoint { get; set; }
     }
 }

@@ -1,7 +1,7 @@
 using Belnedex.Seacd.Revit.Plugin.Core.Model;
 using AlriDex.Common;
 using AlriDex.Revit.Logic;
-using AlriDex.Revit.Model.RevitParams;
+using static AlriDex.Revit.Model.RevitParams;
 using AlriDex.Revit.Unit.Model;
 
 namespace Belnedex.Seacd.Revit.Plugin.Core.Logic

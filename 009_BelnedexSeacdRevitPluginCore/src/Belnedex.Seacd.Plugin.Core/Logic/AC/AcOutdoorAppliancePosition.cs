@@ -30,7 +30,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
         /// </summary>
         /// <param name="revitDocument">Revitプロジェクト</param>
         /// <param name="count">機器の台数</param>
-        public AcOutdoorAppliancePosition(Document revitDocument, int count)
+        public AcOutdoorAppliancePosition(Autodesk.Revit.DB.Document revitDocument, int count)
         {
             // 位置情報の初期化
             this.Orientation = GetProjectBasePointXY(revitDocument);
@@ -57,7 +57,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
         /// </summary>
         /// <param name="revitDocument">Revit文書</param>
         /// <returns>基準点座標</returns>
-        private IPoint GetProjectBasePointXY(Document revitDocument)
+        private IPoint GetProjectBasePointXY(Autodesk.Revit.DB.Document revitDocument)
         {
             // プロジェクト基準点を取得する。
             var revitElement = new FilteredElementCollector(revitDocument)

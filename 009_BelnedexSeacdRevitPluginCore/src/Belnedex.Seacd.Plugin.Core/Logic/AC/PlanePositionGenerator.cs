@@ -20,14 +20,14 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
         /// <summary>
         /// Revit文書
         /// </summary>
-        protected Document revitDocument;
+        protected Autodesk.Revit.DB.Document revitDocument;
 
         /// <summary>
         /// コンストラクタ
         /// </summary>
         /// <param name="project"></param>
         /// <param name="revitDocument"></param>
-        public PlanePositionGenerator(Project project, Document revitDocument)
+        public PlanePositionGenerator(Project project, Autodesk.Revit.DB.Document revitDocument)
         {
             this.seacdDocument = project;
             this.revitDocument = revitDocument;

@@ -16,7 +16,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
         /// </summary>
         /// <param name="project">Seacd文書</param>
         /// <param name="revitDocument">Revit文書</param>
-        public PositionInFloorGenerator(Project project, Document revitDocument) : base(project, revitDocument)
+        public PositionInFloorGenerator(Project project, Autodesk.Revit.DB.Document revitDocument) : base(project, revitDocument)
         {
         }
 

@@ -1,7 +1,7 @@
 using Belnedex.Seacd.Revit.Plugin.Core.Model;
 using AlriDex.Common;
 using AlriDex.Revit.Logic;
-using AlriDex.Revit.Model.RevitParams;
+using static AlriDex.Revit.Model.RevitParams;
 using AlriDex.Revit.Unit.Model;
 using System.Collections.Generic;
 using System.Linq;

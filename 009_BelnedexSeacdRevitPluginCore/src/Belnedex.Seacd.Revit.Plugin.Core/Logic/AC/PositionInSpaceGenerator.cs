@@ -17,7 +17,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
         /// </summary>
         /// <param name="seacdDocument">Seacd文書</param>
         /// <param name="revitDocument">Revit文書</param>
-        public PositionInSpaceGenerator(Project seacdDocument, Document revitDocument) : base(seacdDocument, revitDocument) { }
+        public PositionInSpaceGenerator(Project seacdDocument, Autodesk.Revit.DB.Document revitDocument) : base(seacdDocument, revitDocument) { }
 
         /// <summary>
         /// 室内機の図面上の機器の位置を計算

@@ -1,7 +1,5 @@
 using Autodesk.Revit.UI;
 using AlriDex.Common;
-using AlriDex.Plugin.Seacd;
-using AlriDex.Plugin.Seacd.Logic;
 
 namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
 {

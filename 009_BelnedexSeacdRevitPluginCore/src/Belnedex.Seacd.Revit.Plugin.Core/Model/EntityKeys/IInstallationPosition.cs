@@ -3,7 +3,7 @@ using System;
 using Autodesk.Revit.DB;
 
 using AlriDex.Common;
-using AlriDex.Revit.Model.RevitParams;
+using static AlriDex.Revit.Model.RevitParams;
 
 namespace Belnedex.Seacd.Revit.Plugin.Core.Model
 {

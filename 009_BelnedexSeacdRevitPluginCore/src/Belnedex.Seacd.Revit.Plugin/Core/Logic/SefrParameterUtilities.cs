@@ -4,24 +4,11 @@ using System.Windows;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
 using DbParam = Autodesk.Revit.DB.Parameter;
-using AlriDex.Animation;
 using AlriDex.Common;
-using AlriDex.Geometory.Logic.Model;
-using AlriDex.Revit.Geometory;
-using AlriDex.Revit.Geometory.Model;
 using AlriDex.Revit.Logic;
-using AlriDex.Revit.Logic.Message;
-using AlriDex.Revit.Unit.Logic;
 using AlriDex.Revit.Unit.Model;
 using AlriDex.WPF;
-using AlriDex.WPF.Messages;
-using AlriDex.WPF.Seacd;
-using AlriDex.WPF.ViewModel;
-using Seacd.Revit.Presenter.Model.DrawingObject;
-using Seacd.Revit.Presenter.Service;
 using Belnedex.Seacd.Revit.Plugin.Core.Model;
-using Belnedex.Seacd.Revit.Plugin.Core.Views;
-using Belnedex.Seacd.Revit.Plugin.Service;
 
 namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
 {

@@ -9,7 +9,7 @@ using Belnedex.Seacd.Revit.Document.Model;
 using Belnedex.Seacd.Revit.Plugin.Core.Model;
 using AlriDex.Common;
 using AlriDex.Revit.Logic;
-using AlriDex.Revit.Model.RevitParams;
+using static AlriDex.Revit.Model.RevitParams;
 using Document = Autodesk.Revit.DB.Document;
 
 namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
@@ -33,7 +33,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
         /// </summary>
         /// <param name="seacdDocument"> seacdドキュメント </param>
         /// <param name="revitDocument"> revitドキュメント </param>
-        public MakerFamilyFactory(Project seacdDocument, Document revitDocument, ApplianceInfo applianceInfo, FamilyOffset offset)
+        public MakerFamilyFactory(Project seacdDocument, Autodesk.Revit.DB.Document revitDocument, ApplianceInfo applianceInfo, FamilyOffset offset)
             : base(seacdDocument, revitDocument, applianceInfo, offset)
         {
         }
@@ -63,7 +63,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
 
                 if (downloader.Execute(familyMap.MakerKey, localFile))
                 {
-                    Document doc = this.RevitDocument.Application.OpenDocumentFile(localFile.FullPath);
+                    Autodesk.Revit.DB.Document doc = this.RevitDocument.Application.OpenDocumentFile(localFile.FullPath);
 
                     // Revit側から取得できるリストを作
                     var parameterMaps = specItemKeys.Select(x => SefrMaster.Current.ParameterMap.ApplianceParameterKeyCollection.TryItem(x)).ToList();

@@ -6,7 +6,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 
 using AlriDex.Revit.Logic;
-using AlriDex.Revit.Model.RevitParams;
+using static AlriDex.Revit.Model.RevitParams;
 using AlriDex.Common;
 
 using log4net;
@@ -34,7 +34,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
         /// </summary>
         /// <param name="seacdDocument"> seacdドキュメント </param>
         /// <param name="revitDocument"> revitドキュメント </param>
-        public MakerFamilyGenerator(Project seacdDocument, Document revitDocument)
+        public MakerFamilyGenerator(Project seacdDocument, Autodesk.Revit.DB.Document revitDocument)
             : base(seacdDocument, revitDocument)
         {
         }

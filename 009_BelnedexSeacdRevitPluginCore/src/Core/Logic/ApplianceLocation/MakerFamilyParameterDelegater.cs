@@ -18,7 +18,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
         /// </summary>
         /// <param name="seacdDocument"> Belnedex.Seacd.Model.Projectのドキュメントインスタンス。 </param>
         /// <param name="revitDocument"> Autodesk.Revit.DB.Documentのドキュメントインスタンス。 </param>
-        public MakerFamilyParameterDelegater(Project seacdDocument, Document revitDocument)
+        public MakerFamilyParameterDelegater(Project seacdDocument, Autodesk.Revit.DB.Document revitDocument)
             : base(seacdDocument, revitDocument)
         {
         }

@@ -28,7 +28,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
         /// <param name="seacdDocument"> Belnedex.Seacd.Model.Projectのドキュメントインスタンス。 </param>
         /// <param name="revitDocument"> Autodesk.Revit.DB.Documentのドキュメントインスタンス。 </param>
         /// <param name="familyGenerator"> ファミリ生成クラスのインスタンス。 </param>
-        public MakerFamilySymbolGenerator(Project seacdDocument, Document revitDocument, FamilyGenerator familyGenerator)
+        public MakerFamilySymbolGenerator(Project seacdDocument, Autodesk.Revit.DB.Document revitDocument, FamilyGenerator familyGenerator)
             : base(seacdDocument, revitDocument, familyGenerator)
         {
         }

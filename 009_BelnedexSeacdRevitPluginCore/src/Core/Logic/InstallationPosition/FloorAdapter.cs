@@ -3,7 +3,7 @@ using Autodesk.Revit.DB;
 using Belnedex.Seacd.Model;
 using Belnedex.Seacd.Revit.Plugin.Core.Model;
 using Element = Autodesk.Revit.DB.Element;
-using AlriDex.Revit.Model.RevitParams;
+using static AlriDex.Revit.Model.RevitParams;
 using Belnedex.Seacd.Revit.Document.Model;
 using Document = Autodesk.Revit.DB.Document;
 
@@ -25,7 +25,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
         /// <param name="seacdDocument"> Belnedex.Seacd.Model.Projectのドキュメントインスタンス。 </param>
         /// <param name="revitDocument"> Autodesk.Revit.DB.Documentのドキュメントインスタンス。 </param>
         /// <param name="floorUid"> 階情報のUid。 </param>
-        public FloorAdapter(Project seacdDocument, Document revitDocument, Guid floorUid, InstallationTypes installationType)
+        public FloorAdapter(Project seacdDocument, Autodesk.Revit.DB.Document revitDocument, Guid floorUid, InstallationTypes installationType)
         {
             this.seacdFloor = seacdDocument.FloorContainer.Items.TryItem(floorUid);
             this.level = revitDocument.GetLevelFromFloor(this.seacdFloor);

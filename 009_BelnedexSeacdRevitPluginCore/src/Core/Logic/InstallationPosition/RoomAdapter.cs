@@ -6,7 +6,7 @@ using Belnedex.Seacd.Revit.Plugin.Core.Model;
 using AlriDex.Common;
 using AlriDex.Revit.Logic;
 using Element = Autodesk.Revit.DB.Element;
-using AlriDex.Revit.Model.RevitParams;
+using static AlriDex.Revit.Model.RevitParams;
 using Belnedex.Seacd.Revit.Document.Model;
 using Document = Autodesk.Revit.DB.Document;
 
@@ -23,7 +23,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
         /// <param name="seacdDocument"> Belnedex.Seacd.Model.Projectのドキュメントインスタンス。 </param>
         /// <param name="revitDocument"> Autodesk.Revit.DB.Documentのドキュメントインスタンス。 </param>
         /// <param name="roomUid"> 部屋のUid。 </param>
-        public RoomAdapter(Project seacdDocument, Document revitDocument, Guid roomUid, InstallationTypes installationType)
+        public RoomAdapter(Project seacdDocument, Autodesk.Revit.DB.Document revitDocument, Guid roomUid, InstallationTypes installationType)
         {
             this.seacdRoom = seacdDocument.RoomContainer.Items.TryItem(roomUid);
             this.space = revitDocument.GetSpaceFromRoom(this.seacdRoom);

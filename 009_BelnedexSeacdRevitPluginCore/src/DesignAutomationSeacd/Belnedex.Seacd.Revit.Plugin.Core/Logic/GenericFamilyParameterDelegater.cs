@@ -8,7 +8,6 @@ using AlriDex.Common;
 using AlriDex.Revit.Model;
 using Belnedex.CommonEntity;
 using Belnedex.Seacd.Model;
-using Belnedex.Seacd.Extension.Model;
 using Belnedex.Seacd.Revit.Plugin.Core.Model;
 using Belnedex.Seacd.Revit.Document.Model;
 

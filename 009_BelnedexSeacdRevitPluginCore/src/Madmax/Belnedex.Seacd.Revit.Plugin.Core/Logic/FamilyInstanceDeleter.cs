@@ -13,11 +13,11 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic {
 
         private static ILog logger = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
-        Document revitDocument;
+        Autodesk.Revit.DB.Document revitDocument;
         Project seacdDocument;
         private IList<ApplianceInfo> deleteApplianceInfoList;
 
-        public FamilyInstanceDeleter(Document revitDocument, Project seacdDocument) {
+        public FamilyInstanceDeleter(Autodesk.Revit.DB.Document revitDocument, Project seacdDocument) {
             this.revitDocument = revitDocument;
             this.seacdDocument = seacdDocument;
             this.deleteApplianceInfoList = new List<ApplianceInfo>();

@@ -1455,6 +1455,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core
         {
             起動時,
             保存後,
+            ReadOnly,
         }
         /// <summary>
         /// 契約タイプ区分
@@ -1471,6 +1472,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core
         {
            None,
            Online,
+           クラウド = Online,
            USB,
            LicenseID,
            不明,

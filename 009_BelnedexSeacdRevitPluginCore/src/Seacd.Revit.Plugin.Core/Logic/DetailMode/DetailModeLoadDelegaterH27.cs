@@ -6,7 +6,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
 	using Autodesk.Revit.DB.Mechanical;
 	using Belnedex.Seacd.Revit.Document.Model;
 	using Belnedex.Seacd.Model;
-	using Belnedex.Seacd.Model.ModelConstants;
+	using static Belnedex.Seacd.Model.ModelConstants;
 	using Belnedex.Seacd.Revit.Plugin.Core.Model;
 	using AlriDex.Common;
 	using AlriDex.Revit.Logic;

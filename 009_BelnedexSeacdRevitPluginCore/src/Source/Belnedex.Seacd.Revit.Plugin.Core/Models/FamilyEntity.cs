@@ -1,7 +1,7 @@
 using Autodesk.Revit.DB;
 using Belnedex.CommonEntity;
 using Belnedex.Seacd.Model;
-using Belnedex.Seacd.Model.ModelConstants;
+using static Belnedex.Seacd.Model.ModelConstants;
 using Belnedex.Seacd.Revit.Plugin.Core.Logic;
 using AlriDex.Common;
 using AlriDex.Revit.Model;

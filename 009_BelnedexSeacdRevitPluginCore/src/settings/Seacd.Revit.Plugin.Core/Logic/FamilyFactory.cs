@@ -4,7 +4,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
 
     using Autodesk.Revit.DB;
     using Autodesk.Revit.DB.Mechanical;
-    using AlriDex.Revit.Model.RevitParams;
+    using static AlriDex.Revit.Model.RevitParams;
     using Belnedex.Seacd.Model;
     using Belnedex.Seacd.Revit.Plugin.Core.Model;
 

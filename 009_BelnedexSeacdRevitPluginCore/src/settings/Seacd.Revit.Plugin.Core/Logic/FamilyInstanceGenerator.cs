@@ -6,7 +6,6 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
     using System.Reflection;
 
     using Autodesk.Revit.DB;
-    using Autodesk.Revit.DB.Architecture;
     using Autodesk.Revit.DB.Mechanical;
     using AlriDex.Common;
     using AlriDex.Revit.Logic;

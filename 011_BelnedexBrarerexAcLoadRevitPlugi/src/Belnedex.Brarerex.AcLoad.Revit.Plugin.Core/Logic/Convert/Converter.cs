@@ -6,7 +6,6 @@ using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model.Wizard;
 using Belnedex.Brarerex.AcLoad6.Model;
 using Belnedex.Brarerex.AcLoad6.Model.Entity;
-using Belnedex.Brarerex.AcLoad6.Model.GlobalCommon;
 using Belnedex.Utilities;
 using AlriDex.Common;
 using AlriDex.SurfaceModel;

@@ -1,5 +1,4 @@
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model.Wizard;
-using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Util;
 using AlriDex.Common;
 using AlriDex.SurfaceModel;
 using System.Linq;

@@ -9,8 +9,6 @@ using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model.Wizard;
 using AlriDex.Common;
 using AlriDex.Revit.Logic;
 using AlriDex.SurfaceModel;
-using AlriDex.SurfaceModel.Logic;
-using AlriDex.SurfaceModel.Model;
 using log4net;
 using Document = AlriDex.SurfaceModel.Document;
 using OperationCanceledException = Autodesk.Revit.Exceptions.OperationCanceledException;

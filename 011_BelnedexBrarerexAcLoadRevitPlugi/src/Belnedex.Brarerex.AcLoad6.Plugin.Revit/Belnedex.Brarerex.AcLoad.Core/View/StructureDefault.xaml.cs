@@ -1,6 +1,6 @@
 using Belnedex.CommonEntity;
 using Belnedex.Brarerex.AcLoad.Common.Data;
-using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model.Wizard.AnalyzeArgs;
+using static Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model.Wizard.AnalyzeArgs;
 using Belnedex.Brarerex.AcLoad.Presentation.Content;
 using Belnedex.Brarerex.AcLoad.Presentation.Content.GlassStructure;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.ViewModel;

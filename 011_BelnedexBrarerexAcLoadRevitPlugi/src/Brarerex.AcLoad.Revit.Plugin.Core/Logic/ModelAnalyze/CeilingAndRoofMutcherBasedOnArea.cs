@@ -1,6 +1,5 @@
 using Belnedex.CommonEntity;
 using Belnedex.CommonEntity.Building;
-using Belnedex.CommonEntity.CAD;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model.Wizard;
 using AlriDex.Common;
@@ -89,7 +88,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.ModelAnalyze
                             if (floorSurface != null)
                             {
                                 var floorConstruction = Document.Constructions.FirstOrDefault(cnst => cnst.Id == floorSurface.ConstructionIdRef);
-                                var elevations = storey.Level + space.FloorHeight;
+                                var elevations = storey.Level + (double)space.FloorHeight;
                                 var pelimeter = new PolyLoop();
                                 foreach (var item in space.Pelimeter.CartesianPoints)
                                     pelimeter.Add(new CartesianPoint(item.X, item.Y, elevations));

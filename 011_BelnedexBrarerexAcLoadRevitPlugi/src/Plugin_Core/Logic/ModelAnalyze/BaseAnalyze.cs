@@ -1,10 +1,6 @@
-using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.ModelExport;
-using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.PlugInSettings;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model.Wizard;
-using AlriDex.Revit.TelneLin.Extension;
 using AlriDex.SurfaceModel;
-using AlriDex.SurfaceModel.Extension;
 using log4net;
 using System.Windows;
 

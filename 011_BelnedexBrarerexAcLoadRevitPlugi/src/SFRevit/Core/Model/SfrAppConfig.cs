@@ -257,7 +257,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model
                 {
                     if (File.Exists(filePath))
                     {
-                        setting = OptionSetting.DeserializeJsonFile<OptionSetting>(filePath);
+                        setting = EntityBase.DeserializeJsonFile<OptionSetting>(filePath);
                     }
                 });
                 MutexTools.Unlock(lockHandle);

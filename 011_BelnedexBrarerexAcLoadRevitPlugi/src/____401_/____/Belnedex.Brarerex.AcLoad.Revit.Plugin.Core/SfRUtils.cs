@@ -11,23 +11,17 @@ using Belnedex.CommonEntity;
 using Belnedex.CommonEntity.Building;
 using Belnedex.Brarerex.AcLoad;
 using Belnedex.Brarerex.AcLoad.Common;
-using Belnedex.Brarerex.AcLoad.Converter;
 using Belnedex.Brarerex.AcLoad.Model;
 using Belnedex.Brarerex.AcLoad.Presentation;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.CustomParams;
-using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.SalConnection;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.SurfaceAnalyzer;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model.Parameter;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model.Wizard;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.View;
-using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.View.MessageDetail;
-using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.View.ParameterSetting;
-using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.View.Wizard;
 using Belnedex.Brarerex.AcLoad6.Model;
 using Belnedex.Brarerex.AcLoad6.Model.Entity;
-using Belnedex.Brarerex.AcLoad6.Utility;
 using log4net;
 using log4net.Appender;
 using log4net.Repository.Hierarchy;
@@ -41,6 +35,7 @@ using System.Web.Script.Serialization;
 using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Input;
+using AlriDex.ThreeDViewer.SALFR.TelneLin;
 
 namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core
 {

@@ -62,7 +62,7 @@ namespace AlriDex.Revit.Logic
 			return ConvertUtilities.ToDouble(unitTypeConverter.ToRevitUnit(value, unitTypeKeye));
 		}
 
-		public static object GetValueFromParameter(Autodesk.Revit.DB.Parameter parameter)
+		public static object GetValueFromParameter(this Autodesk.Revit.DB.Parameter parameter)
 		{
 			if (parameter == null)
 			{

@@ -1,5 +1,4 @@
 using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.DB.Mechanical;
 using Belnedex.Seacd.Model;
 using AlriDex.Revit.Model;
@@ -19,13 +18,13 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
 
         #region [SEFR] 総合設定
 
-        public static Space GetSpaceFromRoom(Document revitDocument, Belnedex.Seacd.Model.Room room)
+        public static Space GetSpaceFromRoom(this Document revitDocument, Belnedex.Seacd.Model.Room room)
         {
             if (string.IsNullOrWhiteSpace(room?.RevitUID)) return null;
             return revitDocument.GetElement(room.RevitUID) as Space;
         }
 
-        public static Level GetLevelFromFloor(Document revitDocument, Belnedex.Seacd.Model.Floor floor)
+        public static Level GetLevelFromFloor(this Document revitDocument, Belnedex.Seacd.Model.Floor floor)
         {
             if (string.IsNullOrWhiteSpace(floor?.RevitUID)) return null;
             return revitDocument.GetElement(floor.RevitUID) as Level;
@@ -55,7 +54,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
 
         #region [SEFR] 木構造  [0] 建物情報 [1] 見付け系統 [2] 系統 [3] 部屋  [4] 部材【室】 [5] 部材【木】
 
-        public static Belnedex.Seacd.Model.Room GetRoom(Project project, Guid guid)
+        public static Belnedex.Seacd.Model.Room GetRoom(this Project project, Guid guid)
         {
             // 室のコンテナ内に同一内容があれば室を返す
             var room = project.RoomContainer.Items.TryItem(guid);
@@ -149,7 +148,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
 
         #region 室空調の取得　[0] 機器リスト
 
-        public static RoomAppliance GetRoomApplianceFromAppliance(Project project, Guid applianceInfoUid)
+        public static RoomAppliance GetRoomApplianceFromAppliance(this Project project, Guid applianceInfoUid)
         {
             return project.ApplianceContainer.RoomApps.FirstOrDefault(roomApp => roomApp.Infos.Any(info => info.ApplianceInfoUid == applianceInfoUid));
         }
@@ -161,19 +160,19 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
         #region 型への変換
 
         // ElementKeySet
-        public static ElementKeySet GetElementKeySet(Element element)
+        public static ElementKeySet GetElementKeySet(this Element element)
         {
             return new ElementKeySet(element.UniqueId, element.Id.IntegerValue);
         }
 
         // EntityBase からの変換
-        public static ElementKeySet GetElementKeySet(CommonEntity.EntityBase entity)
+        public static ElementKeySet GetElementKeySet(this CommonEntity.EntityBase entity)
         {
             return new ElementKeySet(entity.RevitUID, entity.RevitID.GetValueOrDefault());
         }
 
         // 電源周波数文字列
-        public static int ToIntPowerFrequensy(ApplianceSpec appSpec, ModelConstants.PowerSupplyFrequencys powerFrequensy)
+        public static int ToIntPowerFrequensy(this ApplianceSpec appSpec, ModelConstants.PowerSupplyFrequencys powerFrequensy)
         {
             Dictionary<ModelConstants.PowerSupplyFrequencys, int> converter = new Dictionary<ModelConstants.PowerSupplyFrequencys, int>()
             {
@@ -191,7 +190,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
         }
 
         // SpecItemUid から SpecItemKeys
-        public static ApplianceSpecItemKeys ToSpecItemKey(Guid specItemUid)
+        public static ApplianceSpecItemKeys ToSpecItemKey(this Guid specItemUid)
         {
             var appSpecItem = ApplianceSpecItemCollection.Current?.TryItem(specItemUid);
             if (appSpecItem == null) return (ApplianceSpecItemKeys)0;
@@ -199,14 +198,14 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
         }
 
         // SpecItemKeys から Uid 
-        public static Guid ToSpecItemUid(ApplianceSpecItemKeys specItemKey)
+        public static Guid ToSpecItemUid(this ApplianceSpecItemKeys specItemKey)
         {
             var appSpecItem = ApplianceSpecItemCollection.Current?[specItemKey];
             return appSpecItem?.Uid ?? Guid.Empty;
         }
 
         // 複合単位 から UnitTypeKeys
-        public static AlriDex.Revit.Unit.Model.UnitTypeKeys ToUnitTypeKey(Guid unitUid)
+        public static AlriDex.Revit.Unit.Model.UnitTypeKeys ToUnitTypeKey(this Guid unitUid)
         {
             return Model.SefrMaster.Current.ParameterMap.UnitTypeCollection.TryItem(unitUid).Key;
         }

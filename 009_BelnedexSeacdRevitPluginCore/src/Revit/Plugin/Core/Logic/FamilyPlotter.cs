@@ -7,8 +7,6 @@ using Belnedex.Seacd.Model;
 using Belnedex.Seacd.Revit.Plugin.Core.Model;
 using AlriDex.Common;
 using AlriDex.Geometory;
-using AlriDex.Revit.Seacd;
-using AlriDex.Unit.Seacd;
 using log4net;
 
 namespace Belnedex.Seacd.Revit.Plugin.Core.Logic

@@ -1,4 +1,3 @@
-using AlriDex.Revit.Seacd;
 
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
@@ -7,7 +6,6 @@ using Belnedex.Seacd.Model;
 
 using log4net;
 
-using AlriDex.Unit.Seacd;
 using AlriDex.Common;
 using Belnedex.CommonEntity;
 

@@ -2,7 +2,6 @@ using Autodesk.Revit.DB;
 using Belnedex.CommonEntity;
 using Belnedex.Seacd.Logic;
 using Belnedex.Seacd.Model;
-using Belnedex.Seacd.Model.Store;
 using Belnedex.Seacd.Revit.Document.Model;
 using Belnedex.Seacd.Revit.Plugin.Core.Logic;
 using Belnedex.Seacd.Revit.Plugin.Core.Model;
@@ -29,7 +28,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.ViewModel
         /// <summary>
         /// Revitドキュメント
         /// </summary>
-        private Document revitDocument;
+        private Autodesk.Revit.DB.Document revitDocument;
         /// <summary>
         /// 空調機器／機番ごとの仕様セットディクショナリ
         /// </summary>
@@ -42,7 +41,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.ViewModel
         /// <param name="project">シザシドキュメント</param>
         /// <param name="revitDocument">Revitドキュメント</param>
         /// <param name="appSpecSetDic">空調機器／機番ごとの仕様セットディクショナリ</param>
-        public ConfirmToSeacdViewModel(Project project, Document revitDocument, IDictionary<ApplianceKey, IList<ApplianceSpecSet>> appSpecSetDic)
+        public ConfirmToSeacdViewModel(Project project, Autodesk.Revit.DB.Document revitDocument, IDictionary<ApplianceKey, IList<ApplianceSpecSet>> appSpecSetDic)
         {
             logger.Info(LogUtilities.GetStartLog());
             this.seacdDocument = project;

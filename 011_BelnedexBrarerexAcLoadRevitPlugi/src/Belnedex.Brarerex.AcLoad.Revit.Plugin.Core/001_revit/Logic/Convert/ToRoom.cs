@@ -214,13 +214,13 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.Convert
             //空調熱源にセットするかどうか
             switch (space.ACCondition)
             {
-                case Space.RoomACCondition.NotSet://空調条件情報なし
-                case Space.RoomACCondition.IsAir://空調あり
-                case Space.RoomACCondition.Nod://控除する
+                case Space.RoomACCondition.Heated://暖房
+                case Space.RoomACCondition.Cooled://冷房
+                case Space.RoomACCondition.HeatedAndCooled://冷暖房
                     newBrarerexRoom.C_IsAirCondition = true;
                     break;
-                case Space.RoomACCondition.NoAir://空調なし
-                case Space.RoomACCondition.None://対象外
+                case Space.RoomACCondition.Unconditioned://空調なし
+                case Space.RoomACCondition.Vented://換気のみ
                 default:
                     newBrarerexRoom.C_IsAirCondition = false;
                     break;
@@ -323,7 +323,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.Convert
         {
             int defaultRH = 70;
 
-            if (roomDefault.IndoorOption == RoomIndoorOption.RevitValue)
+            if (roomDefault.IndoorOption == RoomDefault.InputOptions.BYSPACE)
             {
                 //Revit値優先の場合
                 room.IndoorConditionRoomID = 0;
@@ -497,7 +497,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.Convert
         /// <param name="roomDefault">室標準設定</param>
         private void setLightingLoad(ref Room room, AlmDocument brarerexDocument, Space space, RoomDefault roomDefault)
         {
-            if (roomDefault.IndoorOption == RoomIndoorOption.RevitValue)
+            if (roomDefault.IndoorOption == RoomDefault.InputOptions.BYSPACE)
             {
                 //Revit値優先の場合
                 room.LightingLoadPowerConsumptionPerUnit = null;//照明器具の個別器具仕様値（W）
@@ -615,7 +615,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.Convert
         /// <param name="roomDefault">室標準設定</param>
         private void setHumanLoad(ref Room room, AlmDocument brarerexDocument, Space space, RoomDefault roomDefault)
         {
-            if (roomDefault.IndoorOption == RoomIndoorOption.RevitValue)
+            if (roomDefault.IndoorOption == RoomDefault.InputOptions.BYSPACE)
             {
                 //Revit値優先の場合
                 room.HumanLoadPeopleDensity = (decimal)space.PeopleDensity;//人体負荷の人員密度 人/m^2
@@ -684,7 +684,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.Convert
         /// <param name="roomDefault">室標準設定</param>
         private void setOtherLoad(ref Room room, AlmDocument brarerexDocument, Space space, RoomDefault roomDefault)
         {
-            if (roomDefault.IndoorOption == RoomIndoorOption.RevitValue)
+            if (roomDefault.IndoorOption == RoomDefault.InputOptions.BYSPACE)
             {
                 //Revit値優先の場合
                 room.OtherLoadRoomID = 0;
@@ -750,7 +750,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.Convert
         /// <param name="roomDefault">室標準設定</param>
         private void setOutdoorAir(ref Room room, Space space, Zone zone, RoomDefault roomDefault)
         {
-            if (roomDefault.IndoorOption == RoomIndoorOption.RevitValue)
+            if (roomDefault.IndoorOption == RoomDefault.InputOptions.BYSPACE)
             {
                 room.OutdoorAirPerRoom = (decimal)space.AirFlow;//室当たりの外気量（m３/h)
                 if (room.OutdoorAirPerRoom == 0)

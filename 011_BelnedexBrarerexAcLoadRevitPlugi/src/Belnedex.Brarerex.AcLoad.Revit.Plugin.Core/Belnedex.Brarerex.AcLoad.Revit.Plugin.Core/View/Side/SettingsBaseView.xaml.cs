@@ -1,5 +1,4 @@
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model.Wizard;
-using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.ViewModel.Wizard;
 using System.Windows.Controls;
 
 namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.View

@@ -1,8 +1,6 @@
 using AlriDex.Geometory;
 using AlriDex.Revit.Logic;
 using AlriDex.SurfaceModel;
-using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.Factory;
-using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.Factory.RoomSpaceCreator;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Analysis;

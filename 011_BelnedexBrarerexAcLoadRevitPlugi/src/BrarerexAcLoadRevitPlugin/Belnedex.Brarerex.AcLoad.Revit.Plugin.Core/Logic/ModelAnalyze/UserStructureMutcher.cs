@@ -1,12 +1,10 @@
 using Belnedex.CommonEntity.Building;
-using Belnedex.Revit.Common;
 using Belnedex.Brarerex.AcLoad.Model;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model;
 using Belnedex.Brarerex.AcLoad.Revit.UserMapping.Model;
 using AlriDex.Common;
 using AlriDex.Revit.Model;
 using AlriDex.SurfaceModel;
-using AlriDex.WPF.Common;
 using System.IO;
 using System.Linq;
 using System.Web.Script.Serialization;
@@ -27,7 +25,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.ModelAnalyze
     /// <summary>
     /// マッチに使用するマスタ
     /// </summary>
-    private UserMapping userMappingData;
+    private UserMapping.Model.UserMapping userMappingData;
 
     /// <summary>
     /// ユーザー定義構造体の読み込みをする
@@ -69,7 +67,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.ModelAnalyze
               continue;
             }
             structure.UserStructureId = matchData.UserMappingName;
-            structure.UserDifinition = StructureDetailItem.UserDifinitionType.ユーザー定義構造;
+            structure.UserDifinition = StructureDetailItem.UserDifinitionType.UserDifiniton;
             return;
           }
         }, BrarerexExceptionManagerKeyCreator.CreateKey);
@@ -95,7 +93,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.ModelAnalyze
       using (var reader = new StreamReader(userStructureMappingFilePath))
       {
         var text = reader.ReadToEnd();
-        userMappingData = ser.Deserialize<UserMapping>(text);
+        userMappingData = ser.Deserialize<UserMapping.Model.UserMapping>(text);
       }
     }
 

@@ -1,4 +1,3 @@
-using Belnedex.RevitAc.Common.Entity;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model;
 using AlriDex.Common;
 using System;

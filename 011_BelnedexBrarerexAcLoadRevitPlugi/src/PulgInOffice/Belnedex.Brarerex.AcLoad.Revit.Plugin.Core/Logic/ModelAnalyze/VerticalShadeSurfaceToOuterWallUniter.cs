@@ -1,9 +1,7 @@
 using Belnedex.CommonEntity.Building;
-using Belnedex.Revit.Common;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model;
 using AlriDex.Common;
 using AlriDex.Geometory;
-using AlriDex.Geometory.Util;
 using AlriDex.SurfaceModel;
 using System;
 using System.Collections.Generic;

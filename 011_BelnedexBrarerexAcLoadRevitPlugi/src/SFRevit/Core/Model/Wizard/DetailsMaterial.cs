@@ -2,6 +2,7 @@ using System;
 using Belnedex.CommonEntity;
 using Belnedex.Brarerex.AcLoad6.Model.Entity;
 using AlriDex.SurfaceModel;
+using Material = AlriDex.SurfaceModel.Material;
 
 namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model.Wizard
 {

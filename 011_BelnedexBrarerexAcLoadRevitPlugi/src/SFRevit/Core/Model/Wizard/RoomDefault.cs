@@ -3,7 +3,6 @@ using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic;
 using Belnedex.Brarerex.AcLoad6.Model;
 using Belnedex.Brarerex.AcLoad6.Model.Entity;
 using AlriDex.Common;
-using AlriDex.Exceptions;
 using AlriDex.Revit.Logic;
 using AlriDex.Revit.Model;
 using System;
@@ -73,7 +72,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model.Wizard
             // 画面のComboBoxの初期値に使用しているので、くばる君の初期値が所望されていない場合は画面側も修正してください。
             this.IndoorConditionRoomID = 1;           // 標準
             this.LightingLoadRoomID = 1;              // 標準
-            this.LightingLoadType = LightingLoadType.新築_改修2_改修3_蛍光灯;
+            this.LightingLoadType = Belnedex.Brarerex.AcLoad6.Model.LightingLoadType.新築_改修2_改修3_蛍光灯;
             this.LightingLoadStandardIllumination = 750;
             this.LightingLoadcorrectionCoef = 1;
             this.HumanLoadRoomID = 1;                 // 標準

@@ -72,7 +72,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.ModelAnalyze
             }
             else
             {
-                if (Corrections == null || Corrections.Any(x => !x.IsRequired)) return;
+                if (Corrections == null || !Corrections.Any(x => !x.IsRequired)) return;
 
                 corrects = Corrections.Where(x => !x.IsRequired).ToList();
             }

@@ -8,7 +8,7 @@ using Belnedex.Seacd.Revit.Plugin.Core.Logic;
 using Belnedex.Seacd.Revit.Plugin.Core.Model;
 using AlriDex.Common;
 using AlriDex.Revit.Logic;
-using AlriDex.Revit.Model.RevitParams;
+using static AlriDex.Revit.Model.RevitParams;
 
 namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
 {

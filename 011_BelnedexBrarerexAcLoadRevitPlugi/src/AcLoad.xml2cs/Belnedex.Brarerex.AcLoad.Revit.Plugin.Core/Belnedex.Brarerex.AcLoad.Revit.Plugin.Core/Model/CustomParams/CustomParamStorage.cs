@@ -7,7 +7,6 @@ using AlriDex.Geometory;
 using AlriDex.Revit;
 using AlriDex.Revit.Model;
 using log4net;
-using SALFR;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -24,6 +24,10 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model
         /// 天井高さパラメータ
         /// </summary>
         public static readonly string 天井高_パラメータ名 = "天井高_長さ";
+        /// <summary>
+        /// 空間の名称のパラメータ名(Revit のスペースの「名前」)
+        /// </summary>
+        public static readonly string 空間名称_パラメータ名 = "名前";
 
         /// <summary>
         /// プレナム階キーワード
@@ -401,6 +405,38 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model
 
             外気負荷_冷房外気負荷,   //kW/(m2/h)  m3/m2?
             外気負荷_暖房外気負荷,   //kW/(m2/h)  m3/m2? 
+
+            // 拡張パラメータ追加(010 AddExtendParametersCommand)の値変換で使うキー
+            RoomArea,
+            RoomTemperatureCoolingDesctop,
+            RoomkhumidityCoolingDesctop,
+            RoomTemperatureHeatingTransfer,
+            RoomTemperatureCoolingTransfer,
+            RoomTemperatureHeatingDesctop,
+            RoomkhumidityCoolingTransfer,
+            RoomTemperatureHeatingOutside,
+            RoomTemperatureCoolingOutside,
+            RoomkhumidityCoolingOutside,
+            RoomTotalAirChangeCountOfDay,
+            RoomFreshAirChangeCountOfDay,
+            RoomLightRate,
+            LoadCondition,
+            UnitVolumeWeight,
+            ClimateFall,
+            ClimateWinter,
+            ClimateSummer,
+            ClimateFall_StartMonth,
+            ClimateFall_StartDay,
+            ClimateFall_FinishMonth,
+            ClimateFall_FinishDay,
+            ClimateWinter_StartMonth,
+            ClimateWinter_StartDay,
+            ClimateWinter_FinishMonth,
+            ClimateWinter_FinishDay,
+            ClimateSummer_StartMonth,
+            ClimateSummer_StartDay,
+            ClimateSummer_FinishMonth,
+            ClimateSummer_FinishDay,
         }
 
         /// <summary>
@@ -430,6 +466,26 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model
             外気負荷_時刻別冷房, //m3/m2
             外気負荷_冷房,       //m3/m2
             外気負荷_暖房,       //m3/m2
+
+            // 拡張パラメータ追加(010 AddExtendParametersCommand)の値変換で使うキー
+            RoomArea,
+            RoomTemperatureCoolingDesctop,
+            RoomkhumidityCoolingDesctop,
+            RoomTemperatureHeatingTransfer,
+            RoomTemperatureCoolingTransfer,
+            RoomTemperatureHeatingDesctop,
+            RoomkhumidityCoolingTransfer,
+            RoomTemperatureHeatingOutside,
+            RoomTemperatureCoolingOutside,
+            RoomkhumidityCoolingOutside,
+            RoomTotalAirChangeCountOfDay,
+            RoomFreshAirChangeCountOfDay,
+            RoomLightRate,
+            LoadCondition,
+            UnitVolumeWeight,
+            ClimateFall,
+            ClimateWinter,
+            ClimateSummer,
         }
     }
 

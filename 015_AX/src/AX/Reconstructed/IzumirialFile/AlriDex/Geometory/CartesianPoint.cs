@@ -295,7 +295,7 @@ namespace AlriDex.Geometory
         /// <param name="value1">値1</param>
         /// <param name="value2">値2</param>
         /// <param name="tolerance">許容誤差</param>
-        public static bool IsAlmostEqualTo(double value1, double value2, double tolerance)
+        public static bool IsAlmostEqualTo(double value1, double value2, double tolerance = 0.0001)
         {
             return Math.Abs(value1 - value2) <= tolerance;
         }
@@ -303,7 +303,7 @@ namespace AlriDex.Geometory
         /// <summary>
         /// 許容誤差内で同じ座標か(XYZ)
         /// </summary>
-        public bool IsAlmostEqual(CartesianPoint point, double tolerance)
+        public bool IsAlmostEqual(CartesianPoint point, double tolerance = 0.0001)
         {
             return IsAlmostEqualTo(this.X, point.X, tolerance)
                 && IsAlmostEqualTo(this.Y, point.Y, tolerance)

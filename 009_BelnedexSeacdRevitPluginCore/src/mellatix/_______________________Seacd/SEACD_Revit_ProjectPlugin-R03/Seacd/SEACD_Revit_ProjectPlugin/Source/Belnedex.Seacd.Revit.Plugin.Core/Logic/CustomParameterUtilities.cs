@@ -1,7 +1,6 @@
 using AlriDex.Revit;
 using AlriDex.Revit.Model;
 using Belnedex.CommonEntity;
-using Belnedex.Seacd.Revit.Plugin.Core.Controls;
 using Belnedex.Seacd.Revit.Plugin.Core.Model;
 using System;
 using System.Windows;
@@ -10,7 +9,6 @@ using Autodesk.Revit.UI;
 using Belnedex.Seacd.Model;
 using Belnedex.Seacd.Revit.Document.Model;
 using AlriDex.Common;
-using Belnedex.Seacd.Model.Validation;
 
 
 namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
@@ -29,7 +27,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
 
 
 
-        public static string GetEntityStringKey(Autodesk.Revit.DB.Element element)
+        public static string GetEntityStringKey(this Autodesk.Revit.DB.Element element)
         {
             if (element == null)
             {
@@ -67,13 +65,13 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
             return EntityBase.DeserializeJsonString<T>(key);
         }
 
-        public static void SetEntity<T>(Autodesk.Revit.DB.Element element, T entity)
+        public static void SetEntity<T>(this Autodesk.Revit.DB.Element element, T entity)
         {
             var key = EntityBase.SerializeJson(entity, null);
             SetStringEntity(element, key);
         }
 
-        public static void SetStringEntity(Autodesk.Revit.DB.Element element, string entityJson)
+        public static void SetStringEntity(this Autodesk.Revit.DB.Element element, string entityJson)
         {
             var customParameterStorage = new CustomParameterStorage();
             var customParameter = new CustomParameter();

@@ -3,7 +3,6 @@ using Autodesk.Revit.DB.Mechanical;
 using AlriDex.Revit.Unit.Model;
 using Belnedex.Seacd.Model;
 using Belnedex.Seacd.Revit.Document.Model;
-using Belnedex.Seacd.Revit.Plugin.Core.Controls;
 using Belnedex.Seacd.Revit.Plugin.Core.Model;
 using System.Collections.Generic;
 using System.Windows;
