@@ -1,10 +1,12 @@
 using System;
-using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core;
 using Microsoft.Win32;
 using Xunit;
 
 namespace Belnedex.Brarerex.AcLoad.Revit.Tests
 {
+    // 024 のデスクトップ版の LicenseManager (グローバル名前空間) と区別する
+    using LicenseManager = Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.LicenseManager;
+
     /// <summary>
     /// ライセンス管理: レジストリのインストール情報と認証 (ライセンスサーバー・USBキーの代わりは常に拒否する)
     /// </summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using AlriDex.Common;
 using AlriDex.SurfaceModel;
@@ -61,25 +62,19 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Tests
         }
 
         [Fact]
-        public void OptionalCorrectionChoiceIsSavedAndRestoredForAnExistingDocument()
+        public void OnlyTheChoiceOfOptionalCorrectionsIsSaved()
         {
-            var args = new List<ModelAnalyzeOption>();
-            var corrections = RootAnalyzer.InitAnalyzeList(null, true);
-            var optional = corrections.Single(c => !c.IsRequired);
-            Assert.True(optional.IsSelected);
+            // InitAnalyzeList の一覧 (画像のパック URI を使う補正は Mono では作れないため、一覧を直接設定する)
+            var optional = new InnerWallHeightClipper();
+            RootAnalyzer.Corrections = new ObservableCollection<BaseAnalyze> { new SetBuildingStoreyHeight(), optional };
+            var options = new List<ModelAnalyzeOption> { ModelAnalyzeOption.SurfaseIDをリセットする };
 
-            RootAnalyzer.SaveAnalyzeSelected(args, null);
-            Assert.Equal(new[] { optional.Id }, args);
+            RootAnalyzer.SaveAnalyzeSelected(options, null);
+            Assert.Equal(new List<ModelAnalyzeOption> { ModelAnalyzeOption.SurfaseIDをリセットする, ModelAnalyzeOption.内壁を天井高で切断する }, options);
 
             optional.IsSelected = false;
-            RootAnalyzer.SaveAnalyzeSelected(args, null);
-            Assert.Empty(args);
-
-            args.Add(ModelAnalyzeOption.内壁を天井高で切断する);
-            args.Add(ModelAnalyzeOption.SurfaseIDをリセットする);
-            var restored = RootAnalyzer.InitAnalyzeList(new AnalyzeArgs { AnalyzeOptions = args }, false);
-            Assert.True(restored.Single(c => c.Id == ModelAnalyzeOption.内壁を天井高で切断する).IsSelected);
-            Assert.False(restored.Single(c => c.Id == ModelAnalyzeOption.屋根の小口部分を生成する).IsSelected);
+            RootAnalyzer.SaveAnalyzeSelected(options, null);
+            Assert.Equal(new List<ModelAnalyzeOption> { ModelAnalyzeOption.SurfaseIDをリセットする }, options);
         }
     }
 }

@@ -55,8 +55,6 @@ namespace Autodesk.Revit.UI
 
     public class UIControlledApplication
     {
-        private readonly List<string> tabs = new List<string>();
-
         private readonly List<Tuple<string, RibbonPanel>> panels = new List<Tuple<string, RibbonPanel>>();
 
         public UIControlledApplication(ControlledApplication controlledApplication)
@@ -70,19 +68,20 @@ namespace Autodesk.Revit.UI
 
         public event EventHandler<ViewActivatedEventArgs> ViewActivated;
 
+        /// <summary>リボンにタブを作ります。作ったタブは AdWindows のリボン (ComponentManager.Ribbon.Tabs) に並びます。</summary>
         public void CreateRibbonTab(string tabName)
         {
-            if (tabs.Contains(tabName))
+            if (hasTab(tabName))
             {
                 throw new ArgumentException("The tab name is already used.", nameof(tabName));
             }
 
-            tabs.Add(tabName);
+            Autodesk.Windows.ComponentManager.Ribbon.Tabs.Add(new Autodesk.Windows.RibbonTab { Title = tabName });
         }
 
         public RibbonPanel CreateRibbonPanel(string tabName, string panelName)
         {
-            if (!tabs.Contains(tabName))
+            if (!hasTab(tabName))
             {
                 throw new ArgumentException("The tab does not exist.", nameof(tabName));
             }
@@ -101,5 +100,7 @@ namespace Autodesk.Revit.UI
         {
             return panels.Where(p => p.Item1 == tabName).Select(p => p.Item2).ToList();
         }
+
+        private static bool hasTab(string tabName) => Autodesk.Windows.ComponentManager.Ribbon.Tabs.Any(t => t.Title == tabName);
     }
 }

@@ -125,10 +125,10 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Addon.Core
             RevitUIUtilities.TrySetBitmapResourceToButton(brarerexOpTool, Resources.Tool);
             var brarerexOpTool2 = brarerexAcLoadPanel.AddItem(brarerexOpTool);
             var toolMenu = brarerexOpTool2 as PulldownButton;
-            toolMenu.AddPushButton(new PushButtonData("tool1", StringUtility.GetMessage(RevitMessage.REVITリボン_ツール_共有パラメータ追加), addInAssebblyName, typeof(AddExtendParametersCommand).FullName));
-            toolMenu.AddPushButton(new PushButtonData("tool2", StringUtility.GetMessage(RevitMessage.STABROリボン_ツール_ユーザー構造体_登録_タイトル), addInAssebblyName, typeof(UserStructureEditCommand).FullName));
-            toolMenu.AddPushButton(new PushButtonData("tool3", StringUtility.GetMessage(RevitMessage.STABROリボン_ツール_ユーザー構造体_紐付け_タイトル), addInAssebblyName, typeof(UserStructureMappingCommand).FullName));
-            toolMenu.AddPushButton(new PushButtonData("tool4", StringUtility.GetMessage(RevitMessage.REVITリボン_ツール_標準版ファイル出力_タイトル, RevitMessage.製品名_BRAREREX), addInAssebblyName, typeof(OutputBrarerexFileCommand).FullName));
+            toolMenu.AddPushButton(new PushButtonData("tool1", StringUtility.GetMessage(RevitMessage.REVITリボン_ツール_共有パラメータ追加), addInAssebblyName, typeof(AddExtendParametersCommand).FullName) { AvailabilityClassName = typeof(AddExtendParametersCommand).FullName });
+            toolMenu.AddPushButton(new PushButtonData("tool2", StringUtility.GetMessage(RevitMessage.STABROリボン_ツール_ユーザー構造体_登録_タイトル), addInAssebblyName, typeof(UserStructureEditCommand).FullName) { AvailabilityClassName = typeof(UserStructureEditCommand).FullName });
+            toolMenu.AddPushButton(new PushButtonData("tool3", StringUtility.GetMessage(RevitMessage.STABROリボン_ツール_ユーザー構造体_紐付け_タイトル), addInAssebblyName, typeof(UserStructureMappingCommand).FullName) { AvailabilityClassName = typeof(UserStructureMappingCommand).FullName });
+            toolMenu.AddPushButton(new PushButtonData("tool4", StringUtility.GetMessage(RevitMessage.REVITリボン_ツール_標準版ファイル出力_タイトル, RevitMessage.製品名_BRAREREX), addInAssebblyName, typeof(OutputBrarerexFileCommand).FullName) { AvailabilityClassName = typeof(OutputBrarerexFileCommand).FullName });
 
             //ライセンス抹消/取得ボタン
             LicenseButton = brarerexAcLoadPanel.AddItem(new PushButtonData("LicenseToggle", StringUtility.GetMessage(RevitMessage.REVITリボン_機能有効_タイトル), addInAssebblyName, typeof(LicenseGetReleaseCommand).FullName)) as PushButton;

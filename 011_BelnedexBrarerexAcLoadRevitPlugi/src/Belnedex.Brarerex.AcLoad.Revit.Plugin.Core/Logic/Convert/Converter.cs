@@ -238,7 +238,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.Convert
                     space = space ?? modelData.SurfaceModelDocument.Spaces.FirstOrDefault(sp => sp.CadObjectId == spaceUpdateItem.CadObjectId);
                     if (space == null)
                     {
-                        return;
+                        continue;
                     }
 
                     ExceptionManager.Try(
@@ -274,7 +274,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.Convert
                 space = space ?? modelData.SurfaceModelDocument.Spaces.FirstOrDefault(sp => sp.CadObjectId == spaceUpdateItem.CadObjectId);
                 if (space == null)
                 {
-                    return;
+                    continue;
                 }
 
                 ExceptionManager.Try(

@@ -147,6 +147,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.View
                 {
                     MessageBoxUtility.WarningMessageBox("データ作成時のフェーズが存在しません。処理を中断します。");
                     this.Close();
+                    return;
                 }
             }
 
@@ -441,7 +442,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.View
                 this.ModelData = this.modelDataBackup;
 
                 //モデル解析中にキャンセルした場合は解析も中止
-                if(this.wizardData.CurrentPanel == Panels.ModelAnalysis)
+                if(this.wizardData?.CurrentPanel == Panels.ModelAnalysis)
                 {
                     SfRUtils.CancelAnalysis = true;
                 }
