@@ -13,6 +13,7 @@ namespace Autodesk.Revit.DB
         OST_BuildingPad = -2001320,
         OST_MEPSpaces = -2003600,
         OST_ProjectBasePoint = -2001271,
+        OST_ProjectInformation = -2003101,
     }
 
     public enum BuiltInParameter

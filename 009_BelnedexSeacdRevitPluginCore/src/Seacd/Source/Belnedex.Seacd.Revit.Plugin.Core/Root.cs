@@ -27,6 +27,9 @@ namespace Belnedex.Seacd.Revit.Plugin.Core
         /// <summary>SeACD のマスタファイル名</summary>
         private static readonly string masterDataFileName = "MasterData.json";
 
+        /// <summary>SeACD 本体に同梱のマスタのフォルダ名</summary>
+        private static readonly string masterDataDirName = "MasterData";
+
         #region 静的プロパティ
 
         /// <summary>起動中のルート</summary>
@@ -85,6 +88,11 @@ namespace Belnedex.Seacd.Revit.Plugin.Core
             if (MasterData.Current == null)
             {
                 var path = Path.Combine(Application.MasterDirPath, masterDataFileName);
+                if (!File.Exists(path))
+                {
+                    // 利用者のマスタが無いときは SeACD 本体に同梱のマスタを読む
+                    path = Path.Combine(Path.GetDirectoryName(typeof(MasterData).Assembly.Location), masterDataDirName, masterDataFileName);
+                }
                 MasterData.Current = File.Exists(path) ? EntityBase.DeserializeJsonFile<MasterData>(path) : new MasterData();
             }
 
