@@ -1,4 +1,4 @@
-// 代替 (stand-in): SEACD デスクトップ本体のマスターデータ (機器メーカー・カタログ・人体) と、アプリケーション設定。
+// 代替 (stand-in): SEACD デスクトップ本体のマスターデータ (機器メーカー・カタログ・人体・室内条件・照明・その他内部発熱) と、アプリケーション設定。
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,6 +22,15 @@ namespace Belnedex.Seacd.Model
 
         /// <summary>人体のマスター</summary>
         [DataMember] public MasterContainer<RoomHumanMaster> RoomHumanMasterContainer { get; set; } = new MasterContainer<RoomHumanMaster>();
+
+        /// <summary>室内条件のマスター (新しいプロジェクトが写しを持つ)</summary>
+        [DataMember] public MasterContainer<IndoorConditionMaster> IndoorConditionMasterContainer { get; set; } = new MasterContainer<IndoorConditionMaster>();
+
+        /// <summary>照明のマスター (新しいプロジェクトが写しを持つ)</summary>
+        [DataMember] public MasterContainer<RoomLightingMaster> RoomLightingMasterContainer { get; set; } = new MasterContainer<RoomLightingMaster>();
+
+        /// <summary>その他内部発熱のマスター (新しいプロジェクトが写しを持つ)</summary>
+        [DataMember] public MasterContainer<RoomOtherInnerHeatMaster> RoomOtherInnerHeatMasterContainer { get; set; } = new MasterContainer<RoomOtherInnerHeatMaster>();
     }
 
     /// <summary>

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Belnedex.CommonEntity;
+using Belnedex.CommonEntity.Extensions;
 using Belnedex.DoRecord;
 
 namespace Belnedex.Seacd.Model
@@ -22,6 +23,22 @@ namespace Belnedex.Seacd.Model
         public static readonly Version Version1_0_9_0 = new Version(1, 0, 9, 0);
         /// <summary>データ形式 1.0.12.0</summary>
         public static readonly Version Version1_0_12_0 = new Version(1, 0, 12, 0);
+
+        #endregion
+
+        #region コンストラクタ
+
+        /// <summary>
+        /// 新しいプロジェクトを作る (建物概要の室内条件・照明・その他内部発熱のマスターは、マスターデータの写しを持つ)
+        /// </summary>
+        /// <remarks>保存したプロジェクトの読み込みはコンストラクタを通らず、保存したときのマスターを持つ。</remarks>
+        public Project()
+        {
+            if (MasterData.Current == null) return;
+            BuildingInfo.IndoorConditionMasterContainer = MasterData.Current.IndoorConditionMasterContainer.DeepClone();
+            BuildingInfo.RoomLightingMasterContainer = MasterData.Current.RoomLightingMasterContainer.DeepClone();
+            BuildingInfo.RoomOtherInnerHeatMasterContainer = MasterData.Current.RoomOtherInnerHeatMasterContainer.DeepClone();
+        }
 
         #endregion
 
