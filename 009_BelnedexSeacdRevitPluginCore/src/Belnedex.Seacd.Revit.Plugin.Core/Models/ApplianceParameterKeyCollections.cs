@@ -76,7 +76,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Model
             var collection = new ApplianceParameterKeyCollection();
 
             //パラメーターを読み込む
-            collection.LoadParameters(assembly);
+            LoadParameters(assembly, embeddedParameterFile, collection.parameters);
 
             var book = C1XLBookTools
                 .LoadEmbeddedBook(assembly, embeddedParameterKeyName).FirstOrDefault();
@@ -110,7 +110,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Model
         /// <summary>
         /// パラメーターを読み込む
         /// </summary>
-        private void LoadParameters(Assembly assembly)
+        internal static void LoadParameters(Assembly assembly, string embeddedParameterFile, GenericKeyedCollection<Guid, IParameter> parameters)
         {
             var sheetData = C1XLBookTools.LoadEmbeddedBook(assembly, embeddedParameterFile).FirstOrDefault();
 

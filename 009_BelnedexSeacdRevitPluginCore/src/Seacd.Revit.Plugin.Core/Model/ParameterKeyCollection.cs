@@ -76,7 +76,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Model
             var collection = new ParameterKeyCollection();
 
             //IDとキーの変換テーブルを生成
-            collection.LoadParameters(assembly);
+            ApplianceParameterKeyCollection.LoadParameters(assembly, embeddedParameterFile, collection.parameters);
 
             var book = C1XLBookTools.LoadEmbeddedBook(assembly, embeddedParameterKeyName).FirstOrDefault();
 
@@ -96,42 +96,6 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Model
             }
 
             return collection;
-        }
-
-        /// <summary>
-        /// パラメーターを読み込む (共有・ビルトイン・名前で特定するパラメータ)
-        /// </summary>
-        private void LoadParameters(Assembly assembly)
-        {
-            var sheetData = C1XLBookTools.LoadEmbeddedBook(assembly, embeddedParameterFile).FirstOrDefault();
-
-            foreach (var sheet in sheetData.Value)
-            {
-                var uid = sheet[0].ToGuid();
-
-                var name = sheet[1];
-
-                var guid = sheet[2].ToGuid();
-
-                var builtIn = sheet[3].ToEnum<BuiltInParameter>();
-
-                IParameter parameter;
-
-                if (guid != Guid.Empty)
-                {
-                    parameter = new GuidParameter(uid, guid, name);
-                }
-                else if (builtIn != BuiltInParameter.INVALID)
-                {
-                    parameter = new BuiltInEnumParameter(uid, builtIn, name);
-                }
-                else
-                {
-                    parameter = new NameParameter(uid, name, name);
-                }
-
-                parameters.Add(parameter);
-            }
         }
     }
 }
