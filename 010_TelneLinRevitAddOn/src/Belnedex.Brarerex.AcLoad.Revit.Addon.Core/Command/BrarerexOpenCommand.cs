@@ -16,6 +16,14 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Addon.Core.Command
         private static readonly ILog logger = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
         /// <summary>
+        /// モデルを解析して BRAREREX のデータを更新するかどうか
+        /// </summary>
+        protected virtual bool DoReAnalyze
+        {
+            get { return true; }
+        }
+
+        /// <summary>
         /// 有効状態判断(ドキュメントが開かれ、ライセンス認証済みで、BRAREREX が開かれていない場合)
         /// </summary>
         public bool IsCommandAvailable(UIApplication applicationData, CategorySet selectedCategories)
@@ -42,7 +50,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Addon.Core.Command
                 return Result.Cancelled;
             }
 
-            var result = Plugin.Core.Application.OnBrarerexOpenExecute(commandData, ref message, elements, true);
+            var result = Plugin.Core.Application.OnBrarerexOpenExecute(commandData, ref message, elements, this.DoReAnalyze);
 
             logger.Info(LogUtility.GetEndLog("ExternalCommandData:{0} - message:{1} - ElementSet:{2}", commandData, message, elements));
             return result;

@@ -1,9 +1,4 @@
-using System.Reflection;
 using Autodesk.Revit.Attributes;
-using Autodesk.Revit.DB;
-using Autodesk.Revit.UI;
-using AlriDex.Common;
-using log4net;
 
 namespace Belnedex.Brarerex.AcLoad.Revit.Addon.Core.Command
 {
@@ -11,41 +6,14 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Addon.Core.Command
     /// BRAREREX を開く(保存済みのデータを更新せずに開く)
     /// </summary>
     [Transaction(TransactionMode.Manual)]
-    public class BrarerexOpenNoUpdateCommand : IExternalCommand, IExternalCommandAvailability
+    public class BrarerexOpenNoUpdateCommand : BrarerexOpenCommand
     {
-        private static readonly ILog logger = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
-
         /// <summary>
-        /// 有効状態判断(ドキュメントが開かれ、ライセンス認証済みで、BRAREREX が開かれていない場合)
+        /// モデルを解析せず、保存済みのデータで開く
         /// </summary>
-        public bool IsCommandAvailable(UIApplication applicationData, CategorySet selectedCategories)
+        protected override bool DoReAnalyze
         {
-            if (applicationData?.ActiveUIDocument == null)
-            {
-                return false;
-            }
-
-            return Plugin.Core.Application.IsLicensed() && Plugin.Core.Application.IsCanBrarerexOpen(applicationData);
-        }
-
-        /// <summary>
-        /// 外部コマンド
-        /// </summary>
-        public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
-        {
-            logger.Info(LogUtility.GetStartLog("ExternalCommandData:{0} - message:{1} - ElementSet:{2}", commandData, message, elements));
-
-            // USBライセンスの場合はキーが接続されているかを確認する
-            if (!SfRApp.CanUSBLicenseExecute())
-            {
-                SfRApp.SetLicenseButtonIcon();
-                return Result.Cancelled;
-            }
-
-            var result = Plugin.Core.Application.OnBrarerexOpenExecute(commandData, ref message, elements, false);
-
-            logger.Info(LogUtility.GetEndLog("ExternalCommandData:{0} - message:{1} - ElementSet:{2}", commandData, message, elements));
-            return result;
+            get { return false; }
         }
     }
 }
