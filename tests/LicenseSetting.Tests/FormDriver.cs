@@ -28,7 +28,7 @@ namespace LicenseSetting.Tests
 
         public FormDriver(string licenseType)
         {
-            Registry.LocalMachine.DeleteSubKeyTree(LicenseKey.Substring(LicenseKey.IndexOf('\\') + 1), false);
+            ClearLicense();
             this._timer.Tick += (s, e) => this.Answer();
             this._timer.Start();
             this.Form = new MainForm(LoadConfig(licenseType));
@@ -82,13 +82,16 @@ namespace LicenseSetting.Tests
         /// <summary>プロダクトキー (USB/LicenseID) の第3要素を製品自身の CRC 計算で求める</summary>
         public string Crc(string baseString) => (string)this.Call("GetCRC", baseString, 4);
 
+        /// <summary>ライセンスのレジストリキーを消す</summary>
+        public static void ClearLicense() => Registry.LocalMachine.DeleteSubKeyTree(LicenseKey.Substring(LicenseKey.IndexOf('\\') + 1), false);
+
         public static object ReadLicense(string valueName) => Registry.GetValue(LicenseKey, valueName, null);
 
         public void Dispose()
         {
             this._timer.Dispose();
             this.Form.Dispose();
-            Registry.LocalMachine.DeleteSubKeyTree(LicenseKey.Substring(LicenseKey.IndexOf('\\') + 1), false);
+            ClearLicense();
         }
     }
 }

@@ -118,7 +118,7 @@ namespace LicenseSetting.Tests
         [Fact]
         public void ExeWithUEndsWithUninstallCodeWithoutWindowWhenNothingIsRegistered()
         {
-            Registry.LocalMachine.DeleteSubKeyTree(FormDriver.LicenseKey.Substring(FormDriver.LicenseKey.IndexOf('\\') + 1), false);
+            FormDriver.ClearLicense();
             ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LicenseSetting.exe") + "\" /u");
             info.UseShellExecute = false;
             using (Process process = Process.Start(info)) {
