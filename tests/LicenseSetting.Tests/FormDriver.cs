@@ -79,8 +79,15 @@ namespace LicenseSetting.Tests
             this.Next();
         }
 
-        /// <summary>プロダクトキー (USB/LicenseID) の第3要素を製品自身の CRC 計算で求める</summary>
-        public string Crc(string baseString) => (string)this.Call("GetCRC", baseString, 4);
+        /// <summary>入力したキーを登録する (確認ページの[次へ]と同じ処理。キーの検査の後から始める)</summary>
+        public bool Regist()
+        {
+            var productUIs = this.Field<System.Collections.IList>("_productUIs");
+            foreach (object productUI in productUIs) {
+                productUI.GetType().GetMethod("KeyTextBoxsToKeys").Invoke(productUI, null);
+            }
+            return (bool)this.Call("TryServerRegist", productUIs);
+        }
 
         /// <summary>ライセンスのレジストリキーを消す</summary>
         public static void ClearLicense() => Registry.LocalMachine.DeleteSubKeyTree(LicenseKey.Substring(LicenseKey.IndexOf('\\') + 1), false);

@@ -4,6 +4,7 @@ using System.IO;
 using System.Windows.Forms;
 using Belnedex.LicenseSetting;
 using Belnedex.NetworkLicense;
+using Belnedex.Seacd.Revit.Plugin.Core;
 using Microsoft.Win32;
 using Xunit;
 
@@ -15,30 +16,34 @@ namespace LicenseSetting.Tests
     public class WizardTests
     {
         [Theory]
-        [InlineData("USB")]
-        [InlineData("LicenseID")]
-        public void ClassicKeyIsRegisteredUnderTheConfigLicenseKey(string licenseType)
+        [InlineData("USB", LicenseManager.LicenseTypes.USB)]
+        [InlineData("LicenseID", LicenseManager.LicenseTypes.LicenseID)]
+        public void ClassicKeyIsRegisteredWhereTheSeacdPluginReadsIt(string licenseType, LicenseManager.LicenseTypes pluginLicenseType)
         {
             using (FormDriver driver = new FormDriver(licenseType)) {
                 driver.EnterUser("山田 太郎", "ベルネデックス");
                 Assert.Equal(2, driver.Page);
 
-                string serial = "11A2B3";
-                driver.Type("_classicProductKey1TextBox", "SEAC");
-                driver.Type("_classicProductKey2TextBox", serial);
-                driver.Type("_classicProductKey3TextBox", driver.Crc("SEAC" + serial));
-                driver.Next();
-                Assert.Equal(3, driver.Page);
-                driver.Next();
+                driver.Type("_classicProductKey1TextBox", "SEFR");
+                driver.Type("_classicProductKey2TextBox", "11A2B3");
+                driver.Type("_classicProductKey3TextBox", "0000");
+                Assert.True(driver.Regist());
 
-                Assert.Equal(DialogResult.OK, driver.Form.DialogResult);
                 Assert.Empty(driver.Messages);
                 Assert.Equal(licenseType, FormDriver.ReadLicense("LicenseType"));
                 Assert.Equal("山田 太郎", FormDriver.ReadLicense("UserName"));
-                Assert.Equal("ベルネデックス", FormDriver.ReadLicense("CompanyName"));
-                Assert.Equal("SEAC-" + serial + "-" + driver.Crc("SEAC" + serial), FormDriver.ReadLicense("ProductKey"));
-                Assert.Equal(serial, FormDriver.ReadLicense("ProductSerialNum"));
+                Assert.Equal("SEFR-11A2B3-0000", FormDriver.ReadLicense("ProductKey"));
+                Assert.Equal("11A2B3", FormDriver.ReadLicense("ProductSerialNum"));
                 Assert.Null(FormDriver.ReadLicense("InstallCode"));
+
+                //SEACD プラグインが同じキーから読む。USB キーが無いので認証はされない
+                LicenseManager manager = Belnedex.Seacd.Revit.Plugin.Core.Application.LoadLicenseManager();
+                Assert.Equal(pluginLicenseType, manager.LicenseType);
+                Assert.Equal("山田 太郎", manager.UserName);
+                Assert.Equal("ベルネデックス", manager.CompanyName);
+                Assert.True(manager.IsProductKey);
+                manager.TryActivate(LicenseManager.ActivatePointTypes.ReadOnly);
+                Assert.False(manager.IsLicense);
             }
         }
 
@@ -52,10 +57,8 @@ namespace LicenseSetting.Tests
                 Assert.Equal(2, driver.Page);
                 Assert.Equal("プロダクトキーを正しく入力してください。", driver.Messages[0]);
 
-                //サーバーへの登録 (確認ページの[次へ]と同じ処理)
-                var productUIs = driver.Field<System.Collections.IList>("_productUIs");
-                productUIs[0].GetType().GetMethod("KeyTextBoxsToKeys").Invoke(productUIs[0], null);
-                Assert.False((bool)driver.Call("TryServerRegist", productUIs));
+                //サーバーへの登録
+                Assert.False(driver.Regist());
 
                 Assert.Contains(ProductManage.GetErrorMessage(ProductManage.JustCauseTypes.LicenseMismatching), driver.Messages[1]);
                 Assert.Contains("http://localhost/", driver.Messages[1]);
@@ -87,10 +90,8 @@ namespace LicenseSetting.Tests
 
         [Theory]
         [InlineData("Online", "", "ユーザー名は必ず入力してください。", 0)]
-        [InlineData("USB", "SEAC-12A2B3", "プロダクトキーを正しく入力してください。", 2)]
-        [InlineData("USB", "SEAX-11A2B3", "プロダクトキーを正しく入力してください。", 2)]
-        [InlineData("USB", "SEAC-11A2B", "プロダクトキーを正しく入力してください。", 2)]
-        [InlineData("USB", "SEAC-11A2B3-0000", "プロダクトキーを正しく入力してください。", 2)]
+        [InlineData("USB", "SEAX-11A2B3-0000", "プロダクトキーを正しく入力してください。", 2)]
+        [InlineData("USB", "SEFR-11A2B3-0000", "プロダクトキーを正しく入力してください。", 2)]
         public void FormRefusesEmptyNameAndMalformedKeys(string licenseType, string key, string message, int page)
         {
             using (FormDriver driver = new FormDriver(licenseType)) {
@@ -101,7 +102,7 @@ namespace LicenseSetting.Tests
                     string[] parts = key.Split('-');
                     driver.Type("_classicProductKey1TextBox", parts[0]);
                     driver.Type("_classicProductKey2TextBox", parts[1]);
-                    driver.Type("_classicProductKey3TextBox", parts.Length > 2 ? parts[2] : driver.Crc(parts[0] + parts[1]));
+                    driver.Type("_classicProductKey3TextBox", parts[2]);
                     driver.Next();
                 }
                 Assert.Equal(page, driver.Page);

@@ -16,6 +16,8 @@ using System.Drawing.Imaging;
 using System.CodeDom;
 using System.Windows.Markup;
 using System.Drawing;
+using System.IO;
+using System.Text;
 
 namespace SupportInfoDesktop
 {
@@ -560,6 +562,32 @@ namespace SupportInfoDesktop
 			}
 
 			return work;
+		}
+
+		/// <summary>
+		/// アプリログの末尾（最大 Constans.MaxAppLogReadLines 行）を読み込みます。
+		/// </summary>
+		/// <param name="appInfo">対象アプリ情報（ログのパスがフォルダなら、その中の最も新しいログファイルを読む）</param>
+		/// <returns>ログ文字列。読み込めない場合は無し文字列。</returns>
+		public static string ReadAppLog(AppInformation appInfo)
+		{
+			try
+			{
+				var logFilePath = Directory.Exists(appInfo.LogFilePath)
+					? Directory.GetFiles(appInfo.LogFilePath).OrderBy(File.GetLastWriteTimeUtc).Last()
+					: appInfo.LogFilePath;
+				var encoding = string.IsNullOrEmpty(appInfo.LogTextEncodingName) ? Encoding.UTF8 : Encoding.GetEncoding(appInfo.LogTextEncodingName);
+				// 対象アプリが書込み中のログも読めるように共有で開く。
+				using (var reader = new StreamReader(new FileStream(logFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite), encoding))
+				{
+					var lines = reader.ReadToEnd().Replace("\r\n", "\n").Split('\n');
+					return string.Join("\n", lines.Skip(Math.Max(0, lines.Length - Constans.MaxAppLogReadLines))) + "\n";
+				}
+			}
+			catch
+			{
+				return Constans.NoneText + "\n";
+			}
 		}
 	}
 }

@@ -70,31 +70,8 @@ namespace SupportInfoDesktop
 			report += EnvTools.GetExcelInfoText();
 			report += EnvTools.GetDisplayAdapterInfoText();
 			report += EnvTools.GetPrinterInfoText();
-			report += "アプリログ:\n" + ReadAppLog(appInfo);
+			report += "アプリログ:\n" + EnvTools.ReadAppLog(appInfo);
 			return report;
-		}
-
-		/// <summary>
-		/// アプリログの末尾（最大 Constans.MaxAppLogReadLines 行）を読み込みます。
-		/// </summary>
-		/// <param name="appInfo">対象アプリ情報</param>
-		/// <returns>ログ文字列。読み込めない場合は無し文字列。</returns>
-		private static string ReadAppLog(AppInformation appInfo)
-		{
-			try
-			{
-				var encoding = string.IsNullOrEmpty(appInfo.LogTextEncodingName) ? Encoding.UTF8 : Encoding.GetEncoding(appInfo.LogTextEncodingName);
-				// 対象アプリが書込み中のログも読めるように共有で開く。
-				using (var reader = new StreamReader(new FileStream(appInfo.LogFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite), encoding))
-				{
-					var lines = reader.ReadToEnd().Replace("\r\n", "\n").Split('\n');
-					return string.Join("\n", lines.Skip(Math.Max(0, lines.Length - Constans.MaxAppLogReadLines))) + "\n";
-				}
-			}
-			catch
-			{
-				return Constans.NoneText + "\n";
-			}
 		}
 
 		/// <summary>

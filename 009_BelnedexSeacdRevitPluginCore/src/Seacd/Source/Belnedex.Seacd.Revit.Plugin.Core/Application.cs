@@ -32,7 +32,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core
         /// <summary>環境設定ファイル等を置くディレクトリ名</summary>
         public static readonly string ConfigDirName = "Config";
         /// <summary>会社名</summary>
-        public static readonly string ProgramCompanyName = "Northwind Design Lab";
+        public static readonly string ProgramCompanyName = "Belnedex System Planning";
         /// <summary>プログラム表示名称</summary>
         public static readonly string ProgramName = "SeACD for Revit";
         /// <summary>プログラム番号（アプリケーション全体用）</summary>
