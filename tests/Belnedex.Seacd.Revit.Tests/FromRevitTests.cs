@@ -13,15 +13,16 @@ using Belnedex.Seacd.Revit.Plugin.Core;
 using Belnedex.Seacd.Revit.Plugin.Core.Logic;
 using Belnedex.Seacd.Revit.Plugin.Core.Model;
 using Belnedex.Seacd.Revit.Plugin.Core.ViewModel;
+using Belnedex.Seacd.ViewModel;
 using Xunit;
 
 namespace Belnedex.Seacd.Revit.Tests
 {
-    /// <summary>SeACD を開く: Revit のレベルとスペースから、新しい SeACD プロジェクトの階と室を作る</summary>
+    /// <summary>SeACD を開く: Revit のレベルとスペースから、新しい SeACD プロジェクトの階と室を作る (最初の起動だけ)</summary>
     public class FromRevitTests
     {
         [Fact]
-        public void NewProject_MakesARoomOfTheSpaceWithTheStandardIndoorCondition()
+        public void FirstOpen_ImportsTheLevelsAsFloorsAndTheSpacesAsRoomsOnce()
         {
             // アドインの起動 (SefRApp) と SeACD 本体の起動 (Root.OnStartUp のうちメイン画面を除く) が読むもの
             OptionSettingCollection.Initialize("2021");
@@ -29,45 +30,73 @@ namespace Belnedex.Seacd.Revit.Tests
             Application.SefrAppConfig = SefrAppConfig.LoadFile("Belnedex.SeacdForRevit.Tests.", 1000, Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "Env.config"));
             AppConfig.Current = new AppConfig();
             MasterData.Current = EntityBase.DeserializeJsonFile<MasterData>(Path.Combine(Path.GetDirectoryName(typeof(MasterData).Assembly.Location), "MasterData", "MasterData.json"));
+            // メイン画面 (WPF) はここでは開けないので、メイン画面が作る ViewModel だけを作る
+            MainViewModel.Current = new MainViewModel();
 
-            // SeACD のデータが無い Revit モデル: レベルと、5 m × 4 m のスペース
+            // SeACD のデータが無い Revit モデル: 二つのレベルと、それぞれに 5 m × 4 m のスペース
             var document = new Autodesk.Revit.DB.Document { PathName = Path.Combine(Path.GetTempPath(), "Model.rvt"), Title = "Model.rvt" };
-            var level = new Level { Name = "1FL", UniqueId = "level-1", Document = document };
-            var space = new Space { Number = "101", Level = level, UniqueId = "space-1", Document = document };
-            var name = new Parameter(new InternalDefinition { Name = "名前", BuiltInParameter = BuiltInParameter.ROOM_NAME }, StorageType.String);
-            name.Set("事務室");
-            space.Parameters.Insert(name);
-            var corners = new[] { new XYZ(0, 0, 0), new XYZ(5, 0, 0), new XYZ(5, 4, 0), new XYZ(0, 4, 0) }
-                .Select(point => new XYZ(ParameterUtilities.ToRevitUnitAsDouble(point.X, UnitTypeKeys.Meters), ParameterUtilities.ToRevitUnitAsDouble(point.Y, UnitTypeKeys.Meters), 0)).ToList();
-            space.BoundarySegments.Add(corners.Select((point, i) => new BoundarySegment(Line.CreateBound(point, corners[(i + 1) % corners.Count]))).ToList());
+            var spaces = new[] { "1FL", "2FL" }.Select((levelName, i) =>
+            {
+                var level = new Level { Name = levelName, Elevation = i * 13, UniqueId = "level-" + i, Document = document };
+                var space = new Space { Number = (i + 1) + "01", Level = level, UniqueId = "space-" + i, Document = document };
+                var name = new Parameter(new InternalDefinition { Name = "名前", BuiltInParameter = BuiltInParameter.ROOM_NAME }, StorageType.String);
+                name.Set("事務室");
+                space.Parameters.Insert(name);
+                var corners = new[] { new XYZ(0, 0, 0), new XYZ(5, 0, 0), new XYZ(5, 4, 0), new XYZ(0, 4, 0) }
+                    .Select(point => new XYZ(ParameterUtilities.ToRevitUnitAsDouble(point.X, UnitTypeKeys.Meters), ParameterUtilities.ToRevitUnitAsDouble(point.Y, UnitTypeKeys.Meters), 0)).ToList();
+                space.BoundarySegments.Add(corners.Select((point, j) => new BoundarySegment(Line.CreateBound(point, corners[(j + 1) % corners.Count]))).ToList());
+                return space;
+            }).ToList();
             Application.RevitDocument = document;
 
-            // SeACD のデータが無いので新規の起動 (Application.Initialize)
-            Assert.True(ProjectFileLogic.TryNewExecute());
+            // 最初の起動 (Application.Initialize): SeACD のデータが無いモデルの起動パラメータで、新しいプロジェクトを開く
+            Root.Current = new Root { StartParam = (Root.AppStartParam)typeof(Application).GetMethod("GetStartParam", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null) };
+            Assert.True(ProjectFileLogic.TryExecuteFromAppStartType(Root.Current.StartParam.StartType));
             var project = SefrDocument.Current.SeacdDocument;
+            Assert.Same(project, MainViewModel.Current.Project);
 
-            // レベルの取り込み画面の OK
+            // FromRevitLogic.Convert (OpenSeacdExternalEvent のトランザクションの中): 最初の起動はレベルを取り込み、建物概要を設定する
+            var transaction = new Transaction(document, "SeACD");
+            transaction.Start();
+            var levelConverter = new LevelConverter(document, SefrDocument.Current);
+            var buildingConverter = new BuildingInfoConverter(document, SefrDocument.Current);
+            Assert.True(levelConverter.CanExecute(Root.Current.StartParam.StartType));
+            Assert.True(buildingConverter.CanExecute(Root.Current.StartParam.StartType));
+
+            // LevelConverter.Execute が開くレベルの取り込み画面の OK
             new LevelImportViewModel(project, RevitUtilities.GetOrderedLevels(document)).OkCommand.Execute(null);
 
-            // FromRevitLogic.Convert の変換のうち WPF を使わない部分: 建物概要の条件 (BuildingInfoConverter.Execute は前後に画面を開く)、
+            // WPF を使わない部分: 建物概要の条件 (BuildingInfoConverter.Execute は前後に画面を開く)、
             // 新しい室 (SpaceConverter.Execute の室の同期はメッセージ表示の WPF の型を使う) とスペースのパラメータ
             var converter = typeof(BuildingInfoConverter).GetMethod("SetToProject", BindingFlags.NonPublic | BindingFlags.Instance);
-            converter.Invoke(new BuildingInfoConverter(document, SefrDocument.Current), new object[] { project, document });
+            converter.Invoke(buildingConverter, new object[] { project, document });
             var createRoom = typeof(SpaceConverter).GetMethod("CreateRoom", BindingFlags.NonPublic | BindingFlags.Instance);
-            createRoom.Invoke(new SpaceConverter(document, SefrDocument.Current), new object[] { project, project.FloorContainer.Items.Single() });
-            new SpaceParameterDelegater().SetToRoom(project, project.RoomContainer.Items.Single(), space);
+            foreach (var space in spaces)
+            {
+                var floor = project.FloorContainer.Items.Single(item => item.Uid == CustomParameterUtilities.GetEntitiyUid(space.Level));
+                var newRoom = (Room)createRoom.Invoke(new SpaceConverter(document, SefrDocument.Current), new object[] { project, floor });
+                new SpaceParameterDelegater().SetToRoom(project, newRoom, space);
+            }
+            transaction.Commit();
 
+            Assert.Equal(new[] { "1FL", "2FL" }, project.FloorContainer.Items.Select(floor => floor.Name));
             var indoorCondition = project.BuildingInfo.IndoorConditionMasterContainer.Items.Single(item => !item.IsDirectInput);
             Assert.Same(indoorCondition, project.BuildingInfo.IndoorCondition);
-            var room = Assert.Single(project.RoomContainer.Items);
-            Assert.Equal(project.FloorContainer.Items.Single().Uid, room.FloorUid);
-            Assert.Equal("101", room.Number);
+            Assert.Equal(new[] { "101", "201" }, project.RoomContainer.Items.Select(room => room.Number));
+            Assert.Equal(project.FloorContainer.Items.Select(floor => floor.Uid), project.RoomContainer.Items.Select(room => room.FloorUid));
+            var room = project.RoomContainer.Items.First();
             Assert.Equal("事務室", room.Name);
             Assert.Equal(20m, decimal.Round(room.Area, 2));
             Assert.Equal(indoorCondition.Uid, room.IndoorCondition.Uid);
             Assert.Equal(indoorCondition.Name, room.IndoorCondition.Name);
             Assert.True(room.Lighting.IsDirectInput);
             Assert.True(room.OtherInnerHeat.IsDirectInput);
+
+            // 開く処理の終わり (OpenSeacdExternalEvent は WPF の型を使うので、その終わりに呼ぶものだけを呼ぶ):
+            // 以後の連携 (ToRevit・ToSeacd・閉じる) の FromRevitLogic.Convert は、レベルの取り込みと建物概要を繰り返さない
+            Root.Current.OnOpened();
+            Assert.False(levelConverter.CanExecute(Root.Current.StartParam.StartType));
+            Assert.False(buildingConverter.CanExecute(Root.Current.StartParam.StartType));
         }
     }
 }

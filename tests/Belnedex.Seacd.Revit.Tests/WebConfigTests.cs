@@ -59,5 +59,15 @@ namespace Belnedex.Seacd.Revit.Tests
             Assert.Equal(expectedSource, config.LicenseServerDir);
             Assert.Contains("<LicenseServerDir>" + expectedSource + "</LicenseServerDir>", File.ReadAllText(working));
         }
+
+        [Fact]
+        public void TheShippedSetupFileGivesEveryAddressAndTheLicenceServerOnThisMachine()
+        {
+            var config = SefrWebConfig.LoadAndUpdateFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DefaultConfig", "SefrWebConfig.xml"), Path.Combine(dir, "SefrWebConfig.xml"));
+
+            Assert.Equal("http://localhost/activation/type3/", config.LicenseServerDir);
+            Assert.All(new[] { config.PrimaryUpdateFile, config.SecondaryUpdateFile, config.PrimaryInformationFile, config.SecondaryInformationFile,
+                config.RevitResourceDir, config.UpdateInfoFileUrl, config.UpdateHistoryUrlFormat }, url => Assert.StartsWith("https://", url));
+        }
     }
 }

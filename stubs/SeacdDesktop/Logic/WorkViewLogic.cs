@@ -1,10 +1,11 @@
-// 代替 (stand-in): SEACD デスクトップ本体の作業画面の切り替え Belnedex.Seacd.Logic.WorkViewLogic。
+// 代替 (stand-in): SEACD デスクトップ本体の作業画面の切り替え Belnedex.Seacd.Logic.WorkViewLogic (表示する作業画面をプラグインの OnPageInitialized に渡す)。
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
+using AlriDex.Common;
 using Belnedex.Seacd.Model;
 using Belnedex.Seacd.View;
 using Belnedex.Seacd.ViewModel;
@@ -53,6 +54,8 @@ namespace Belnedex.Seacd.Logic
                 cache.View = CreateView(key);
                 SetViewModel(cache.View, GetProject(MainView.Current));
             }
+            // 表示する作業画面をプラグインに知らせる (プラグインは表示時 (Loaded) の処理を登録する)
+            PluginManager.Current.CallMethod("OnPageInitialized", key, cache.View);
             workArea.Content = cache.View;
             ActiveWorkViewCache = cache;
             var project = GetProject(MainView.Current);

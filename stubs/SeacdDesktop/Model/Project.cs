@@ -2,6 +2,7 @@
 // JSON (DataContract) で保存・復元できるエンティティ。
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.Serialization;
 using Belnedex.CommonEntity;
 using Belnedex.CommonEntity.Extensions;
@@ -133,6 +134,19 @@ namespace Belnedex.Seacd.Model
             ApplianceContainer.Attach(this);
             AcContainer.Attach(this);
             VContainer.Attach(this);
+
+            // 機器表の図面 (一番簡単な形: 空調・換気の機器があればそれぞれ一頁)
+            var infos = ApplianceContainer.RoomApps.SelectMany(roomApp => roomApp.Infos).ToList();
+            ViewCache.AcAppTableCadLayoutPageInfos = GetAppTablePageInfos(infos.Any(info => info.IsAcAppliance || info.IsAcAddedAppliance));
+            ViewCache.VAppTableCadLayoutPageInfos = GetAppTablePageInfos(infos.Any(info => info.IsVAppliance || info.IsVAddedAppliance));
+        }
+
+        /// <summary>
+        /// 機器表の図面を取得する (機器があれば一頁)
+        /// </summary>
+        private static List<CadLayoutPageInfo> GetAppTablePageInfos(bool hasAppliance)
+        {
+            return hasAppliance ? new List<CadLayoutPageInfo> { new CadLayoutPageInfo() } : new List<CadLayoutPageInfo>();
         }
 
         /// <summary>

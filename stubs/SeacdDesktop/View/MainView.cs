@@ -32,7 +32,7 @@ namespace Belnedex.Seacd.View
         /// </summary>
         public MainView()
         {
-            DataContext = new MainViewModel();
+            DataContext = MainViewModel.Current = new MainViewModel();
             var dock = new DockPanel();
             DockPanel.SetDock(ribbon, Dock.Top);
             DockPanel.SetDock(NaviSelector, Dock.Left);

@@ -12,6 +12,9 @@ namespace Belnedex.Seacd.ViewModel
     /// </summary>
     public class MainViewModel : ViewModelBase
     {
+        /// <summary>開いているメイン画面の ViewModel</summary>
+        public static MainViewModel Current { get; set; }
+
         /// <summary>開いているプロジェクト</summary>
         public Project Project { get; set; }
 

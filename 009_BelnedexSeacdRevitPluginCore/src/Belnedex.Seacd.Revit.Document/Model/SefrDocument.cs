@@ -2,6 +2,7 @@ using System;
 using System.Runtime.Serialization;
 using Belnedex.CommonEntity;
 using Belnedex.Seacd.Model;
+using Belnedex.Seacd.ViewModel;
 
 namespace Belnedex.Seacd.Revit.Document.Model
 {
@@ -15,7 +16,21 @@ namespace Belnedex.Seacd.Revit.Document.Model
         #region 静的プロパティ
 
         /// <summary>編集中のドキュメント</summary>
-        public static SefrDocument Current { get; set; }
+        private static SefrDocument current;
+
+        /// <summary>編集中のドキュメント (SeACD のプロジェクトはメイン画面の開いているプロジェクトにする)</summary>
+        public static SefrDocument Current
+        {
+            get { return current; }
+            set
+            {
+                current = value;
+                if (MainViewModel.Current != null)
+                {
+                    MainViewModel.Current.Project = value?.SeacdDocument;
+                }
+            }
+        }
 
         /// <summary>編集中のドキュメントがあるかどうか</summary>
         public static bool IsCurrent => Current != null && Current.SeacdDocument != null;

@@ -106,6 +106,15 @@ namespace Belnedex.Seacd.Revit.Plugin.Core
             logger.Info(LogUtilities.GetEndLog("StartType:{0}", startParam?.StartType));
         }
 
+        /// <summary>
+        /// 開く処理 (Revit からの取り込み) が終わった後は、保存データのある起動として扱います。
+        /// </summary>
+        /// <remarks>最初の起動のレベルと建物概要の取り込みを、以後の連携 (ToRevit・ToSeacd・閉じる) で繰り返しません。</remarks>
+        public void OnOpened()
+        {
+            StartParam = new AppStartParam(AppStartTypes.StartSeacd, StartParam.FilePath);
+        }
+
         #endregion
 
         #region 入れ子の型
@@ -124,11 +133,11 @@ namespace Belnedex.Seacd.Revit.Plugin.Core
             /// <summary>保存データのある Revit ドキュメントから SeACD を起動 (保存データを読み込む)</summary>
             StartSeacd = Load,
 
-            /// <summary>連携していた Revit ドキュメントと異なるドキュメントから起動</summary>
-            Revit_Current_Different,
+            /// <summary>連携していた Revit ドキュメントと異なるドキュメントから起動 (保存データの無いドキュメントの最初の起動: 新規と同じ。レベルを取り込む)</summary>
+            Revit_Current_Different = New,
 
-            /// <summary>タブから起動</summary>
-            Tab,
+            /// <summary>タブから起動 (保存データの無いドキュメントの最初の起動: 新規と同じ。建物概要を取り込む)</summary>
+            Tab = New,
         }
 
         /// <summary>

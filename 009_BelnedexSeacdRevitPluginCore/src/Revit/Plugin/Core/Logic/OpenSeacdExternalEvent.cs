@@ -119,6 +119,9 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
                 // ドキュメントを更新する。
                 SefrDocument.Current.SeacdDocument.Update();
 
+                // 最初の起動の取り込みは済んだので、以後の連携では行わない。
+                Root.Current.OnOpened();
+
                 SefrUtilities.ShowWindowFromWorkViewKey(ModelConstants.WorkViewKeys.Revit);
             }
             );
