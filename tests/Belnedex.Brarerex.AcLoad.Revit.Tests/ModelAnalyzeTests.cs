@@ -1,10 +1,14 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Reflection;
 using AlriDex.Common;
+using AlriDex.Geometory;
 using AlriDex.SurfaceModel;
+using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.ModelAnalyze;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model.Wizard;
+using Belnedex.Brarerex.AcLoad.Revit.UserMapping.ViewModel;
 using Belnedex.CommonEntity.Building;
 using Xunit;
 
@@ -19,6 +23,34 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Tests
         {
             // 補正処理は例外マネージャーがある時だけ実行される (アドインの起動時に作られる)
             ExceptionManager.CurrentExceptionManager = new ExceptionManager("ModelAnalyzeTests");
+        }
+
+        /// <summary>
+        /// Revit の解析モデルの面 (gbXML の面の種類) とその構造体 (ファミリタイプ) を持つサーフェスモデル: 外壁・土間床・屋根・空間の間の内壁
+        /// </summary>
+        private static Document surfaceModel()
+        {
+            var document = new Document();
+            addSurface(document, "su-1", "ExteriorWall", "外壁A", "", 0, 0, 0, 4, 0, 0, 4, 0, 3.5);
+            addSurface(document, "su-2", "UndergroundSlab", "土間床A", "", 0, 0, 0, 0, 4, 0, 4, 4, 0);
+            addSurface(document, "su-3", "Roof", "屋根A", "", 0, 0, 7, 4, 0, 7, 4, 4, 7);
+            addSurface(document, "su-4", "InteriorWall", "内壁A", "sp-2", 0, 4, 0, 4, 4, 0, 4, 4, 3.5);
+            return document;
+        }
+
+        private static void addSurface(Document document, string id, string cadType, string familyTypeName, string otherSpaceId, params double[] points)
+        {
+            var construction = new Construction { Id = "cons-" + id, Name = familyTypeName };
+            construction.OrgElemIds.Add(new ElementGuid("", familyTypeName));
+            construction.GenerateGuid();
+            document.Constructions.Add(construction);
+
+            var surface = new Surface { Id = id, CadSurfaceTypeString = cadType, SpaceIdRef1 = "sp-1", SpaceIdRef2 = otherSpaceId, ConstructionIdRef = construction.Id, PolyLoop = new PolyLoop() };
+            for (int i = 0; i < points.Length; i += 3)
+            {
+                surface.PolyLoop.Add(new CartesianPoint(points[i], points[i + 1], points[i + 2]));
+            }
+            document.AllSurfaces.Add(surface);
         }
 
         [Fact]
@@ -75,6 +107,28 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Tests
             optional.IsSelected = false;
             RootAnalyzer.SaveAnalyzeSelected(options, null);
             Assert.Equal(new List<ModelAnalyzeOption> { ModelAnalyzeOption.SurfaseIDをリセットする }, options);
+        }
+
+        [Fact]
+        public void AnalysedStructuresAreOfTheKindsTheMappingWindowOffersAndSurfacesGetTheViewerColours()
+        {
+            var document = surfaceModel();
+
+            new StructureDetailsGenerator().Exec(document);
+
+            // UserStructureMutcher は構造体の区分を、紐付け画面の選択肢で作った紐付けの区分と比べる
+            // (UserStructureMutcher はアドインの Application の設定を読む。Application は WPF の Application を継承する
+            // UserMapping.App の静的フィールドを持ち、Mono では読み込めないため、区分が合うところまでを調べる)
+            var kinds = document.GetStructureDetailItemList().ToDictionary(st => st.Name, st => st.ComponentType);
+            Assert.Equal(new[] { ComponentTypes.OuterStructure, ComponentTypes.GroundFloorStructure, ComponentTypes.RoofStructure, ComponentTypes.InnerStructure },
+                new[] { "外壁A", "土間床A", "屋根A", "内壁A" }.Select(name => kinds[name]).ToArray());
+            Assert.All(kinds.Values, kind => Assert.Contains(kind, new StructureUserMappingViewModel("", "").ComponentTypesList));
+
+            // 3D ビューア (WPF) に渡す色の表を、ビューアと同じく面の部位で引く: 外壁・屋根・内壁それぞれの色
+            var colours = (Dictionary<ComponentTypes, System.Drawing.Color>)typeof(SfRUtils).GetField("colorDict", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var surfaces = new[] { "su-1", "su-3", "su-4" }.Select(id => document.AllSurfaces.Single(su => su.Id == id)).ToList();
+            Assert.All(surfaces, su => Assert.True(colours.ContainsKey(su.ComponentType), su.Id));
+            Assert.Equal(3, surfaces.Select(su => colours[su.ComponentType]).Distinct().Count());
         }
     }
 }

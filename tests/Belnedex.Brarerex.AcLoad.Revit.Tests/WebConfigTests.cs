@@ -53,5 +53,16 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Tests
             Assert.Equal("history/{0}.{1}.{2}", config.UpdateHistoryUrlFormat);
             Assert.Contains("<LicenseServerDir>" + expectedServerDir + "</LicenseServerDir>", File.ReadAllText(accessPath));
         }
+
+        [Fact]
+        public void TheShippedSetupFileGivesEveryAddressAndTheLicenceServerOnThisMachine()
+        {
+            var config = WebConfig.LoadAndUpdateFile("Belnedex.BrarerexForRevit.Tests.", 1000,
+                Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DefaultConfig", WebConfig.ConfigFileName), Path.Combine(directory, WebConfig.ConfigFileName));
+
+            Assert.Equal("http://localhost/activation/type3/", config.LicenseServerDir);
+            Assert.All(new[] { config.PrimaryUpdateFile, config.SecondaryUpdateFile, config.PrimaryInformationFile, config.SecondaryInformationFile,
+                config.RevitResourceDir, config.UpdateInfoFileUrl, config.UpdateHistoryUrlFormat }, url => Assert.StartsWith("https://", url));
+        }
     }
 }

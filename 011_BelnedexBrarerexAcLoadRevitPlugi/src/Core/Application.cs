@@ -459,7 +459,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core
             RvtUIDocument = commandData.Application.ActiveUIDocument;
             if (string.IsNullOrEmpty(RvtUIDocument.Document.PathName))
             {
-                MessageBoxUtility.MessageBox(StringUtility.GetMessage(RevitMessage.起動処理_未保存), "", MessageBoxButton.OK, MessageBoxImage.Information);
+                MessageBoxUtility.MessageBox(StringUtility.GetMessage(RevitMessage.起動処理_未保存, RevitMessage.製品名_BRAREREX), "", MessageBoxButton.OK, MessageBoxImage.Information);
                 return Result.Succeeded;
             }
 

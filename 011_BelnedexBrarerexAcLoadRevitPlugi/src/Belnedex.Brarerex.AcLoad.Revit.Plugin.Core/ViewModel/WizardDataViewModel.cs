@@ -216,6 +216,8 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.ViewModel
                 Args.AnalyzeOptions = new List<ModelAnalyzeOption>();
             }
             RootAnalyzer.SaveAnalyzeSelected(Args.AnalyzeOptions, Corrections);
+            // 解析は利用者が選択した補正項目の一覧で行う(ダイアログの控えのViewModelが一覧を作り直しているため)
+            RootAnalyzer.Corrections = Corrections;
 
             var newDocument = SfRUtils.AnalysisSurfaceModel(revitDocument, Args);
             ModelData.NewSurfaceModelDocument = newDocument;
@@ -225,7 +227,8 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.ViewModel
             var newItems = newDocument.GetStructureDetailItemList(airSpaces);
             if (!IsNewDocument && ModelData.StructureDetailItems != null && ModelData.StructureDetailItems.Any())
             {
-                newItems = newDocument.GetMargeStructureDetailItemList(ModelData.StructureDetailItems, newItems);
+                // 同じ値を持つ部位の名前ごとに同じ構造体が返るため、重複を除く
+                newItems = newDocument.GetMargeStructureDetailItemList(ModelData.StructureDetailItems, newItems).Distinct().ToList();
             }
             ModelData.StructureDetailItems = newItems;
             setStructureConfigurations(newItems);
@@ -271,8 +274,22 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.ViewModel
 
         private void setStructureConfigurations(IEnumerable<StructureDetailItem> items)
         {
+            var list = (items ?? Enumerable.Empty<StructureDetailItem>()).ToList();
+
+            // 名前の無い構造体には、オプションの記号名の接頭辞と連番を付ける
+            foreach (var item in list.Where(st => string.IsNullOrEmpty(st.BrarerexName)))
+            {
+                var prefix = SfrAppConfig.GetStructurePlefix(item.ComponentType);
+                var number = 1;
+                while (list.Any(st => st.BrarerexName == prefix + number))
+                {
+                    number++;
+                }
+                item.BrarerexName = prefix + number;
+            }
+
             StructureConfigurations = new ObservableCollection<StructureConfigurationViewModel>(
-                (items ?? Enumerable.Empty<StructureDetailItem>()).Select(item => new StructureConfigurationViewModel(item)));
+                list.Select(item => new StructureConfigurationViewModel(item)));
             CurrentStructureConfig = StructureConfigurations.FirstOrDefault();
             onPropertyChanged(nameof(StructureConfigurations));
         }

@@ -1,7 +1,7 @@
 namespace Belnedex.CommonEntity.Building
 {
     /// <summary>
-    /// 部位の種類
+    /// 部位の種類（同じ部位を表す名前は同じ値を持つ）
     /// </summary>
     public enum ComponentTypes
     {
@@ -31,19 +31,19 @@ namespace Belnedex.CommonEntity.Building
         /// <summary>外壁</summary>
         ExteriorWall = 11,
         /// <summary>外壁</summary>
-        OuterWall = 12,
+        OuterWall = ExteriorWall,
         /// <summary>透明な外壁</summary>
         TransparentExteriorWall = 13,
         /// <summary>内壁</summary>
         InteriorWall = 14,
         /// <summary>間仕切り</summary>
-        Partition = 15,
+        Partition = InteriorWall,
         /// <summary>間仕切り壁</summary>
         PartitionWall = 16,
         /// <summary>地中壁</summary>
         UndergroundWall = 17,
         /// <summary>地中壁</summary>
-        GroundWall = 18,
+        GroundWall = UndergroundWall,
         /// <summary>床</summary>
         Floor = 19,
         /// <summary>内部床</summary>
@@ -51,15 +51,15 @@ namespace Belnedex.CommonEntity.Building
         /// <summary>上げ床</summary>
         RaisedFloor = 21,
         /// <summary>土間床</summary>
-        GroundFloor = 22,
-        /// <summary>接地床</summary>
+        GroundFloor = UndergroundSlab,
+        /// <summary>ピロティ床</summary>
         GroundContactFloor = 23,
         /// <summary>土間スラブ</summary>
         SlabOnGrade = 24,
         /// <summary>地下スラブ</summary>
         UndergroundSlab = 25,
         /// <summary>地下床</summary>
-        UndergroundFloor = 26,
+        UndergroundFloor = UndergroundSlab,
         /// <summary>天井</summary>
         Ceiling = 27,
         /// <summary>窓</summary>
@@ -82,19 +82,19 @@ namespace Belnedex.CommonEntity.Building
 
         #region 構造体の種別
         /// <summary>外壁構造体</summary>
-        OuterStructure = 36,
+        OuterStructure = ExteriorWall,
         /// <summary>屋根構造体</summary>
-        RoofStructure = 37,
+        RoofStructure = Roof,
         /// <summary>ピロティ構造体</summary>
-        PilotiStructure = 38,
+        PilotiStructure = GroundContactFloor,
         /// <summary>内壁構造体</summary>
-        InnerStructure = 39,
+        InnerStructure = InteriorWall,
         /// <summary>天井・床構造体</summary>
-        CeilingOrFloorStructure = 40,
+        CeilingOrFloorStructure = InteriorFloor,
         /// <summary>地中壁構造体</summary>
-        GroundWallStructure = 41,
+        GroundWallStructure = UndergroundWall,
         /// <summary>土間床構造体</summary>
-        GroundFloorStructure = 42,
+        GroundFloorStructure = UndergroundSlab,
         #endregion
 
         #region CADレイヤーの部位コード
@@ -110,33 +110,33 @@ namespace Belnedex.CommonEntity.Building
 
         #region 部位（計算モデル）
         /// <summary>なし</summary>
-        NONE = 47,
+        NONE = None,
         /// <summary>未設定</summary>
-        NULL = 48,
+        NULL = Null,
         /// <summary>外壁</summary>
-        WALL = 49,
+        WALL = ExteriorWall,
         /// <summary>内壁</summary>
-        WALLINSIDE = 50,
+        WALLINSIDE = InteriorWall,
         /// <summary>屋根</summary>
-        ROOF = 51,
-        /// <summary>土間</summary>
-        GROUND = 52,
-        /// <summary>地中</summary>
-        UNDERGROUND = 53,
+        ROOF = Roof,
+        /// <summary>天井・床</summary>
+        GROUND = InteriorFloor,
+        /// <summary>土間床</summary>
+        UNDERGROUND = UndergroundSlab,
         /// <summary>単板ガラス</summary>
-        SINGLE_GLASS = 54,
+        SINGLE_GLASS = Glass,
         /// <summary>サッシ</summary>
         SASH = 55,
-        /// <summary>開口</summary>
-        Open = 56,
+        /// <summary>ドア</summary>
+        Open = Door,
         /// <summary>日射のみ</summary>
         SOLAR_ONLY = 57,
         /// <summary>ピロティ</summary>
-        SINGLE_PILOTI = 58,
+        SINGLE_PILOTI = GroundContactFloor,
         /// <summary>単層スラブ天井</summary>
         SingleSlabCeiling = 59,
-        /// <summary>土壁</summary>
-        SoilWall = 60,
+        /// <summary>地中壁</summary>
+        SoilWall = UndergroundWall,
         /// <summary>仮想面</summary>
         VirtualEnergy = 61,
         /// <summary>日除け</summary>
@@ -160,31 +160,31 @@ namespace Belnedex.CommonEntity.Building
 
         #region 部位（オプション設定）
         /// <summary>窓ガラス</summary>
-        窓ガラス = 69,
+        窓ガラス = Glass,
         /// <summary>ドア</summary>
-        ドア = 70,
+        ドア = Door,
         /// <summary>外壁</summary>
-        外壁 = 71,
+        外壁 = ExteriorWall,
         /// <summary>屋根</summary>
-        屋根 = 72,
+        屋根 = Roof,
         /// <summary>屋上</summary>
         屋上 = 73,
         /// <summary>ピロティ</summary>
-        ピロティ = 74,
+        ピロティ = GroundContactFloor,
         /// <summary>内壁</summary>
-        内壁 = 75,
+        内壁 = InteriorWall,
         /// <summary>天井</summary>
         天井 = 76,
         /// <summary>床</summary>
         床 = 77,
         /// <summary>天井・床</summary>
-        天井_床 = 78,
+        天井_床 = InteriorFloor,
         /// <summary>地中壁</summary>
-        地中壁 = 79,
+        地中壁 = UndergroundWall,
         /// <summary>土間</summary>
         土間 = 80,
         /// <summary>土間床</summary>
-        土間床 = 81,
+        土間床 = UndergroundSlab,
         /// <summary>開口</summary>
         開口 = 82,
         #endregion
