@@ -823,7 +823,7 @@ namespace AlriDex.SurfaceModel
         public List<StructureDetailItem> GetMargeStructureDetailItemList(IEnumerable<StructureDetailItem> oldStructures, IEnumerable<StructureDetailItem> newStructures)
         {
             var retStructures = new List<StructureDetailItem>();
-            foreach (ComponentTypes orgComponentType in System.Enum.GetValues(typeof(ComponentTypes)))
+            foreach (ComponentTypes orgComponentType in System.Enum.GetValues(typeof(ComponentTypes)).Cast<ComponentTypes>().Distinct())
             {
                 //窓以外の更新、非更新ものは空間結合では更新しない
                 var outStructure = oldStructures.Where(st => (int)st.Update == (int)StructureDetailItem.UpdateType.None

@@ -227,8 +227,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.ViewModel
             var newItems = newDocument.GetStructureDetailItemList(airSpaces);
             if (!IsNewDocument && ModelData.StructureDetailItems != null && ModelData.StructureDetailItems.Any())
             {
-                // 同じ値を持つ部位の名前ごとに同じ構造体が返るため、重複を除く
-                newItems = newDocument.GetMargeStructureDetailItemList(ModelData.StructureDetailItems, newItems).Distinct().ToList();
+                newItems = newDocument.GetMargeStructureDetailItemList(ModelData.StructureDetailItems, newItems);
             }
             ModelData.StructureDetailItems = newItems;
             setStructureConfigurations(newItems);
