@@ -9,6 +9,7 @@ using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.ModelAnalyze;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model.Wizard;
 using Belnedex.Brarerex.AcLoad.Revit.UserMapping.ViewModel;
+using Belnedex.CommonEntity;
 using Belnedex.CommonEntity.Building;
 using Xunit;
 
@@ -107,6 +108,49 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Tests
             optional.IsSelected = false;
             RootAnalyzer.SaveAnalyzeSelected(options, null);
             Assert.Equal(new List<ModelAnalyzeOption> { ModelAnalyzeOption.SurfaseIDをリセットする }, options);
+        }
+
+        [Fact]
+        public void WindowAndDoorOfAnExteriorWallKeepTheirStructuresThroughTheAnalysis()
+        {
+            // Revit の解析モデルと同じ形: 外壁の構造体と、外壁にある窓 (ガラス) とドアのファミリタイプ
+            var document = new Document();
+            var wallGuid = EntityBase.SerializeJson(new List<ElementGuid> { new ElementGuid("", "外壁A") });
+            document.OrgConstructions.Add(new OrgConstruction { Id = "cons-1", Name = "外壁A", ConstructionExId = wallGuid });
+            var wall = new Surface { Id = "su-1", CadSurfaceTypeString = "ExteriorWall", SpaceIdRef1 = "sp-1", ConstructionIdRef = "cons-1", ConstructionGuid = wallGuid, PolyLoop = new PolyLoop() };
+            foreach (var point in new[] { new CartesianPoint(0, 0, 0), new CartesianPoint(4, 0, 0), new CartesianPoint(4, 0, 3.5) })
+            {
+                wall.PolyLoop.Add(point);
+            }
+            foreach (var (id, openingType, typeName, isDoor) in new[] { ("opn-1", Opening.OPENING_TYPES_FIXEDWINDOW, "窓A", false), ("opn-2", Opening.OPENING_TYPES_NONSLIDINGDOOR, "ドアA", true) })
+            {
+                var windowType = new OrgWindowType { Id = id, Description = typeName, IsDoor = isDoor, ComponentType = ComponentTypes.開口, OrgElemId = new ElementGuid("", typeName) };
+                windowType.ConstructionExId = EntityBase.SerializeJson(new List<ElementGuid> { windowType.OrgElemId });
+                document.OrgWindowTypes.Add(windowType);
+                wall.Openings.Add(new Opening { Id = id, OpeningTypeString = openingType, ComponentType = ComponentTypes.開口, WindowTypeIdRef = id, ConstructionExId = windowType.ConstructionExId, Width = 1, Height = 2 });
+            }
+            document.AllSurfaces.Add(wall);
+            document.BuildingStoreys.Add(new BuildingStorey { Id = "bldg-stry-1", Level = 0 });
+            document.Spaces.Add(new Space { Id = "sp-1", BuildingStoreyIdRef = "bldg-stry-1", SurfaceIds = new List<string> { "su-1" } });
+
+            // RootAnalyzer.ExecAnalyze と同じ順に、アドインの補正一覧のうち Mono で動くもの、使用面積、未使用構造体の削除
+            // (除くもの: 画像のパック URI を使う 2 つ、WPF の Geometry で空間の周縁を作る SpacePelimeterSegmentsGenerator と
+            // その周縁から空間の面を作り直す ResetSurfaceId、Application を読む UserStructureMutcher。AnalyzeArgs も Application を読む)
+            foreach (var correction in new BaseAnalyze[]
+            {
+                new SetNormalVector(), new SetBuildingStoreyHeight(), new RoofCutEndGenerator(), new HorizontalShadeSurfaceByFloorSplitter(), new ConstructionGenerator(),
+                new CeilingAndRoofResetSpaceInformation(), new VerticalShadeSurfaceToOuterWallUniter(), new StructureDetailsGenerator(), new InnerWallHeightClipper(),
+                new PolyLoopMidPointRemover(), new SmallAreaSurfaceRemover(), new NoUsedSurfaceRemover(), new IgnoreInnerWall(), new IgnoreInnerDoor(),
+            })
+            {
+                correction.Exec(document);
+            }
+            document.CalculateUsedArea(0);
+            document.RemoveUnusedConstruction();
+
+            // ウィザードの構造体一覧: 外壁とガラスとドア
+            var items = document.GetStructureDetailItemList(document.Spaces).ToDictionary(st => st.Name, st => st.ComponentType);
+            Assert.Equal(new[] { ComponentTypes.Glass, ComponentTypes.Door, ComponentTypes.ExteriorWall }, new[] { "窓A", "ドアA", "外壁A" }.Select(name => items[name]).ToArray());
         }
 
         [Fact]

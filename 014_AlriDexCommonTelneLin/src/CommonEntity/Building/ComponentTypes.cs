@@ -73,7 +73,7 @@ namespace Belnedex.CommonEntity.Building
         /// <summary>開口部</summary>
         Fenestration = 32,
         /// <summary>ガラス</summary>
-        Glass = 33,
+        Glass = Window,
         /// <summary>日除け</summary>
         Shade = 34,
         /// <summary>日除け面</summary>
@@ -186,7 +186,7 @@ namespace Belnedex.CommonEntity.Building
         /// <summary>土間床</summary>
         土間床 = UndergroundSlab,
         /// <summary>開口</summary>
-        開口 = 82,
+        開口 = Door,
         #endregion
     }
 }

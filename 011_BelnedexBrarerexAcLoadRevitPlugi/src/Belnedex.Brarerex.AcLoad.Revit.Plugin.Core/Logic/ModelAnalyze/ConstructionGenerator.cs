@@ -2,6 +2,7 @@ using System.Linq;
 using System.Reflection;
 using AlriDex.Common;
 using AlriDex.SurfaceModel;
+using Belnedex.CommonEntity.Building;
 using Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Model.Wizard;
 
 namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.ModelAnalyze
@@ -67,7 +68,10 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.ModelAnalyze
                                 var windowType = Document.OrgWindowTypes.FirstOrDefault(wt => wt.Id == opening.WindowTypeIdRef);
                                 if (windowType != null)
                                 {
-                                    Document.Constructions.Add(new Construction(windowType));
+                                    // 開口が引く構造体要素 (ガラスは Glass、それ以外は開口の部位) を持たせる
+                                    var construction = new Construction(windowType);
+                                    construction.DetailItems.Add(new StructureDetailItem(Document, construction, opening.IsGlass ? ComponentTypes.Glass : opening.ComponentType));
+                                    Document.Constructions.Add(construction);
                                 }
                             }
                         },
