@@ -225,6 +225,10 @@ namespace Belnedex.LicenseSetting.Utilitys
             if (s != null && s.Trim().Length != 0) {
                 //整数に変換
                 int colorInt = ConvertValue.ToInt(s);
+                string t = s.Trim();
+                if (t.StartsWith("&H", StringComparison.OrdinalIgnoreCase)) {
+                    int.TryParse(t.Substring(2).TrimEnd('&'), System.Globalization.NumberStyles.HexNumber, null, out colorInt);
+                }
                 if (colorInt >= 0) {
                     string sc = colorInt.ToString("X06");
                     if (sc == "FFFFFF") {
@@ -326,35 +330,35 @@ namespace Belnedex.LicenseSetting.Utilitys
             if (delta != 0)
             {
                 // 彩度計算
-                if ((cmax + cmin) <= 1)
+                if ((cmax + cmin) <= 255)
                 {
-                    s = delta / (cmax + cmin);
+                    s = delta * 255 / (cmax + cmin);
                 }
                 else
                 {
-                    s = delta / (2 - (cmax + cmin));
+                    s = delta * 255 / (2 * 255 - (cmax + cmin));
                 }
 
                 // 色相計算
                 if (r == cmax)
                 {
-                    h = (g - b) / delta;
+                    h = (g - b) * 256 / delta;
                 }
                 else if (g == cmax)
                 {//(g ≧ 0), (max=g)のとき:   h = (b – r)/delta + 2
-                    h = 2 + (b - r) / delta;
+                    h = 2 * 256 + (b - r) * 256 / delta;
                 }
                 else if (b == cmax)
                 {//(r, g ≧ 0), (max=b)のとき:  h = (r – g)/delta + 4
-                    h = 4 + (r - g) / delta;
+                    h = 4 * 256 + (r - g) * 256 / delta;
                 }
 
                 h = h * 60;
                 if (h < 0)
                 {
-                    h = h + 360;
+                    h = h + 360 * 256;
                 }
-                h = h * 360 / 256; // 色相(0～255)に正規化
+                h = h / 360; // 色相(0～255)に正規化
             }
             h = h & 0xFF;
             s = s & 0xFF;
