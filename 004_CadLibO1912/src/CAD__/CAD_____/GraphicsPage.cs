@@ -107,6 +107,8 @@ namespace Belnedex.CadDrawing
         ProjectData.SetProjectError(exception);
         System.Exception exception1 = exception;
         ProjectData.ClearProjectError();
+        this.Dispose(true);
+        throw;
       }
     }
 
