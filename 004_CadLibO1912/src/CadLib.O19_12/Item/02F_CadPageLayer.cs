@@ -153,13 +153,13 @@ namespace Belnedex.CadDrawing
                         }
                         if (ColorIndex >= 0)     // 色インデックスが設定されている場合はこちらを登録
                         {
-                            ltr.Color = Colors.Color.FromColorIndex(Colors.ColorMethod.None, (short)ColorIndex);
+                            ltr.Color = Colors.Color.FromColorIndex(Colors.ColorMethod.ByAci, (short)ColorIndex);
                         }
                         else                    // 色インデックスが設定されていない場合は、色直接設定
                         {
                             if (Color.IsEmpty)      // カラーが未設定
                             {
-                                ltr.Color = Colors.Color.FromColorIndex(Colors.ColorMethod.None, 7);
+                                ltr.Color = Colors.Color.FromColorIndex(Colors.ColorMethod.ByAci, 7);
                             }
                             else
                             {
