@@ -69,6 +69,23 @@ namespace Belnedex.CadDrawing.Tests
             }
         }
 
+        [Fact]
+        public void AddShapes_LeavesOutShapesOfHiddenLayer()
+        {
+            var page = new SdoPage();
+            page.Layers.Add(new SdoLayer(1, "壁"));
+            page.Layers.Add(new SdoLayer(2, "下書き") { Visible = false });
+            AddLine(page, 1, 1, 10, 20, 110, 20);
+            AddLine(page, 2, 2, 50, -5, 50, 60);
+            using (var cad = new CadPageData())
+            {
+                cad.AddShapes(page, _imageDir);
+
+                Assert.Equal(new[] { 10.0, 20.0, 110.0, 20.0 }, new[] { cad.ExtMin.X, cad.ExtMin.Y, cad.ExtMax.X, cad.ExtMax.Y });
+                Assert.Single(cad.SearchHitBoundEntity(new SdoRectRegion(0, -10, 200, 100)).Items);
+            }
+        }
+
         [Theory]
         [InlineData(CadPageData.SnapPointTypes.TipPoint)]
         [InlineData(CadPageData.SnapPointTypes.IntersectPoint)]

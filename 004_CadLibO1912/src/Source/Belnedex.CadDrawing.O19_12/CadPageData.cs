@@ -923,6 +923,11 @@ namespace Belnedex.CadDrawing
                     string imageSaveSubFolderPath)
         {
             Entity[] ret = null;
+            // 図面に作られていない(非表示の)レイヤの図形は描かない
+            if (layer is null)
+            {
+                return ret;
+            }
             var flg = true;
             switch (shape.ShapeType)
             {
@@ -2347,13 +2352,24 @@ namespace Belnedex.CadDrawing
             string tempPath = Path.GetTempFileName();
             try
             {
-                this.SaveFile(tempPath, FileFormats.DWG, FileVersions.AC2018, false);
+                var saveError = this.SaveFile(tempPath, FileFormats.DWG, FileVersions.AC2018, false);
+                if (saveError != null)
+                {
+                    throw saveError;
+                }
                 ret = new CadPageData();
-                ret.LoadFile(tempPath);
+                var loadError = ret.LoadFile(tempPath);
+                if (loadError != null)
+                {
+                    throw loadError;
+                }
             }
             catch (Exception ex)
             {
-                ret.Dispose();
+                if (ret != null)
+                {
+                    ret.Dispose();
+                }
                 ret = null;
                 throw;
             }
