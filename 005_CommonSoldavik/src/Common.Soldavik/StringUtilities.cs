@@ -121,7 +121,7 @@ namespace AlriDex.Common
 
             if (startIndex <= value.Length && length < value.Length)
             {
-                result = value.Substring(startIndex, length);
+                result = value.Substring(startIndex, Math.Min(length, value.Length - startIndex));
             }
 
             return result;
