@@ -136,6 +136,30 @@ namespace Belnedex.AlmFileAccess.Tests
         }
 
         [Fact]
+        public void Save_ThenLoad_KeepsIndexNamedLikePrimaryKeyOfEarlierTable()
+        {
+            var db = CreateDatabase();
+            var equipment = new DaoTable("機器");
+            AddField(equipment, "室番号", DaoDataTypes.dbLong);
+            // 主キーの無いテーブルの、前のテーブルの主キーと同じ名前のインデックス
+            var byRoom = new DaoIndex("PrimaryKey");
+            byRoom.Fields.Add(new DaoIndexField("室番号"));
+            equipment.Indexes.Add(byRoom);
+            var row = new DaoRow();
+            equipment.Rows.Add(row);
+            row.SetValue(equipment.Fields["室番号"], 101);
+            db.Tables.Add(equipment);
+            var path = Path.Combine(_dir, "機器.belsara");
+
+            Assert.True(BelsaraFileAccess.Save(db, path));
+
+            var loaded = BelsaraFileAccess.Load(path);
+            Assert.NotNull(loaded);
+            Assert.Equal(new[] { "PrimaryKey" }, loaded.Tables["機器"].Indexes.Select(i => i.Name));
+            Assert.Equal(101, loaded.Tables["機器"].Rows[0].GetValueInteger("室番号"));
+        }
+
+        [Fact]
         public void Save_UnsupportedFieldType_ReturnsFalseAndRemovesFile()
         {
             var db = CreateDatabase();

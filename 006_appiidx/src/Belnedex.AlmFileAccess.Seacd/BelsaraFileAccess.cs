@@ -289,6 +289,8 @@ namespace Belnedex.AlmFileAccess
             //書き込み用で開く
             fileNum = FileSystem.FreeFile();
             FileSystem.FileOpen(fileNum, filePath, OpenMode.Binary, OpenAccess.Write);
+            try
+            {
             //ヘッダー書き込み
             //DaoのHeaderにないので。InformationTable から情報を取得する
             DaoTable tableInformation = database.Tables["Information"];
@@ -302,6 +304,7 @@ namespace Belnedex.AlmFileAccess
             string primaryIndexName = "";
             foreach (var daoTable in database.Tables)
             {
+                primaryIndexName = "";
                 // テーブル定義
                 PutFileString(fileNum, daoTable.Name);
                 // インデックス数
@@ -451,6 +454,8 @@ namespace Belnedex.AlmFileAccess
                 }
                 if (dataWriteError) break;
             }
+            }
+            catch (Exception exKey) { ex = exKey; }
             FileSystem.FileClose(fileNum);
 
             if (dataWriteError == false && ex == null)
