@@ -32,7 +32,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
                 {
                     if (converter.CheckVersion > projectVersion)
                     {
-                        converter.Execute?.Invoke(project, revitDocument);
+                        isUpgraded |= converter.Execute?.Invoke(project, revitDocument) ?? false;
                     }
                 });
             }
@@ -144,7 +144,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
                     {
                         var familyTypeName = GetOldFamilyTypeName(fileMaster.Key, applianceInfo);
                         var family = allFamilies.FirstOrDefault(item => item.UniqueId == selectionInfo.RevitUID);
-                        familySymbol = allFamilySymbols.FirstOrDefault(item => item.Name == familyTypeName && item.FamilyName == family.Name);
+                        familySymbol = allFamilySymbols.FirstOrDefault(item => item.Name == familyTypeName && item.FamilyName == family?.Name);
 
                     }
 
@@ -164,7 +164,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
                 {
                     var outdoorApplianceInfo = acSystem.OutdoorApplianceInfoUids
                         .Select(uid => project.ApplianceContainer.AppInfos.TryItem(uid))
-                        .FirstOrDefault(info => !info.IsAddedAppliance);
+                        .FirstOrDefault(info => info != null && !info.IsAddedAppliance);
 
                     if (outdoorApplianceInfo != null)
                     {
@@ -387,7 +387,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
             {
                 foreach (var acSystem in project.AcContainer.Systems)
                 {
-                    var outdoorApplianceInfo = acSystem.OutdoorApplianceInfoUids.Select(uid => project.ApplianceContainer.AppInfos.TryItem(uid)).FirstOrDefault(info => !info.IsAddedAppliance);
+                    var outdoorApplianceInfo = acSystem.OutdoorApplianceInfoUids.Select(uid => project.ApplianceContainer.AppInfos.TryItem(uid)).FirstOrDefault(info => info != null && !info.IsAddedAppliance);
                     if (outdoorApplianceInfo != null)
                     {
                         var familySymbol = allFamilySymbols.FirstOrDefault(item => item.UniqueId == outdoorApplianceInfo.RevitUID);
@@ -421,7 +421,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
                 foreach (var roomApplianceInfo in roomAppliance.Infos)
                 {
                     var appInfo = project.ApplianceContainer.AppInfos.TryItem(roomApplianceInfo.ApplianceInfoUid);
-                    if (!appInfo.IsAddedAppliance)
+                    if (appInfo != null && !appInfo.IsAddedAppliance)
                     {
                         var familySymbol = allFamilySymbols.FirstOrDefault(item => item.UniqueId == appInfo.RevitUID);
                         var indoorInstances = allFamilyInstances.Where(instance => ApplianceCustomParameter.GetApplianceUid(instance) == appInfo.Uid);
