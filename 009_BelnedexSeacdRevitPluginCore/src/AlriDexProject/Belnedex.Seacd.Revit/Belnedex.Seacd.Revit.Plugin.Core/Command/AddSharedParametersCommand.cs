@@ -58,6 +58,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Command
                 .LoadEmbeddedBook(currentAssemblier, embeddedOldSharedParameterList)
                 .FirstOrDefault();
             IReadOnlyList<IDictionary<int, string>> oldSheet = oldBook.Value;
+            this.oldSharedParameterList.Clear();
             this.oldSharedParameterList.Add(new GuidParameter(Guid.Empty, Guid.Empty, string.Empty));
             foreach (IDictionary<int, string> row in oldSheet)
             {
@@ -72,6 +73,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Command
                 .LoadEmbeddedBook(currentAssemblier, embeddedSharedParameterList)
                 .FirstOrDefault();
             IReadOnlyList<IDictionary<int, string>> sheet = book.Value;
+            this.sharedParameterList.Clear();
             this.sharedParameterList.Add(new GuidParameter(Guid.Empty, Guid.Empty, string.Empty));
             foreach (IDictionary<int, string> row in sheet)
             {
@@ -494,7 +496,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Command
                             MessageBoxImage.Information);
 
                         // 共有パラメータへの値の登録
-                        this.ConvertValueToNewSharedParameter(revitDocument, saveValueDictionary);
+                        addSharedParameterResult = this.ConvertValueToNewSharedParameter(revitDocument, saveValueDictionary);
                     }
                 }
                 else
