@@ -21,6 +21,8 @@ namespace Autodesk.Revit.DB
         INVALID = -1,
         DOOR_HEIGHT = -1001300,
         DOOR_WIDTH = -1001301,
+        BASEPOINT_EASTWEST_PARAM = -1001406,
+        BASEPOINT_NORTHSOUTH_PARAM = -1001407,
         ROOM_NUMBER = -1006900,
         ROOM_NAME = -1006901,
         ROOM_PHASE = -1006902,

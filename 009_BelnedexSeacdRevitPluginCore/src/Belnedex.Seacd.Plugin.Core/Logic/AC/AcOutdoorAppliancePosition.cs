@@ -72,8 +72,8 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
             }
 
             // 東西・南北の値を設定する。
-            var x = ConvertUtilities.ToDecimal(revitElement.LookupParameter("E/W").GetValueFromParameter());
-            var y = ConvertUtilities.ToDecimal(revitElement.LookupParameter("N/S").GetValueFromParameter());
+            var x = ConvertUtilities.ToDecimal(revitElement.get_Parameter(BuiltInParameter.BASEPOINT_EASTWEST_PARAM).GetValueFromParameter());
+            var y = ConvertUtilities.ToDecimal(revitElement.get_Parameter(BuiltInParameter.BASEPOINT_NORTHSOUTH_PARAM).GetValueFromParameter());
 
             return new Point(x, y, decimal.Zero);
         }
