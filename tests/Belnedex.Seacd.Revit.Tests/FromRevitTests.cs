@@ -98,5 +98,26 @@ namespace Belnedex.Seacd.Revit.Tests
             Assert.False(levelConverter.CanExecute(Root.Current.StartParam.StartType));
             Assert.False(buildingConverter.CanExecute(Root.Current.StartParam.StartType));
         }
+
+        [Fact]
+        public void SetToRoom_ReadsTheVentilationTypeFromItsDisplayName()
+        {
+            OptionSettingCollection.Initialize("2021");
+            Assert.True(SefrMaster.Load());
+            Application.SefrAppConfig = SefrAppConfig.LoadFile("Belnedex.SeacdForRevit.Tests.", 1000, Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "Env.config"));
+
+            // 換気方式のパラメータに「第1種換気」(SetToSpace が書く表示名) があるスペース
+            var document = new Autodesk.Revit.DB.Document { PathName = Path.Combine(Path.GetTempPath(), "Model.rvt"), Title = "Model.rvt" };
+            var space = new Space { Number = "101", Level = new Level { Name = "1FL", UniqueId = "level-0", Document = document }, UniqueId = "space-0", Document = document };
+            var ventilationType = SefrMaster.Current.ParameterMap.ParameterKeyCollection.TryItem(SefrConstants.ParameterKeys.換気方式).ParameterValue.Parameter;
+            var parameter = new Parameter(new ExternalDefinition { Name = ventilationType.Name, GUID = (System.Guid)ventilationType.RevitKey }, StorageType.String);
+            parameter.Set("第1種換気");
+            space.Parameters.Insert(parameter);
+
+            var room = new Room();
+            new SpaceParameterDelegater().SetToRoom(new Project(), room, space);
+
+            Assert.Equal(ModelConstants.VentilationTypes._第１種換気_, room.Ventilation.VentilationType);
+        }
     }
 }

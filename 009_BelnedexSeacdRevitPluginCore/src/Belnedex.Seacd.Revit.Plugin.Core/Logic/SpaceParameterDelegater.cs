@@ -210,7 +210,8 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
         Object ventilationType = valueDictionary[ParameterKeys.換気方式];
 
         // 換気方式
-        ModelConstants.VentilationTypes vType = (ModelConstants.VentilationTypes) Enum.ToObject(typeof(ModelConstants.VentilationTypes), ConvertUtilities.ToInt(ventilationType));
+        SefrConstants.VentilationTypes sType = ((SefrConstants.VentilationTypes[])Enum.GetValues(typeof(SefrConstants.VentilationTypes))).FirstOrDefault(item => item.DisplayName() == ConvertUtilities.ConvertToString(ventilationType));
+        ModelConstants.VentilationTypes vType = (ModelConstants.VentilationTypes) Enum.ToObject(typeof(ModelConstants.VentilationTypes), (Int32) sType);
         if (vType == ModelConstants.VentilationTypes._未設定_)
         {
           // 未設定の場合はデフォルト「第３種」を設定
