@@ -88,7 +88,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Model
 
                 var unitKey = sheet[2].ToGuid();
 
-                var parameter = collection.parameters.TryItem(specKey);
+                var parameter = collection.parameters.TryItem(uid);
 
                 var definision = definitions.FirstOrDefault(x => x.Key == uid);
 
