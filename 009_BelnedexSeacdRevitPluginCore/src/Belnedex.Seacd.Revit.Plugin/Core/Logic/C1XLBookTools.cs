@@ -16,7 +16,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
         public static IDictionary<string, IReadOnlyList<IDictionary<int, string>>> LoadBook(
             string filePath, string passWord)
         {
-            var xlBook = TryDecryptExcelFile(filePath, passWord);
+            var xlBook = DecryptExcelFile(filePath, passWord);
             var result = new Dictionary<string, IReadOnlyList<IDictionary<int, string>>>();
             for (var sheetNo = 0; sheetNo < xlBook.Sheets.Count; sheetNo++)
             {
@@ -51,6 +51,20 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
             }
 
             return reVal;
+        }
+
+        private static C1XLBook DecryptExcelFile(string filePath, string passWord)
+        {
+            var plainBytes = File.ReadAllBytes(filePath);
+            var decryptedBlobBytes = string.IsNullOrWhiteSpace(passWord)
+                ? plainBytes
+                : XorEncodeTools.EncodeBytes(plainBytes, passWord);
+            using (var ms = new MemoryStream(decryptedBlobBytes))
+            {
+                var book = new C1XLBook();
+                book.Load(ms, FileFormat.OpenXml);
+                return book;
+            }
         }
 
         public static IDictionary<string, IReadOnlyList<IDictionary<int, string>>> LoadEmbeddedBook(
