@@ -207,7 +207,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.ViewModel
                 set
                 {
                     this.isSelected = value;
-                    vm.SelectedTreeNode = this;
+                    if (value) { vm.SelectedTreeNode = this; }
                 }
             }
         }
@@ -243,7 +243,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.ViewModel
                 set
                 {
                     this.isSelected = value;
-                    vm.SelectedTreeNode = this;
+                    if (value) { vm.SelectedTreeNode = this; }
                 }
             }
 
