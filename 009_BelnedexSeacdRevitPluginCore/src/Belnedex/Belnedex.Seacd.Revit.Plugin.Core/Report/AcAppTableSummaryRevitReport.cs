@@ -92,7 +92,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Report
                     foreach (var roomAppInfo in roomAppInfos.Where(info => info.IsAcAppliance || info.IsVAppliance && info.SelectionInfo.Group.IsOAAOrHEX).ToList())
                     {
                         // 正常な機器情報か判定
-                        seacdDocument.ApplianceContainer.AppInfos.TryItem(roomAppInfo.ApplianceInfoUid);
+                        if (seacdDocument.ApplianceContainer.AppInfos.TryItem(roomAppInfo.ApplianceInfoUid) == null) continue;
 
                         // 本当はRevit上の機器から逆引きしたいが、Revit上の機器から生成された機器情報取得モジュールがないので、帳票情報から逆引きで機器情報を取得する
                         var row = GenerateIndoorApplianceDataRow(seacdDocument, acRoom.Room, roomAppInfo);
@@ -149,7 +149,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Report
                     // Loop information on electrical appliances in rooms that met the criteria.
                     foreach (RoomApplianceInfo roomAppInfo in roomAppInfosVRV)
                     {
-                        seacdDocument.ApplianceContainer.AppInfos.TryItem(roomAppInfo.ApplianceInfoUid);
+                        if (seacdDocument.ApplianceContainer.AppInfos.TryItem(roomAppInfo.ApplianceInfoUid) == null) continue;
                         
                         var row = GenerateIndoorApplianceDataRow(seacdDocument, roomAppInfos.Room, roomAppInfo);
                         var familyInstVRV = familyInstances.Where(item => 
