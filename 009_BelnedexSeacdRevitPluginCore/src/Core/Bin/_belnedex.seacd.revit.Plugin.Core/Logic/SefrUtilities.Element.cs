@@ -97,7 +97,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
         public static string LoadTimeValueStringFormat(Decimal loadValue)
         {
             Decimal[] loads = new decimal[] { loadValue, loadValue, loadValue, loadValue };
-            return string.Join("_", loads);
+            return string.Join(";", loads);
         }
 
 
