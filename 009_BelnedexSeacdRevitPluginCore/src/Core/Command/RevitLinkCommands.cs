@@ -204,8 +204,8 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Command
                         // vRoomを取得
                         var vRoom = seacdDocument.VContainer.Rooms.FirstOrDefault(item =>
                             item.RoomUid == selectRoom.Uid && item.IsChild);
-                        logger.DebugFormat("vRoom.Uid：{0}", vRoom.Uid);
-                        if (seacdDocument.ApplianceContainer.RoomApps.Contains(vRoom.Uid))
+                        logger.DebugFormat("vRoom.Uid：{0}", vRoom?.Uid);
+                        if (vRoom != null && seacdDocument.ApplianceContainer.RoomApps.Contains(vRoom.Uid))
                         {
                             var roomApp = seacdDocument.ApplianceContainer.RoomApps[vRoom.Uid];
                             logger.DebugFormat("roomApp:{0} ", roomApp);
