@@ -57,5 +57,41 @@ namespace Belnedex.Seacd.Revit.Tests
             Assert.Contains("PAC-1", tables[0]);
             Assert.Contains("FAN-1", tables[1]);
         }
+
+        [Fact]
+        public void OutdoorAirUnitWithoutAVentilationSystem_DoesNotStopTheAcTable()
+        {
+            MasterData.Current = EntityBase.DeserializeJsonFile<MasterData>(Path.Combine(Path.GetDirectoryName(typeof(MasterData).Assembly.Location), "MasterData", "MasterData.json"));
+            var directory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+            Application.RevitDocument = new Autodesk.Revit.DB.Document { PathName = Path.Combine(directory, "Model.rvt"), Title = "Model.rvt" };
+            Assert.True(ProjectFileLogic.TryNewExecute());
+
+            // 1 階の事務室に、空調系統の室内機と外気処理エアコン (換気系統はまだ無く、Revit にもまだ置いていない)
+            var project = SefrDocument.Current.SeacdDocument;
+            var floor = new Floor { Name = "1FL" };
+            var room = new Room { Name = "事務室", FloorUid = floor.Uid };
+            var acSystem = new AcSystem { Number = "AC-1", OutdoorFloorUid = floor.Uid };
+            var roomApp = new RoomAppliance { Uid = room.Uid, AcSystemUid = acSystem.Uid };
+            project.FloorContainer.Items.Add(floor);
+            project.RoomContainer.Items.Add(room);
+            project.AcContainer.Systems.Add(acSystem);
+            project.AcContainer.Rooms.Add(new AcRoom { Uid = room.Uid, SystemUid = acSystem.Uid });
+            foreach (var (number, isV) in new[] { ("PAC-1", false), ("OAA-1", true) })
+            {
+                var selectionInfo = new ApplianceSelectionInfo { Group = new ApplianceGroup { IsVAppliance = isV, IsOAAOrHEX = isV } };
+                var appInfo = new ApplianceInfo { Number = number, Count = 1, Spec = new ApplianceSpec(), SelectionInfoUid = selectionInfo.Uid, IsAddedAppliance = !isV };
+                project.ApplianceContainer.SelectionInfos.Add(selectionInfo);
+                project.ApplianceContainer.AppInfos.Add(appInfo);
+                roomApp.Infos.Add(new RoomApplianceInfo { ApplianceInfoUid = appInfo.Uid, SelectionInfoUid = selectionInfo.Uid });
+            }
+            project.ApplianceContainer.RoomApps.Add(roomApp);
+            project.Update();
+
+            var path = ReportCommands.OutputExcel(project, RevitReportCommands.GenerateSummaryReportBase(new CommonRevitReport(SefrConstants.ReportTypes.AC, project.BuildingInfo.PaperSizeType))).Single();
+            using (var book = new XLWorkbook(path))
+            {
+                Assert.Contains("PAC-1", book.Worksheet(1).CellsUsed().Select(cell => cell.GetString()));
+            }
+        }
     }
 }

@@ -207,7 +207,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Report
             row[(int)HeaderCols.設置場所_階] = room.Floor.Name;
             row[(int)HeaderCols.設置場所_室名] = room.Name;
             row[(int)HeaderCols.台数] = roomAppInfo.ApplianceInfo.Count * room.Floor.Count;
-            if (!roomAppInfo.IsVAppliance) return row;
+            if (!roomAppInfo.IsVAppliance || roomAppInfo.VSystem == null) return row;
 
             // 機器の仕様と系統の風量区分から風量を取得する
             var airVolume = AppTableBase.GetAirVolume(  

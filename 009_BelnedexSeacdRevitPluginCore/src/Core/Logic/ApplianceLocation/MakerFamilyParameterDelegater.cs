@@ -48,11 +48,11 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
                     .FirstOrDefault(x => x.ApplianceInfoUid == applianceInfo.Uid);
 
                 VSystem system = this.SeacdDocument.VContainer.Systems.TryItem(roomApp.VSystemUid ?? System.Guid.Empty);
-                if (system.AirSectionType == ModelConstants.VSystemAirSectionTypes.Api2gate)
+                if (system?.AirSectionType == ModelConstants.VSystemAirSectionTypes.Api2gate)
                 {
                     SefrMaster.Current.ParameterMap.ApplianceParameterKeyCollection.TryItem(ApplianceSpecItemKeys.AirConditionX1).ParameterValue.SetValue(element, applianceInfo.Spec.GetDecimalNValue(ApplianceSpecItemKeys.AirConditionX1) ?? 0);
                 }
-                else if (system.AirSectionType == ModelConstants.VSystemAirSectionTypes.Chamber)
+                else if (system?.AirSectionType == ModelConstants.VSystemAirSectionTypes.Chamber)
                 {
                     SefrMaster.Current.ParameterMap.ApplianceParameterKeyCollection.TryItem(ApplianceSpecItemKeys.AirConditionX2).ParameterValue.SetValue(element, applianceInfo.Spec.GetDecimalNValue(ApplianceSpecItemKeys.AirConditionX2) ?? 0);
                 }

@@ -240,7 +240,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
             {
                 var roomAppInfo = SeacdDocument.ApplianceContainer.RoomApps.SelectMany(roomInfo => roomInfo.Infos).FirstOrDefault(info => info.ApplianceInfoUid == appInfo.Uid);
                 var vsystem = SeacdDocument.VContainer.Systems.TryItem(roomAppInfo.VSystemUid.GetValueOrDefault());
-                int isSupply = vsystem.IsSupply ? 1 : 0;
+                int isSupply = vsystem?.IsSupply == true ? 1 : 0;
                 dictionary.Add(Revit.Document.Model.SefrConstants.FamilyParameterKeys.IsSupply, value: isSupply);
             }
             return dictionary;
