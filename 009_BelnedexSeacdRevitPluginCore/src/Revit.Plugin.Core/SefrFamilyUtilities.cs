@@ -133,7 +133,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
         /// <returns>生成したファミリタイプの名前。</returns>
         public static string GenerateFamilySymbolName(IEnumerable<ApplianceSpecItemKeys> specItemKeys, ApplianceSpec appSpec, ApplianceSpec masterSpec)
         {
-            var values = new HashSet<string>();
+            var values = new List<string>();
             foreach (var key in specItemKeys)
             {
                 var value = appSpec.GetStringValue(key);
