@@ -26,6 +26,10 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
         /// </summary>
         private static IList<PlanePositionGenerator> positionGenerators;
 
+        private static Project generatorsSeacdDocument;
+
+        private static Autodesk.Revit.DB.Document generatorsRevitDocument;
+
         private Project seacdDocument;
 
         private Autodesk.Revit.DB.Document revitDocument;
@@ -35,8 +39,12 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
             this.seacdDocument = seacdDocument;
             this.revitDocument = revitDocument;
 
-            if (positionGenerators == null)
+            if (positionGenerators == null
+                || !ReferenceEquals(generatorsSeacdDocument, seacdDocument)
+                || !ReferenceEquals(generatorsRevitDocument, revitDocument))
             {
+                generatorsSeacdDocument = seacdDocument;
+                generatorsRevitDocument = revitDocument;
                 positionGenerators = new List<PlanePositionGenerator>()
                 {
                     new PositionInSpaceGenerator(seacdDocument, revitDocument),
