@@ -157,7 +157,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.ViewModel
                         // 能力再選定の場合
                         case ApplianceChangeType.能力再選定:
                             // 機器が選定されている場合
-                            if (rowItem.AcConfigurationType == ModelConstants.AcConfigurationTypes.室内機)
+                            if (rowItem.AcConfigurationType == ModelConstants.AcConfigurationTypes.室内機 && rowItem.ApplianceInfo != null)
                             {
                                 ApplianceFamilyMap.Current.ApplianceSpecSets.Add(appInfoUid, applianceSpecSet);
 
@@ -258,6 +258,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.ViewModel
                 {
                     seacdDocument.ApplianceContainer.RoomApps.Remove(roomAppliance);
                 }
+            }
                 // 室外機(=室外AC選定情報)を削除する。
                 var outdoorUids = acSystem.OutdoorApplianceInfoUids;
                 foreach (var roomApplianceInfoUid in acSystem.OutdoorApplianceInfoUids)
@@ -266,7 +267,6 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.ViewModel
                 }
                 seacdDocument.AcContainer.SystemLoads.Remove(acSystem.Uid);
                 seacdDocument.AcContainer.Systems.Remove(acSystem.Uid);
-            }
         }
 
         /// <summary>
