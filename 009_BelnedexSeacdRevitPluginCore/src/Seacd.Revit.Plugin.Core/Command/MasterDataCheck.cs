@@ -26,14 +26,15 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Command
             {
                 var makerKey = SefrMaster.ToMakerKey(maker.Uid);
                 var familyMap = SefrMaster.Current.FamilyMap.GenericFamilyMapCollection.TryItem(makerKey);
+                writeData += $"■{maker.Title}:" + Environment.NewLine;
+                var familyMaps = new List<GenericFamilyApplianceGroupMap>();
                 foreach (var cataolog in maker.Catalogs)
                 {
-                    writeData += $"■{maker.Title}:" + Environment.NewLine;
-                    var familyMaps = familyMap.FamilyApplianceMapCollection.TryItem(cataolog.Uid);
-                    
-                    //マスタにあるGroupKeyの存在チェック
-                    writeData += CheckGroupKey(maker, familyMaps);
+                    familyMaps.AddRange(familyMap?.FamilyApplianceMapCollection.TryItem(cataolog.Uid) ?? Enumerable.Empty<GenericFamilyApplianceGroupMap>());
                 }
+                    
+                //マスタにあるGroupKeyの存在チェック
+                writeData += CheckGroupKey(maker, familyMaps);
             }
             File.WriteAllText(filePath, writeData);
 
