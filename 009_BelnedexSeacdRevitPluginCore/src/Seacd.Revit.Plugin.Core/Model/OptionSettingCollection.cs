@@ -54,7 +54,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Model
                 { RevitParams.AcInitialYukaokiOffset_TXT, RevitParams.AcInitialYukaokiOffset},
                 { RevitParams.AcInitialKabekakeOffset_TXT, RevitParams.AcInitialKabekakeOffset},
                 { RevitParams.AcInitialInpeiOffset_TXT, RevitParams.AcInitialInpeiOffset},
-                { RevitParams.AcInitialCassetteOffset_TXT, RevitParams.AcInitialCassetteOffset_TXT},
+                { RevitParams.AcInitialCassetteOffset_TXT, RevitParams.AcInitialCassetteOffset},
                 { RevitParams.VInitialTentsuriName_TXT, RevitParams.VInitialTentsuriName},
                 { RevitParams.VInitialYukaokiName_TXT, RevitParams.VInitialYukaokiName},
                 { RevitParams.VInitialKabekakeName_TXT, RevitParams.VInitialKabekakeName},
