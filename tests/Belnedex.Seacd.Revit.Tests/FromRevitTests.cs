@@ -119,5 +119,18 @@ namespace Belnedex.Seacd.Revit.Tests
 
             Assert.Equal(ModelConstants.VentilationTypes._第１種換気_, room.Ventilation.VentilationType);
         }
+
+        [Fact]
+        public void ApplianceSync_PassesOverAMultiSystemWhoseOutdoorUnitIsNotChosenYet()
+        {
+            // 室外機をまだ選んでいないマルチ形の空調系統 (Revit に機器のファミリは無い)
+            var project = new Project();
+            project.AcContainer.Systems.Add(new AcSystem { Number = "AC-1", IsOutdoorApplianceMultiType = true });
+
+            // FamilyConverter.Execute の機器の同期が集める機器 (Execute は確認画面の WPF の型を使うので、その前の GetList だけを呼ぶ)
+            var getList = typeof(ApplianceSynchronizer).GetMethod("GetList", BindingFlags.NonPublic | BindingFlags.Instance);
+            var sets = (System.Collections.ICollection)getList.Invoke(new ApplianceSynchronizer(new Autodesk.Revit.DB.Document(), project), null);
+            Assert.Empty(sets);
+        }
     }
 }

@@ -224,7 +224,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
             var result = new GenericKeyedCollection<Guid, ApplianceInstanceSet>();
 
             var outdoorAppInstance = applianceInstanceList.FirstOrDefault(instance => instance.SelectionInfo.Group.IsAcOutdoorAppliance);
-            if (outdoorAppInstance.SelectionInfo.MakerCatalog?.Entity == null)
+            if (outdoorAppInstance?.SelectionInfo.MakerCatalog?.Entity == null)
                 return result;
 
             var symboleSourceFamilyInstance = outdoorAppInstance.FamilyInstances.FirstOrDefault();
