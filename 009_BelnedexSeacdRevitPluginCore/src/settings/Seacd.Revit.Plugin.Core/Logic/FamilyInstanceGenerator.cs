@@ -106,6 +106,10 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
                         foreach (var key in sourceSpec.InstanceKeys)
                         {
                             var instance = this.revitDocument.GetElement(key.UniqueId) as FamilyInstance;
+                            if (instance == null)
+                            {
+                                continue;
+                            }
 
                             var item1 = ApplianceFamilyMap.Current.ApplianceInstances.FirstOrDefault(instance1 => instance1.Element.Equals(instance));
                             if (item1 != null)
