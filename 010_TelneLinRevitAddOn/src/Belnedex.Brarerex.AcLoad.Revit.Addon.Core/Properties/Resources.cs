@@ -36,7 +36,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Addon.Core.Properties
         /// <returns>画像</returns>
         private static Bitmap load(string fileName)
         {
-            using (var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(typeof(Resources).Namespace + ".Images." + fileName))
+            var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(typeof(Resources).Namespace + ".Images." + fileName);
             {
                 return new Bitmap(stream);
             }
