@@ -53,5 +53,21 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Tests
             Assert.False(new CustomParamStorage().TryGetData(CustomParamStorage.SystemReferenceKey.Brarerex, document.ProjectInformation, ref read));
             Assert.Null(read.CadObjectId);
         }
+
+        [Fact]
+        public void ClearingADocumentWithoutDataSucceeds()
+        {
+            var document = new Document();
+            var storage = new CustomParamStorage();
+
+            using (var transaction = new Transaction(document, "clear"))
+            {
+                transaction.Start();
+                Assert.True(storage.TryClearData(CustomParamStorage.SystemReferenceKey.Brarerex, document.ProjectInformation));
+                transaction.Commit();
+            }
+
+            Assert.False(storage.IsExistsData(CustomParamStorage.SystemReferenceKey.Brarerex, document.ProjectInformation));
+        }
     }
 }

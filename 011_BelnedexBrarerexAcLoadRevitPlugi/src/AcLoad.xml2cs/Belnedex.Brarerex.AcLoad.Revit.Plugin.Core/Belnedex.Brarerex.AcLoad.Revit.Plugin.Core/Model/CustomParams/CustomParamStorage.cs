@@ -246,7 +246,9 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.CustomParams
 
             DataStorage dataStorage = null;
 
-            if (!tryGetDataStorage(element?.Document, tempSchema, ref dataStorage))
+            dataStorage = getDataStorage(element?.Document, tempSchema);
+
+            if (dataStorage == null)
             {
                 return false;
             }
@@ -380,6 +382,10 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.CustomParams
             {
                 // JsonMapを取得
                 jsonMap = entity.Get<IDictionary<string, string>>(schemaFieldName);
+            }
+            else
+            {
+                entity = new Entity(currentSchema);
             }
 
             // 指定したキーのデータをJsonMapから削除
