@@ -151,10 +151,10 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.ModelAnalyze
                         }
                         if (!lineP1P2.Start.IsAlmostEqualToXY(overlappedLine.Start, 0.0001))
                         {
-                            retVal.Add(lineP1P2.Start);
+                            retVal.Add(vectorP1P2.Start);
                         }
-                        retVal.Add(overlappedLine.Start);
-                        retVal.Add(overlappedLine.End);
+                        retVal.Add(withZ(overlappedLine.Start, z));
+                        retVal.Add(withZ(overlappedLine.End, z));
                         if (!vectorP1P2.End.IsAlmostEqualToXY(overlappedLine.End, 0.0001))
                         {
                             retVal.Add(vectorP1P2.End);
@@ -166,6 +166,11 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.ModelAnalyze
                 }
             }
             return null;
+        }
+
+        private static CartesianPoint withZ(CartesianPoint point, double z)
+        {
+            return new CartesianPoint(point.X, point.Y, z);
         }
     }
 }
