@@ -107,7 +107,9 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.Convert
         /// <param name="room"></param>
         private void setCalculationArea(ref AlmDocument brarerexDocument, List<RoomStructure> structures, Room room)
         {
-            var basicArea = structures.Sum(su => su.Area.GetValueOrDefault());
+            var basicArea = structures
+                .Where(su => su.StructureType != ComponentTypes.Window && su.StructureType != ComponentTypes.Door)
+                .Sum(su => su.Area.GetValueOrDefault());
             var roomArea = room.Area.Value;
             decimal diff = roomArea - basicArea;
             if (diff == 0)
@@ -137,7 +139,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.Convert
                         structure.Height = null;
                         structure.Width = null;
                         structure.Area += diff;
-                        structure.Total = structure.Area;
+                        structure.Total = structure.Area - structure.GlassArea;
                     }
                     else
                     {
@@ -148,7 +150,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.Convert
                             structure.Height = null;
                             structure.Width = null;
                             structure.Area += meanValue;
-                            structure.Total = structure.Area;
+                            structure.Total = structure.Area - structure.GlassArea;
                         }
                     }
                 }
