@@ -273,19 +273,20 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.Convert
                 if (brarerexMaterials.Any())
                 {
                     int structureId = brarerexStructure.ID;
+
+                    // 既に同じ外皮IDのレコードが存在する場合は、一度削除する
+                    brarerexDocument.StructureMaterials.RemoveAll(x => x.WallID == structureId);
+
                     foreach (var brarerexMaterial in brarerexMaterials)
                     {
                         var tmpBrarerexMaterial = brarerexMaterial;
 
                         // 材料情報の原本データを取得し、Stabro用の初期化を行う
                         setBrarerexMaterialKey(ref tmpBrarerexMaterial, brarerexDocument, structureId);
+
+                        // 外皮材料情報
+                        brarerexDocument.StructureMaterials.Add(tmpBrarerexMaterial);
                     }
-
-                    // 既に同じ外皮IDのレコードが存在する場合は、一度削除する
-                    brarerexDocument.StructureMaterials.RemoveAll(x => x.WallID == structureId);
-
-                    // 外皮材料情報
-                    brarerexDocument.StructureMaterials.AddRange(brarerexMaterials);
                 }
             }
         }
