@@ -22,7 +22,10 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Properties
         {
             using (var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(typeof(Resources).Namespace + ".Images." + fileName))
             {
-                return new Bitmap(stream);
+                using (var image = new Bitmap(stream))
+                {
+                    return new Bitmap(image);
+                }
             }
         }
     }
