@@ -466,6 +466,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.View
                     var tbkBinding = org.GetBindingExpression(TextBlock.TextProperty);
                     if (tbkBinding != null)
                     {
+                        tbk.SetBinding(TextBlock.TextProperty, tbkBinding.ParentBinding);
                         setTextBlockBinding(grid, rng, tbk, tbkBinding);
                     }
                     tbk.SetValue(Grid.ColumnProperty, 0);
@@ -560,7 +561,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.View
                     }
                     else
                     {
-                        binding.StringFormat = "{0:" + intFraction.ToString() + "}";
+                        binding.StringFormat = "{0:F" + intFraction.ToString() + "}";
                     }
                 }
 
