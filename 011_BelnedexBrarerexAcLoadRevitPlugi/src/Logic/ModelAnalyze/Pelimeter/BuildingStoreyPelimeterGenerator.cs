@@ -84,13 +84,14 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.ModelAnalyze
                 {
                     Geometry g2 = hoge[0];
                     hoge.Remove(g2);
-                    tmp = new CombinedGeometry(GeometryCombineMode.Union, tmp, g2);
-                    if (1 < tmp.GetOutlinedPathGeometry(1d, ToleranceType.Absolute).Figures.Count)
+                    Geometry combined = new CombinedGeometry(GeometryCombineMode.Union, tmp, g2);
+                    if (1 < combined.GetOutlinedPathGeometry(1d, ToleranceType.Absolute).Figures.Count)
                     {
                         // The case that the combinedGeometry is the separated pelimeters
                         notSingleBsOutline.Add(g2);
                         continue;
                     }
+                    tmp = combined;
                     hasContinuity = true;
                 }
                 // The previous operation is about the connected outline, but the outline is saved to the former geometry list,
