@@ -255,6 +255,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.View.Behavior
             // 未指定は無制限
             if (textBox.MaxLength == 0)
             {
+                newText = textBox.Text.Substring(0, textBox.SelectionStart) + addText + textBox.Text.Substring(textBox.SelectionStart + textBox.SelectionLength);
                 return true;
             }
 
