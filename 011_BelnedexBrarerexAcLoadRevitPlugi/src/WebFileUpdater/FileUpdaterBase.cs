@@ -81,7 +81,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.WebFileUpdater
                     {
                         if (stream.CanRead)
                         {
-                            using (var sr = new System.IO.StreamReader(stream))
+                            using (var sr = new System.IO.StreamReader(stream, enc))
                             {
                                 text = sr.ReadToEnd();
                             }
