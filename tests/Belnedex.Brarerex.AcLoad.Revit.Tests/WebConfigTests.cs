@@ -55,6 +55,19 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Tests
         }
 
         [Fact]
+        public void CommentsInTheSetupFileDoNotHideItsValues()
+        {
+            var setupPath = Path.Combine(directory, "DefaultConfig", WebConfig.ConfigFileName);
+            Directory.CreateDirectory(Path.GetDirectoryName(setupPath));
+            File.WriteAllText(setupPath, configXml("2020/01/01 00:00:00", "setup").Replace("<ServerConfig>", "<!-- ライセンス認証 --><ServerConfig><!-- このマシン -->"));
+
+            var config = WebConfig.LoadAndUpdateFile("Belnedex.BrarerexForRevit.Tests.", 1000, setupPath, Path.Combine(directory, "Config", WebConfig.ConfigFileName));
+
+            Assert.Equal("setup", config.LicenseServerDir);
+            Assert.Equal("history/{0}.{1}.{2}", config.UpdateHistoryUrlFormat);
+        }
+
+        [Fact]
         public void TheShippedSetupFileGivesEveryAddressAndTheLicenceServerOnThisMachine()
         {
             var config = WebConfig.LoadAndUpdateFile("Belnedex.BrarerexForRevit.Tests.", 1000,

@@ -61,6 +61,18 @@ namespace Belnedex.Seacd.Revit.Tests
         }
 
         [Fact]
+        public void LoadAndUpdateFile_ReadsTheValuesPastComments()
+        {
+            var setup = write("setup.xml", "2021/04/01 00:00:00", "https://example.test/license");
+            File.WriteAllText(setup, File.ReadAllText(setup).Replace("<ServerConfig>", "<!-- ライセンス認証 --><ServerConfig><!-- このマシン -->"));
+
+            var config = SefrWebConfig.LoadAndUpdateFile(setup, Path.Combine(dir, "Config", "SefrWebConfig.xml"));
+
+            Assert.Equal("https://example.test/license", config.LicenseServerDir);
+            Assert.Equal("https://example.test/revit", config.RevitResourceDir);
+        }
+
+        [Fact]
         public void TheShippedSetupFileGivesEveryAddressAndTheLicenceServerOnThisMachine()
         {
             var config = SefrWebConfig.LoadAndUpdateFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DefaultConfig", "SefrWebConfig.xml"), Path.Combine(dir, "SefrWebConfig.xml"));

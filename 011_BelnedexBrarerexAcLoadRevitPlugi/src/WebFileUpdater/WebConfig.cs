@@ -201,11 +201,11 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.WebFileUpdater
             logger.Info(AlriDex.Common.LogUtility.GetStartLog("XmlDocument:{0} - parentKeyName:{1} - dataKeyName:{2} - defaultData:{3}", xmlDoc, parentKeyName, dataKeyName, defaultData));
             string data = defaultData;
             bool isFind = false;
-            foreach (System.Xml.XmlElement element in xmlDoc.DocumentElement)
+            foreach (System.Xml.XmlNode element in xmlDoc.DocumentElement)
             {
                 if (element.Name == parentKeyName)
                 {
-                    foreach (System.Xml.XmlElement textElement in element.ChildNodes)
+                    foreach (System.Xml.XmlNode textElement in element.ChildNodes)
                     {
                         if (textElement.Name == dataKeyName)
                         {

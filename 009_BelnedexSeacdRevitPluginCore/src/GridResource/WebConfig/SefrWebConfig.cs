@@ -200,11 +200,11 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.WebConfig
             if (xmlDoc != null)
             {
                 bool breakFlag = false;
-                foreach (XmlElement rootleftElement in xmlDoc.DocumentElement)
+                foreach (XmlNode rootleftElement in xmlDoc.DocumentElement)
                 {
                     if (rootleftElement.Name == parentKeyName)
                     {
-                        foreach (XmlElement rootrightElement in rootleftElement.ChildNodes)
+                        foreach (XmlNode rootrightElement in rootleftElement.ChildNodes)
                         {
                             if (rootrightElement.Name == dataKeyName)
                             {
