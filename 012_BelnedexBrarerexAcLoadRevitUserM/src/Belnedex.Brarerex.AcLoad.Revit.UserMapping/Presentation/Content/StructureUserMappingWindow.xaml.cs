@@ -155,6 +155,10 @@ namespace Belnedex.Brarerex.AcLoad.Revit.UserMapping.Presentation.Content {
             grdStructureUserMapping.CommitEdit();
             this.grdStructureUserMapping.Items.Refresh();
 
+            if (grdStructureUserMapping.SelectedIndex < 0) {
+                return;
+            }
+
             var data = grdStructureUserMapping.Items[grdStructureUserMapping.SelectedIndex] as StructureUserMapping;
 
             if (data == null) {
