@@ -111,6 +111,11 @@ namespace Belnedex.Brarerex.AcLoad.Revit.UserMapping
 
         logger.Error(message, e.Exception);
       }
+      else
+      {
+        logger.Error(e.Exception.Message, e.Exception);
+        AppWindowManager.ShowErrorMessage(e.Exception, "申し訳ございません。エラーが発生しました。");
+      }
       e.Handled = true;
     }
 
