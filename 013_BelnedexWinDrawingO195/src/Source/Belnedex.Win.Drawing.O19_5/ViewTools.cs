@@ -262,7 +262,7 @@ namespace Belnedex.Win.Drawing
                 || page.HelperDevice == null ||
                 zoom == 0.0)
                 return;
-            if (page.MaxZoom < zoom)
+            if (page.MaxZoom != 0 && page.MaxZoom < zoom)
                 zoom = page.MaxZoom;
             else if (page.MinZoom > zoom)
                 zoom = page.MinZoom;
