@@ -119,7 +119,7 @@ namespace AlriDex.Common
                 return null;
             }
 
-            if (startIndex <= value.Length && length < value.Length)
+            if (startIndex <= value.Length)
             {
                 result = value.Substring(startIndex, Math.Min(length, value.Length - startIndex));
             }

@@ -251,9 +251,9 @@ namespace AlriDex.Common
 
             if (startIndex < 0 || value == null) return null;
 
-            if (startIndex <= value.Length && length < value.Length)
+            if (startIndex <= value.Length)
             {
-                result = value.Substring(startIndex, length);
+                result = value.Substring(startIndex, Math.Min(length, value.Length - startIndex));
             }
 
             return result;
