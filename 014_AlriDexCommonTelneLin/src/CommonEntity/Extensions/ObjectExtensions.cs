@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 
 namespace Belnedex.CommonEntity.Extensions
 {
@@ -19,7 +20,15 @@ namespace Belnedex.CommonEntity.Extensions
             {
                 return default(T);
             }
-            return EntityBase.DeserializeJsonString<T>(EntityBase.SerializeJson(source));
+            MethodInfo clone = typeof(ObjectExtensions)
+                .GetMethod(nameof(CloneAs), BindingFlags.NonPublic | BindingFlags.Static)
+                .MakeGenericMethod(source.GetType());
+            return (T)clone.Invoke(null, new object[] { source });
+        }
+
+        private static TClone CloneAs<TClone>(TClone source)
+        {
+            return EntityBase.DeserializeJsonString<TClone>(EntityBase.SerializeJson(source));
         }
     }
 }
