@@ -33,5 +33,17 @@ namespace AlriDex.Common.Tests
             Assert.Equal(NotificationType.Error, notificator.Last.Type);
             Assert.Equal("3", notificator.Last.Message);
         }
+
+        [Fact]
+        public void Try_WithoutManager_RunsTheAction()
+        {
+            var logger = LogManager.GetLogger(typeof(ExceptionManagerTests));
+            ExceptionManager.CurrentExceptionManager = null;
+            var ran = false;
+
+            Assert.True(ExceptionManager.Try(logger, "g", "壁", 1, () => ran = true));
+            Assert.True(ran);
+            Assert.False(ExceptionManager.Try(logger, "g", "壁", 2, () => throw new InvalidOperationException("a")));
+        }
     }
 }

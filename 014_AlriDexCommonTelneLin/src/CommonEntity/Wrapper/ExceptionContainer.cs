@@ -51,7 +51,16 @@ namespace AlriDex.Common
             var currentEm = exceptionManager ?? ExceptionManager.CurrentExceptionManager;
             if (currentEm == null)
             {
-                return true;
+                try
+                {
+                    action?.Invoke();
+                    return true;
+                }
+                catch (Exception ex)
+                {
+                    logger?.Error(key, ex);
+                    return false;
+                }
             }
             try
             {
@@ -160,7 +169,7 @@ namespace AlriDex.Common
             {
                 return false;
             }
-            return string.IsNullOrEmpty(reg) && ec.GroupName.Contains(groupName);
+            return string.IsNullOrEmpty(reg) && ec.GroupName != null && ec.GroupName.Contains(groupName);
         }
         public static bool GroupSearchCondition(ExceptionContainer ec, string groupName, object conditon = null)
         {
@@ -168,7 +177,7 @@ namespace AlriDex.Common
             {
                 return false;
             }
-            return ec.GroupName.Contains(groupName);
+            return ec.GroupName != null && ec.GroupName.Contains(groupName);
         }
 
         public void Notify(Notification notification)
