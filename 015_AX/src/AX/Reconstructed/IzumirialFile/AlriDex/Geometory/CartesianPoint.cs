@@ -102,7 +102,7 @@ namespace AlriDex.Geometory
 
         public override int GetHashCode()
         {
-            return (((this.X.ToString() + "@") + this.Y.ToString()) + "@" + this.Z.ToString()).GetHashCode();
+            return 0;
         }
 
         public int CompareTo(object obj)
