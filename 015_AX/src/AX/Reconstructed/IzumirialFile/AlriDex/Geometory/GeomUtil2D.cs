@@ -331,7 +331,7 @@ namespace AlriDex.Geometory
             CartesianPoint unitVector2 = GetUnitVector(cartesianPoint2);
             double num = InteriroProduct(unitVector, unitVector2);
             double num2 = 1 - num * num;
-            if (num2 == 0)
+            if (CartesianPoint.EQ(num2, 0.0))
             {
                 return IntersectResults.Parallel;
             }
