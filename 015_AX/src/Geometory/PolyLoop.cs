@@ -324,15 +324,20 @@ namespace AlriDex.Geometory {
 			}
 			double bef_Z = 0;
 			bool first = true;
+			bool flat = true;
 			foreach(CartesianPoint p in CartesianPoints) {
 				if(first) {
 					bef_Z = p.Z;
 					first = false;
 				} else {
 					if(p.Z < bef_Z - 0.01 || bef_Z + 0.01 < p.Z) {
-						return false;
+						flat = false;
+						break;
 					}
 				}
+			}
+			if(flat) {
+				return false;
 			}
 
 			if(CartesianPoints.Count != 4) {
@@ -432,7 +437,7 @@ namespace AlriDex.Geometory {
 
 		public bool IsOnSameDirectionEdge(CartesianPoint p1, CartesianPoint p2) {
 			if(0 < CartesianPoints.Count) {
-				for(int r = 0; r < CartesianPoints.Count - 2; r++) {
+				for(int r = 0; r < CartesianPoints.Count - 1; r++) {
 					if(GeomUtil2D.LineOverlap(CartesianPoints[r], CartesianPoints[r + 1], p1, p2) && GeomUtil2D.IsSameDirection(CartesianPoints[r], CartesianPoints[r + 1], p1, p2)) {
 						return true;
 					}
@@ -494,6 +499,9 @@ namespace AlriDex.Geometory {
 			double i_cp41 = 0;
 			while(true) {
 				n++;
+				if(n >= CartesianPoints.Count) {
+					return false;
+				}
 				_xAxis = new CartesianPoint(CartesianPoints[n].X - CartesianPoints[0].X, CartesianPoints[n].Y - CartesianPoints[0].Y, CartesianPoints[n].Z - CartesianPoints[0].Z);
 				i_cp11 = Length(_xAxis);
 				if(i_cp11 >= 0.001 || n >= CartesianPoints.Count) {
@@ -503,6 +511,9 @@ namespace AlriDex.Geometory {
 			CartesianPoint u;
 			while(true) {
 				n++;
+				if(n >= CartesianPoints.Count) {
+					return false;
+				}
 				CartesianPoint w = new CartesianPoint(CartesianPoints[n].X - CartesianPoints[0].X, CartesianPoints[n].Y - CartesianPoints[0].Y, CartesianPoints[n].Z - CartesianPoints[0].Z);
 				u = GeomUtil3D.OuterProduct(_xAxis, w);
 				i_cp41 = Length(u);
