@@ -24,7 +24,9 @@ namespace AlriDex.Geometory
 
             var leg = CartesianPoint.Multiply(CartesianPoint.CalcScalarProduct(tmpVectorAP, vectorAB.UnitDirection), vectorAB.UnitDirection);
 
-            return GeomUtil3D.CreateLineOnXY(vectorAP.Start, point);
+            var footPoint = new CartesianPoint(vectorAP.Start.X + leg.X, vectorAP.Start.Y + leg.Y, vectorAP.Start.Z + leg.Z);
+
+            return GeomUtil3D.CreateLineOnXY(vectorAP.Start, footPoint);
         }
 
         #endregion
@@ -89,6 +91,12 @@ namespace AlriDex.Geometory
             }
 
             var legline = GetProjectionVectorToLine(point, vectorAB);
+
+            // 点が線から離れているとき
+            if (!point.IsAlmostEqualToXY(legline.End, limit))
+            {
+                return false;
+            }
 
             var limitLine = GeomUtil3D.CreateLineOnXY(vectorAB.Start, legline.End);
 
