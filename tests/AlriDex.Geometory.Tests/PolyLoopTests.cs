@@ -43,6 +43,13 @@ namespace AlriDex.Geometory.Tests
         }
 
         [Fact]
+        public void IsCCW_ClockwiseClosedRectangle()
+        {
+            // 時計回り、始点を終点に重ねた 10m×1m の長方形
+            Assert.False(GeomUtil3D.IsCCW(Loop(100, 0, 0, 90, 0, 0, 90, 1, 0, 100, 1, 0, 100, 0, 0).CartesianPoints));
+        }
+
+        [Fact]
         public void CutPolygonPlane_HorizontalPlaneThroughOpening()
         {
             var cutter = new CutPolygonPlane();

@@ -313,7 +313,7 @@ namespace AlriDex.Geometory
                 sum += vertexes[i].X * vertexes[i + 1].Y - vertexes[i + 1].X * vertexes[i].Y;
 
 
-            if (!CartesianPoint.IsAlmostEqualTo(vertexes[i].X, vertexes[0].X, 0.0001) && !CartesianPoint.IsAlmostEqualTo(vertexes[i].Y, vertexes[0].Y, 0.0001))
+            if (!CartesianPoint.IsAlmostEqualTo(vertexes[i].X, vertexes[0].X, 0.0001) || !CartesianPoint.IsAlmostEqualTo(vertexes[i].Y, vertexes[0].Y, 0.0001))
                 sum += vertexes[i].X * vertexes[0].Y - vertexes[0].X * vertexes[i].Y;
 
             return sum > 0;
