@@ -232,7 +232,7 @@ namespace AlriDex.Geometory
             if (polyLoops == null)
                 return new List<PolyLoop>();
 
-            if (polyLoops.Count() == 1)
+            if (polyLoops.Count() <= 1)
                 return polyLoops.ToList();
 
             var localGeometry = convertToPathGeometry(polyLoops.First());
