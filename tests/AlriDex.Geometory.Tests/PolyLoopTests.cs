@@ -59,5 +59,17 @@ namespace AlriDex.Geometory.Tests
             Assert.Equal(new[] { 7.0 }, cutter.OverShapes.Select(s => System.Math.Round(s.Area, 6)));
             Assert.Equal(new[] { 1.0, 2.0 }, cutter.InnerShapes.Select(s => System.Math.Round(s.Area, 6)).OrderBy(a => a));
         }
+
+        [Fact]
+        public void CutPolygonPlane_EdgeOnPlaneAtStartAndEndOfLoop()
+        {
+            // L 字の壁: 最後の頂点から最初の頂点への辺が切断面 (z=0) 上
+            var cutter = new CutPolygonPlane();
+
+            Assert.True(cutter.Execute(Loop(1, 0, 0, 1, 0, -1, 3, 0, -1, 3, 0, 1, 0, 0, 1, 0, 0, 0), Loop(0, 10, 0, 10, 10, 0, 10, 0, 0)));
+
+            Assert.Equal(4, cutter.OverShapes.Single().Count);
+            Assert.Equal(4, cutter.InnerShapes.Single().Count);
+        }
     }
 }

@@ -58,8 +58,7 @@ namespace AlriDex.Geometory
             }
             else
             {
-                setCutPointInfo(startIndex, beforePoint, PointList.Count - 1, afterPoint);
-                setCutPointInfo(0, beforePoint, endIndex, afterPoint);
+                setCutPointInfo(startIndex, beforePoint, endIndex, afterPoint);
             }
             ResetListIsSetInnerPoint();
         }
@@ -94,8 +93,10 @@ namespace AlriDex.Geometory
         /// </summary>
         private void setCutPointInfo(int beforeIndex, CutPointInfo beforePoint, int afterIndex, CutPointInfo afterPoint)
         {
-            for (int index = beforeIndex; index <= afterIndex; index++)
+            int rangeCount = (afterIndex - beforeIndex + PointList.Count) % PointList.Count + 1;
+            for (int count = 0; count < rangeCount; count++)
             {
+                int index = (beforeIndex + count) % PointList.Count;
                 if (beforePoint.IsOverPoint == afterPoint.IsOverPoint)
                 {
                     PointList[index].IsOverPoint = beforePoint.IsOverPoint;
