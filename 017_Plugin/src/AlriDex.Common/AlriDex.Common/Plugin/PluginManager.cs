@@ -63,7 +63,7 @@ namespace AlriDex.Common
                 if (assembly == null)
                     return;
 
-                var types = assembly.GetTypes().Where(t => t.IsClass && t.IsPublic && !t.IsAbstract);
+                var types = assembly.GetTypes().Where(t => t.IsClass && t.IsPublic && !t.IsAbstract && type.IsAssignableFrom(t) && typeof(PluginBase).IsAssignableFrom(t));
                 foreach (var t in types)
                 {
                     try
