@@ -32,7 +32,10 @@ namespace AlriDex.Revit.Logic
 			{
 				try
 				{
-					System.IO.File.Create(sharedParameterFilePath).Close();
+					if (!System.IO.File.Exists(sharedParameterFilePath))
+					{
+						System.IO.File.Create(sharedParameterFilePath).Close();
+					}
 					definitionFile = revitDocument.Application.OpenSharedParameterFile();
 				}
 				catch (Exception)
@@ -61,7 +64,12 @@ namespace AlriDex.Revit.Logic
 			{
 				foreach (var item in deleteParameters.Where(x => ConvertUtilities.ToGuid(x.RevitKey) != Guid.Empty))
 				{
-					var item2 = SharedParameterElement.Lookup(revitDocument, item.Key).GetDefinition();
+					var element = SharedParameterElement.Lookup(revitDocument, item.Key);
+					if (element == null)
+					{
+						continue;
+					}
+					var item2 = element.GetDefinition();
 					revitDocument.Delete(item2.Id);
 				}
 			});
