@@ -276,8 +276,7 @@ namespace AlriDex.Revit.Logic
             {
                 return false;
             }
-            param.Set(value);
-            return true;
+            return param.Set(value);
         }
 
         /// <summary>
@@ -290,8 +289,7 @@ namespace AlriDex.Revit.Logic
             {
                 return false;
             }
-            param.Set(value);
-            return true;
+            return param.Set(value);
         }
 
         /// <summary>
@@ -304,8 +302,7 @@ namespace AlriDex.Revit.Logic
             {
                 return false;
             }
-            param.Set(value);
-            return true;
+            return param.Set(value);
         }
 
         /// <summary>
@@ -318,8 +315,7 @@ namespace AlriDex.Revit.Logic
             {
                 return false;
             }
-            param.Set(value);
-            return true;
+            return param.Set(value);
         }
 
         /// <summary>
@@ -332,8 +328,7 @@ namespace AlriDex.Revit.Logic
             {
                 return false;
             }
-            param.Set(value);
-            return true;
+            return param.Set(value);
         }
 
         /// <summary>
@@ -346,8 +341,7 @@ namespace AlriDex.Revit.Logic
             {
                 return false;
             }
-            param.Set(value);
-            return true;
+            return param.Set(value);
         }
 
         /// <summary>
@@ -360,8 +354,7 @@ namespace AlriDex.Revit.Logic
             {
                 return false;
             }
-            param.Set(value);
-            return true;
+            return param.Set(value);
         }
 
         /// <summary>
@@ -374,8 +367,7 @@ namespace AlriDex.Revit.Logic
             {
                 return false;
             }
-            param.Set(value);
-            return true;
+            return param.Set(value);
         }
 
         /// <summary>
@@ -388,8 +380,7 @@ namespace AlriDex.Revit.Logic
             {
                 return false;
             }
-            param.Set(value);
-            return true;
+            return param.Set(value);
         }
 
         /// <summary>
@@ -402,8 +393,7 @@ namespace AlriDex.Revit.Logic
             {
                 return false;
             }
-            param.Set(value);
-            return true;
+            return param.Set(value);
         }
 
         /// <summary>
@@ -416,8 +406,7 @@ namespace AlriDex.Revit.Logic
             {
                 return false;
             }
-            param.Set(value);
-            return true;
+            return param.Set(value);
         }
 
         /// <summary>
@@ -430,8 +419,7 @@ namespace AlriDex.Revit.Logic
             {
                 return false;
             }
-            param.Set(value);
-            return true;
+            return param.Set(value);
         }
 
         #endregion トライ
