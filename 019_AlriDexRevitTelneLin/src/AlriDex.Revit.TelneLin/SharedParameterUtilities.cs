@@ -42,7 +42,10 @@ namespace AlriDex.Revit
             {
                 try
                 {
-                    File.Create(sharedParameterFilePath).Close();
+                    if (!File.Exists(sharedParameterFilePath))
+                    {
+                        File.Create(sharedParameterFilePath).Close();
+                    }
 
                     file = revitDocument.Application.OpenSharedParameterFile();
                 }
@@ -69,7 +72,11 @@ namespace AlriDex.Revit
             {
                 foreach (var item in deleteParameters.Where(param => param.Key is Guid))
                 {
-                    var define = SharedParameterElement.Lookup(revitDocument, (Guid)item.Key).GetDefinition();
+                    var define = SharedParameterElement.Lookup(revitDocument, (Guid)item.Key)?.GetDefinition();
+                    if (define == null)
+                    {
+                        continue;
+                    }
                     _ = revitDocument.Delete(define.Id);
                 }
             });
