@@ -276,7 +276,7 @@ namespace AlriDex.Revit.Logic
                                 resultValue = GetCeilingHeightFromVolume(space);
                             });
             if(isSuccessed && resultValue != 0.0M) height = resultValue;
-            return isSuccessed;
+            return isSuccessed && resultValue != 0.0M;
         }
 
 
@@ -309,7 +309,7 @@ namespace AlriDex.Revit.Logic
                                     resultValue = GetCeilingHeightFromLevel(space);
                                 });
             if(isSuccessed && resultValue != 0.0M) height = resultValue;
-            return true;
+            return isSuccessed;
         }
 
         /// <summary>
@@ -344,7 +344,7 @@ namespace AlriDex.Revit.Logic
                 isSuccess = TryGetCeilingHeightFromLevel(space, ref height);
 
 
-            return true;
+            return isSuccess && height != 0.0M;
         }
         
         /// <summary>
@@ -548,7 +548,7 @@ namespace AlriDex.Revit.Logic
             });
 
             if(bl && resultValue != 0.0M) area = resultValue;
-            return true;
+            return bl;
         }
         #endregion
 
