@@ -226,7 +226,7 @@ namespace AlriDex.SurfaceModel
             CadSurfaceTypeString = surface.CadSurfaceTypeString;
             ConstructionIdRef = surface.ConstructionIdRef;
 
-            if (!surface.Name.Contains(dupkeyword))
+            if (surface.Name == null || !surface.Name.Contains(dupkeyword))
                 Name = surface.Name + dupkeyword;
             else
                 Name = surface.Name;
@@ -349,11 +349,11 @@ namespace AlriDex.SurfaceModel
         /// <returns></returns>
         public bool IsNeighbourSpace(string spaceId)
         {
-            if (SpaceIdRef1.Equals(spaceId))
+            if (SpaceIdRef1 != null && SpaceIdRef1.Equals(spaceId))
             {
                 return true;
             }
-            if (SpaceIdRef2.Equals(spaceId))
+            if (SpaceIdRef2 != null && SpaceIdRef2.Equals(spaceId))
             {
                 return true;
             }
