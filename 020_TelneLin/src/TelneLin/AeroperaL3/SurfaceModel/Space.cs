@@ -357,6 +357,7 @@ namespace AlriDex.SurfaceModel
             //中央線の角度を求める  
             double angle = Math.Abs((GeomUtil2D.GetLineAngle(point1, point2)
                                    - GeomUtil2D.GetLineAngle(lineP1, linep2)) % (2 * Math.PI));
+            angle = Math.Min(angle, 2 * Math.PI - angle);
             //2つの線の角度が10度以内の場合 true
             if (angle < 10.0 / 180.0 * Math.PI)
             {
@@ -390,8 +391,8 @@ namespace AlriDex.SurfaceModel
             if (index == 0)
                 return pelimeterSegments;
 
-            var rebuiltListPs = new List<PelimeterSegment>(pelimeterSegments.Skip(index - 1));
-            rebuiltListPs.AddRange(pelimeterSegments.GetRange(0, index - 1));
+            var rebuiltListPs = new List<PelimeterSegment>(pelimeterSegments.Skip(index + 1));
+            rebuiltListPs.AddRange(pelimeterSegments.GetRange(0, index + 1));
 
             return rebuiltListPs;
         }
