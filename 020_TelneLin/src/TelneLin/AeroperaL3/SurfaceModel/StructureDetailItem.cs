@@ -16,6 +16,8 @@ namespace AlriDex.SurfaceModel
                 return;
 
             var construction = document.Constructions.FirstOrDefault(item => item.Id == surface.ConstructionIdRef);
+            if (construction == null)
+                return;
 
             this.ParentGuid = construction.Guid;
             this.ComponentType = componentType;
