@@ -68,7 +68,7 @@ namespace AlriDex.SurfaceModel
             {
                 throw new System.ArgumentException("別の型とは比較できません。", "obj");
             }
-            return Name.CompareTo(((OrgConstruction)obj).Name);
+            return string.Compare(Name, ((OrgConstruction)obj).Name);
         }
 
         #region ToString
