@@ -335,7 +335,6 @@
   					}
   					AppendFaceRecord(pMesh, 1, 2, 3, 4, System.Drawing.Color.DarkGray);
   					pMesh.Transparency = new Transparency(150);
-  					bTableRecordCircle.AppendEntity(pMesh);
   					point1 = pNext1;
   					point2 = pNext2;
   				}
