@@ -71,6 +71,13 @@ namespace AlriDex.ThreeDViewer.Tests
         }
 
         [Fact]
+        public void 長い線分に含まれる線分は接触している()
+        {
+            Assert.True(BasicTool.LineContactLine(new CartesianPoint(1, 0, 0), new CartesianPoint(2, 0, 0), new CartesianPoint(0, 0, 0), new CartesianPoint(3, 0, 0)));
+            Assert.False(BasicTool.LineContactLine(new CartesianPoint(1, 0, 0), new CartesianPoint(2, 0, 0), new CartesianPoint(3, 0, 0), new CartesianPoint(4, 0, 0)));
+        }
+
+        [Fact]
         public void 三点の法線と一直線上の三点()
         {
             CartesianPoint normal = ThreeDimentionalTool.createNominalFrom3Points(new CartesianPoint(0, 0, 0), new CartesianPoint(2, 0, 0), new CartesianPoint(0, 3, 0));

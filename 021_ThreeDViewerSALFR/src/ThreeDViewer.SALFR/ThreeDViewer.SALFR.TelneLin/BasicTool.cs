@@ -326,6 +326,10 @@ namespace Geometory
                     {
                         rst = true;
                     }
+                    else if ((l2rp1.X - l1p1.X) * (l2rp2.X - l1p1.X) <= 0)
+                    {
+                        rst = true;
+                    }
                 }
                 // 被っていない場合誤差が生じるようなので、誤差範囲しか他の判定はしませんように。
             }
