@@ -34,6 +34,15 @@ namespace AlriDex.ThreeDViewer.Tests
             Assert.Equal(7.0, Area(PolygonTool.PolygonOr(Square(0, 0, 2), Square(1, 1, 2))), 6);
         }
 
+        [Fact]
+        public void 内側の正方形を引くと穴のある領域が残る()
+        {
+            var regions = PolygonTool.RegionMinus(Square(0, 0, 4), Square(1, 1, 1));
+
+            Assert.Single(regions);
+            Assert.Equal(15.0, Area(regions), 6);
+        }
+
         [Theory]
         [InlineData(1.0, 1.0, true, true)]      // 内部
         [InlineData(2.0, 1.0, true, false)]     // 辺上

@@ -61,7 +61,7 @@ namespace Geometory
             }
             public string GetKey2()
             {
-                return CartesianPoint.GetRoundAwayFromZeroPoint(P2).ToString() + ", " + CartesianPoint.GetRoundAwayFromZeroPoint(P1).ToString();
+                return CartesianPoint.GetRoundAwayFromZeroPoint(P2).X.ToString() + "," + CartesianPoint.GetRoundAwayFromZeroPoint(P2).Y.ToString() + ", , " + CartesianPoint.GetRoundAwayFromZeroPoint(P1).X.ToString() + ", " + CartesianPoint.GetRoundAwayFromZeroPoint(P1).Y.ToString();
             }
             public string GetKey()
             {
@@ -264,7 +264,7 @@ namespace Geometory
             {
                 return ansRegion;
             }
-            if (IsPolygonInPolygon(vertexListSubbee, vertexListSubber))
+            if (IsPolygonInPolygon(vertexListSubber, vertexListSubbee))
             {
                 return ansRegion;
             }
