@@ -201,7 +201,7 @@ namespace AlriDex.WPF {
                 var leftUnderPoint = element.PointToScreen(new Point(0, 0));
                 var monitorsHeightUnderPoint = PresentationSource.FromVisual(element).CompositionTarget.TransformToDevice.Transform(new Point(0, element.RenderSize.Height));
                 leftUnderPoint.Y += monitorsHeightUnderPoint.Y;
-                return leftUnderPoint;
+                return PresentationSource.FromVisual(element).CompositionTarget.TransformFromDevice.Transform(leftUnderPoint);
             } catch (Exception ex) {
                 ExceptionUtility.DebugException(ex, "■■■Exception Information■■■" + Environment.NewLine);
                 return new Point(0, 0);
