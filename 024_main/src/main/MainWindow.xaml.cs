@@ -700,7 +700,9 @@ namespace Belnedex.Brarerex.AcLoad.Main
                         case MessageBoxResult.Yes:
                             if (!doFileSave())
                             {
-                                break;
+                                e.Cancel = true;
+                                logger.Info(LogUtility.GetEndLog());
+                                return;
                             }
                             System.Environment.ExitCode = 10000;
 
@@ -802,7 +804,8 @@ namespace Belnedex.Brarerex.AcLoad.Main
             }
             WM.Notificator.Notify(new Notification { Message = "物件ファイル保存中...", Progress = new ProgressSettings { IsIndeterminate = true } });
 
-            if (BM.TrySave(curFilePath))
+            isFileSaved = BM.TrySave(curFilePath);
+            if (isFileSaved)
             {
                 string buildingName = Path.GetFileName(curFilePath);
                 int extLeng = buildingName.LastIndexOf(Constant.AppExtension);
@@ -854,7 +857,8 @@ namespace Belnedex.Brarerex.AcLoad.Main
 
             WM.Notificator.Notify(new Notification { Message = "物件ファイル保存中...", Progress = new ProgressSettings { IsIndeterminate = true } });
 
-            if (BM.TrySave(filePath))
+            isFileSaved = BM.TrySave(filePath);
+            if (isFileSaved)
             {
                 WM.IsViewPageDataContextChanged = false;
                 WM.IsDocumentDataChanged = false;
@@ -996,7 +1000,11 @@ namespace Belnedex.Brarerex.AcLoad.Main
 
                 WM.Notificator.Notify(new Notification { Message = "物件ファイル保存中...", Progress = new ProgressSettings { IsIndeterminate = true } });
                 PresentationUtility.TextUpdateSource();
-                BM.TrySave(DocDataFilePath);
+                if (!BM.TrySave(DocDataFilePath))
+                {
+                    WM.Notificator.Notify(new Notification { Message = " ", Progress = new ProgressSettings { IsHidden = true } });
+                    return isFileSaved;
+                }
 
                 WM.IsViewPageDataContextChanged = false;
                 WM.IsDocumentDataChanged = false;
