@@ -73,17 +73,17 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.ModelAnalyze
             List<Geometry> bsOutlines = new List<Geometry>();
             // Operate the combined geometormetic figure and analize the pelimters of the buildingStories, each figure 
             // is still one storey.
-            var hoge = outlines.ToList();
-            while (0 < hoge.Count)
+            var remainingOutlines = outlines.ToList();
+            while (0 < remainingOutlines.Count)
             {
-                Geometry g = hoge[0];
-                hoge.Remove(g);
+                Geometry g = remainingOutlines[0];
+                remainingOutlines.Remove(g);
                 Geometry tmp = g;
                 bool hasContinuity = false;
-                while (0 < hoge.Count)
+                while (0 < remainingOutlines.Count)
                 {
-                    Geometry g2 = hoge[0];
-                    hoge.Remove(g2);
+                    Geometry g2 = remainingOutlines[0];
+                    remainingOutlines.Remove(g2);
                     Geometry combined = new CombinedGeometry(GeometryCombineMode.Union, tmp, g2);
                     if (1 < combined.GetOutlinedPathGeometry(1d, ToleranceType.Absolute).Figures.Count)
                     {
@@ -98,7 +98,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.ModelAnalyze
                 // So the outline need to be changed into the new geometry which is combined the outlines. 
                 if (hasContinuity)
                 {
-                    hoge.Add(tmp);
+                    remainingOutlines.Add(tmp);
                 }
                 else
                 {
@@ -106,11 +106,11 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.ModelAnalyze
                     bsOutlines.Add(g);
                 }
 
-                // hoge is the array that the outlines still has the segments of outlines
+                // remainingOutlines is the array that the outlines still has the segments of outlines
                 // each of them may or may not be the buildingstoreys.
                 if (0 < notSingleBsOutline.Count)
                 {
-                    hoge.AddRange(notSingleBsOutline);
+                    remainingOutlines.AddRange(notSingleBsOutline);
                     notSingleBsOutline.Clear();
                 }
             }
@@ -126,11 +126,11 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.ModelAnalyze
                 {
                     foreach (var s in f.Segments)
                     {
-                        var fff = s as PolyLineSegment;
+                        var polyLineSegment = s as PolyLineSegment;
 
                         bs.Pelimeter = bs.Pelimeter ?? new List<AlriDex.Geometory.CartesianPoint>();
                         bs.Pelimeter.Add(new AlriDex.Geometory.CartesianPoint(f.StartPoint.X, f.StartPoint.Y, bs.Level));
-                        foreach (var p in fff.Points)
+                        foreach (var p in polyLineSegment.Points)
                         {
                             bs.Pelimeter.Add(new AlriDex.Geometory.CartesianPoint(p.X, p.Y, bs.Level));
                         }

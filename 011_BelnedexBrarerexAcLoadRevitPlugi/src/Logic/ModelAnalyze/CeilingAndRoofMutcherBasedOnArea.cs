@@ -298,13 +298,13 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.ModelAnalyze
             var maxArea = 0.0;
             Surface outputSurface = null;
             // 構成単位で取得面積を加算
-            foreach (var sss in intersetList.GroupBy(item => item.Item1))
+            foreach (var constructionGroup in intersetList.GroupBy(item => item.Item1))
             {
-                var area = sss.Sum(item => item.Item2);
+                var area = constructionGroup.Sum(item => item.Item2);
                 if (maxArea < area)
                 {
                     maxArea = area;
-                    outputSurface = sss.First().Item3;
+                    outputSurface = constructionGroup.First().Item3;
                 }
             }
             return outputSurface;
@@ -356,13 +356,13 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.ModelAnalyze
             var maxArea = 0.0;
             Surface outputSurface = null;
             // 構成単位で取得面積を加算
-            foreach (var sss in intersetList.GroupBy(item => item.Item1))
+            foreach (var constructionGroup in intersetList.GroupBy(item => item.Item1))
             {
-                var area = sss.Sum(item => item.Item2);
-                if (maxArea < sss.Sum(item => item.Item2))
+                var area = constructionGroup.Sum(item => item.Item2);
+                if (maxArea < constructionGroup.Sum(item => item.Item2))
                 {
                     maxArea = area;
-                    outputSurface = sss.First().Item3;
+                    outputSurface = constructionGroup.First().Item3;
                 }
             }
             return outputSurface;
