@@ -103,19 +103,19 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Addon.Core
             brarerexOpenMenu.IsSynchronizedWithCurrentItem = false;       //メインボタンの表示を固定化
 
             //開く
-            var brarerexOpenCommand = brarerexOpenMenu.AddPushButton(new PushButtonData("BrarerexOpen", StringUtility.GetMessage(RevitMessage.REVITリボン_開く_タイトル, RevitMessage.製品名_BRAREREX), addInAssebblyName, typeof(BrarerexOpenCommand).FullName)) as PushButton;
+            var brarerexOpenCommand = brarerexOpenMenu.AddPushButton(new PushButtonData("BrarerexOpen", StringUtility.GetMessage(RevitMessage.REVITリボン_開く_タイトル, RevitMessage.製品名_BRAREREX), addInAssebblyName, typeof(BrarerexOpenCommand).FullName));
             brarerexOpenCommand.AvailabilityClassName = typeof(BrarerexOpenCommand).FullName;
             brarerexOpenCommand.ToolTip = StringUtility.GetMessage(RevitMessage.REVITリボン_開く_ツールチップ, RevitMessage.製品名_BRAREREX);
             RevitUIUtilities.TrySetBitmapResourceToButton(brarerexOpenCommand, Resources.Alm);
 
             //開く(更新無し)
-            var brarerexNoUpdateCommand = brarerexOpenMenu.AddPushButton(new PushButtonData("BrarerexOpenNoUpdate", StringUtility.GetMessage(RevitMessage.STABROリボン_開く_更新無し), addInAssebblyName, typeof(BrarerexOpenNoUpdateCommand).FullName)) as PushButton;
+            var brarerexNoUpdateCommand = brarerexOpenMenu.AddPushButton(new PushButtonData("BrarerexOpenNoUpdate", StringUtility.GetMessage(RevitMessage.STABROリボン_開く_更新無し), addInAssebblyName, typeof(BrarerexOpenNoUpdateCommand).FullName));
             brarerexNoUpdateCommand.AvailabilityClassName = typeof(BrarerexOpenNoUpdateCommand).FullName;
             brarerexNoUpdateCommand.ToolTip = StringUtility.GetMessage(RevitMessage.STABROリボン_開く_更新無し_ツールチップ, RevitMessage.製品名_BRAREREX);
             RevitUIUtilities.TrySetBitmapResourceToButton(brarerexNoUpdateCommand, Resources.Open);
 
             //データ削除
-            var clearSchameStrageCommand = brarerexOpenMenu.AddPushButton(new PushButtonData("ClearSchameStrageCommand", StringUtility.GetMessage(RevitMessage.REVITリボン_保存データ削除_タイトル), addInAssebblyName, typeof(ClearSchameStrageCommand).FullName)) as PushButton;
+            var clearSchameStrageCommand = brarerexOpenMenu.AddPushButton(new PushButtonData("ClearSchameStrageCommand", StringUtility.GetMessage(RevitMessage.REVITリボン_保存データ削除_タイトル), addInAssebblyName, typeof(ClearSchameStrageCommand).FullName));
             clearSchameStrageCommand.AvailabilityClassName = typeof(ClearSchameStrageCommand).FullName;
             clearSchameStrageCommand.ToolTip = StringUtility.GetMessage(RevitMessage.REVITリボン_保存データ削除_ツールチップ, RevitMessage.製品名_BRAREREX);
             RevitUIUtilities.TrySetBitmapResourceToButton(clearSchameStrageCommand, Resources.Delete);

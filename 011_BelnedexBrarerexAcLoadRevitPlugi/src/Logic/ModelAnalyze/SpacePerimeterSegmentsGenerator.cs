@@ -57,8 +57,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.ModelAnalyze
             var originGeom = createGeometoryForHorizontalSurface(document, space.SurfaceIds);
             if (originGeom == null) { return false; }
 
-            var g = originGeom as Geometry;
-            var p = g.GetOutlinedPathGeometry(1, ToleranceType.Absolute);
+            var p = originGeom.GetOutlinedPathGeometry(1, ToleranceType.Absolute);
             if (p.Figures.Count < 1) { return false; }
             var path = p.Figures[0];
 

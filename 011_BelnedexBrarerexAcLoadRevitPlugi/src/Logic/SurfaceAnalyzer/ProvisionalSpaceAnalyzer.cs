@@ -137,7 +137,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.SurfaceAnalyzer
                 {
                     Autodesk.Revit.DB.ElementId phId = null;
                     ElementUtilities.TryGetElementIdFromParam(elem, Autodesk.Revit.DB.BuiltInParameter.ROOM_PHASE, ref phId);
-                    var phase = revitDocument.GetElement(phId as Autodesk.Revit.DB.ElementId) as Autodesk.Revit.DB.Phase;
+                    var phase = revitDocument.GetElement(phId) as Autodesk.Revit.DB.Phase;
                     if (phaseName != "" && phase.Name != phaseName)
                     {
                         return;

@@ -159,7 +159,7 @@ namespace Belnedex.Brarerex.AcLoad.Revit.Plugin.Core.Logic.SurfaceAnalyzer
                 return;
             }
             //対象の階を取得する
-            int levelElemKey = this.levelElemId[(int)revitSpElem.LevelId.IntegerValue];
+            int levelElemKey = this.levelElemId[revitSpElem.LevelId.IntegerValue];
 
             //BuilidingStorey
             setSpace.BuildingStoreyIdRef = $"bldg-stry-{levelElemKey.ToString()}";

@@ -323,7 +323,7 @@ out string constructionId, out string elementType)
             int start = originatingElementDescription.IndexOf("[");
             int end = originatingElementDescription.IndexOf("]");
 
-            return new ElementId((int)AlriDex.Common.ConvertUtility.ToInt(originatingElementDescription.Substring(start + 1, end - start - 1)));
+            return new ElementId(AlriDex.Common.ConvertUtility.ToInt(originatingElementDescription.Substring(start + 1, end - start - 1)));
         }
 
         private static AlriDex.SurfaceModel.Opening createSurfaceOpening(EnergyAnalysisOpening revitOpening, Surface surface)
