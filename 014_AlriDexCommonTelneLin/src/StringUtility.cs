@@ -25,7 +25,7 @@ namespace AlriDex.Common
             //日本語多バイト文字を含む場合、正しくパディングでない（正常に出力されない）ため、文字数＋日本語多バイト文字で調整する。
             var byteCount = System.Text.Encoding.GetEncoding(CommonParams.メッセージ_文字コード_Shift_JIS).GetByteCount(str);
             var moji = str.Length;
-            totalWidth = (int)(totalWidth + (moji - byteCount));
+            totalWidth = totalWidth + (moji - byteCount);
             totalWidth = Math.Max(0, totalWidth);
 
             return str.PadRight(totalWidth);

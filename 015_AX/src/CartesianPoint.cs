@@ -31,9 +31,9 @@ namespace AlriDex.Geometory
 
         public CartesianPoint(double x, double y, double z)
         {
-            this.X = (double) x;
-            this.Y = (double) y;
-            this.Z = (double) z;
+            this.X = x;
+            this.Y = y;
+            this.Z = z;
         }
 
         public CartesianPoint(CartesianPoint point)
@@ -147,7 +147,7 @@ namespace AlriDex.Geometory
 
         public static bool EQ(double value1, double value2)
         {
-            return (double)Math.Abs(value1 - value2) < EQUAL_POINT_PERMIT_RANGE;
+            return Math.Abs(value1 - value2) < EQUAL_POINT_PERMIT_RANGE;
         }
 
         public static bool IdenticalPointValue(double pv1, double pv2)
@@ -157,7 +157,7 @@ namespace AlriDex.Geometory
 
         public static bool EQ(double pv1, double pv2, double limit)
         {
-            return (double)Math.Abs(pv1 - pv2) < limit;
+            return Math.Abs(pv1 - pv2) < limit;
         }
 
         public static bool IdenticalPointValue(double pv1, double pv2, double limit = 0.0)
@@ -171,12 +171,12 @@ namespace AlriDex.Geometory
 
         public bool Identical(CartesianPoint p)
         {
-            return Identical((double)p.X, (double)p.Y);
+            return Identical(p.X, p.Y);
         }
 
         public bool Identical(double x, double y)
         {
-            if (EQ((double)this.X, x) && EQ((double)this.Y, y))
+            if (EQ(this.X, x) && EQ(this.Y, y))
             {
                 return true;
             }
@@ -185,12 +185,12 @@ namespace AlriDex.Geometory
 
         public bool Identical3D(CartesianPoint p)
         {
-            return Identical3D((double)p.X, (double)p.Y, (double)p.Z);
+            return Identical3D(p.X, p.Y, p.Z);
         }
 
         public bool Identical3D(double x, double y, double z)
         {
-            if (EQ((double)this.X, x) && (EQ((double)this.Y, y) && EQ((double)this.Z, z)))
+            if (EQ(this.X, x) && (EQ(this.Y, y) && EQ(this.Z, z)))
             {
                 return true;
             }

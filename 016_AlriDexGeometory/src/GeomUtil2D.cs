@@ -135,7 +135,7 @@ namespace AlriDex.Geometory
                 if ((poly.CartesianPoints[i].Y <= point.Y && poly.NextCartesianPoint(i).Y > point.Y)
                     || (poly.CartesianPoints[i].Y > point.Y && poly.NextCartesianPoint(i).Y <= point.Y))
                 {
-                    var vt = (double)(point.Y - poly.CartesianPoints[i].Y) / (poly.NextCartesianPoint(i).Y - poly.CartesianPoints[i].Y);
+                    var vt = (point.Y - poly.CartesianPoints[i].Y) / (poly.NextCartesianPoint(i).Y - poly.CartesianPoints[i].Y);
                     if (point.X < (poly.CartesianPoints[i].X + (vt * (poly.NextCartesianPoint(i).X - poly.CartesianPoints[i].X))))
                     {
                         hitCount += 1;

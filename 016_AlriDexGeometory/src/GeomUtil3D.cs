@@ -166,7 +166,7 @@ namespace AlriDex.Geometory
 
             var edgeA = new CartesianPoint(point.X - lineP1.X, point.Y - lineP1.Y, point.Z - lineP1.Z);
             var edgeB = new CartesianPoint(lineP2.X - lineP1.X, lineP2.Y - lineP1.Y, lineP2.Z - lineP1.Z);
-            double t = (double)(edgeA.X * edgeB.X + edgeA.Y * edgeB.Y + edgeA.Z * edgeB.Z) / (double)(edgeB.X * edgeB.X + edgeB.Y * edgeB.Y + edgeB.Z * edgeB.Z);
+            double t = (edgeA.X * edgeB.X + edgeA.Y * edgeB.Y + edgeA.Z * edgeB.Z) / (edgeB.X * edgeB.X + edgeB.Y * edgeB.Y + edgeB.Z * edgeB.Z);
 
             if (0 <= t && t <= 1)
             {

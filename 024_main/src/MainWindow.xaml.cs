@@ -1076,7 +1076,7 @@ namespace Belnedex.Brarerex.AcLoad.Main
 
         private string getCurrentPageName(ContentPage page)
         {
-            switch (((Object)page)?.GetType().Name)
+            switch (page?.GetType().Name)
             {
                 case nameof(DesignConditionPage): return "設計条件";
                 case nameof(DistrictDataPage): return "地区データ";
