@@ -252,7 +252,7 @@
   	AddLayer(db, ta, ビューキューブレイヤー名, System.Drawing.Color.Gray, true);
   
   	//四角と文字
-  	double size = 4.0;
+  	double size = ViewCubeSize;
   
   	using (BlockTable bTable = ta.GetObject(db.BlockTableId, OpenMode.ForWrite) as BlockTable)
   	{
@@ -306,16 +306,16 @@
   			bTableRecordCircle.Name = ビューキューブの円の名前;
   			bTable.Add(bTableRecordCircle);
   
-  			int shtakaes = 16;
-  			Matrix3d markw = Matrix3d.Rotation(Utilities.OdaToRadian(360.0 / shtakaes), Vector3d.ZAxis, Point3d.Origin);
+  			int segmentCount = 16;
+  			Matrix3d segmentRotation = Matrix3d.Rotation(Utilities.OdaToRadian(360.0 / segmentCount), Vector3d.ZAxis, Point3d.Origin);
   			Point3d point1 = Point3d.Origin + size * 2.7 * Vector3d.XAxis;
   			Point3d point2 = Point3d.Origin + size * 2.2 * Vector3d.XAxis;
   
   
-  			for (int cnt = 0; cnt < shtakaes; cnt++)
+  			for (int cnt = 0; cnt < segmentCount; cnt++)
   			{
-  				Point3d pNext1 = point1.TransformBy(markw);
-  				Point3d pNext2 = point2.TransformBy(markw);
+  				Point3d pNext1 = point1.TransformBy(segmentRotation);
+  				Point3d pNext2 = point2.TransformBy(segmentRotation);
   				using (PolyFaceMesh pMesh = new PolyFaceMesh())
   				{
   

@@ -121,14 +121,14 @@ namespace SupportInfoDesktop
 			data += "Content-Type: application/octet-stream\r\n";
 			data += "\r\n";
 			byte[] postHeaderBytes = encode.GetBytes(data);
-			byte[] boundary = File.ReadAllBytes(attachedFilePath);
+			byte[] attachedFileBytes = File.ReadAllBytes(attachedFilePath);
 			string formftr = "\r\n------------1a2b3c4d5e6f7g----------\r\n";
 			byte[] postFooterBytes = encode.GetBytes(formftr);
 
 			HttpWebRequest HttpRequest = (HttpWebRequest)WebRequest.Create(url);
 			HttpRequest.Method = "POST";
 			HttpRequest.ContentType = "multipart/form-data; boundary=----------1a2b3c4d5e6f7g----------";
-			HttpRequest.ContentLength = postHeaderBytes.Length + boundary.Length + postFooterBytes.Length;
+			HttpRequest.ContentLength = postHeaderBytes.Length + attachedFileBytes.Length + postFooterBytes.Length;
 			HttpRequest.Timeout = 10000;
 			HttpRequest.Proxy = proxy;
 			HttpRequest.CachePolicy = new System.Net.Cache.HttpRequestCachePolicy(System.Net.Cache.HttpRequestCacheLevel.NoCacheNoStore);
@@ -145,7 +145,7 @@ namespace SupportInfoDesktop
 				// 送信する為のストリーム作成。
 				Stream RequestStream = HttpRequest.GetRequestStream();
 				RequestStream.Write(postHeaderBytes, 0, postHeaderBytes.Length);
-				RequestStream.Write(boundary, 0, boundary.Length);
+				RequestStream.Write(attachedFileBytes, 0, attachedFileBytes.Length);
 				RequestStream.Write(postFooterBytes, 0, postFooterBytes.Length);
 				RequestStream.Close();
 

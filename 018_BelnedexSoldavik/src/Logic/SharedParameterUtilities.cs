@@ -69,8 +69,8 @@ namespace AlriDex.Revit.Logic
 					{
 						continue;
 					}
-					var item2 = element.GetDefinition();
-					revitDocument.Delete(item2.Id);
+					var definition = element.GetDefinition();
+					revitDocument.Delete(definition.Id);
 				}
 			});
 		}
