@@ -66,16 +66,16 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
                 else
                 {
                     var tmp9 = spaceLoadValues[SefrConstants.ParameterKeys.冷房SH時刻A12時];
-                    loadResult.IndoorCoolingSHTime.Value9 = (decimal?)ConvertUtilities.ToDecimal(tmp9);
+                    loadResult.IndoorCoolingSHTime.Value9 = ConvertUtilities.ToDecimal(tmp9);
 
                     var tmp12 = spaceLoadValues[SefrConstants.ParameterKeys.冷房SH時刻B13時];
-                    loadResult.IndoorCoolingSHTime.Value12 = (decimal?)ConvertUtilities.ToDecimal(tmp12);
+                    loadResult.IndoorCoolingSHTime.Value12 = ConvertUtilities.ToDecimal(tmp12);
 
                     var tmp14 = spaceLoadValues[SefrConstants.ParameterKeys.冷房SH時刻C14時];
-                    loadResult.IndoorCoolingSHTime.Value14 = (decimal?)ConvertUtilities.ToDecimal(tmp14);
+                    loadResult.IndoorCoolingSHTime.Value14 = ConvertUtilities.ToDecimal(tmp14);
 
                     var tmp16 = spaceLoadValues[SefrConstants.ParameterKeys.冷房SH時刻D16時];
-                    loadResult.IndoorCoolingSHTime.Value16 = (decimal?)ConvertUtilities.ToDecimal(tmp16);
+                    loadResult.IndoorCoolingSHTime.Value16 = ConvertUtilities.ToDecimal(tmp16);
                 }
 
                 //（２）機器負荷計算書：冷房＿LH冷房室負荷）
@@ -87,16 +87,16 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
                 else
                 {
                     var tmp9 = spaceLoadValues[SefrConstants.ParameterKeys.冷房LH時刻A12時];
-                    loadResult.IndoorCoolingLHTime.Value9 = (decimal?)ConvertUtilities.ToDecimal(tmp9);
+                    loadResult.IndoorCoolingLHTime.Value9 = ConvertUtilities.ToDecimal(tmp9);
 
                     var tmp12 = spaceLoadValues[SefrConstants.ParameterKeys.冷房LH時刻B13時];
-                    loadResult.IndoorCoolingLHTime.Value12 = (decimal?)ConvertUtilities.ToDecimal(tmp12);
+                    loadResult.IndoorCoolingLHTime.Value12 = ConvertUtilities.ToDecimal(tmp12);
 
                     var tmp14 = spaceLoadValues[SefrConstants.ParameterKeys.冷房LH時刻C14時];
-                    loadResult.IndoorCoolingLHTime.Value14 = (decimal?)ConvertUtilities.ToDecimal(tmp14);
+                    loadResult.IndoorCoolingLHTime.Value14 = ConvertUtilities.ToDecimal(tmp14);
 
                     var tmp16 = spaceLoadValues[SefrConstants.ParameterKeys.冷房LH時刻D16時];
-                    loadResult.IndoorCoolingLHTime.Value16 = (decimal?)ConvertUtilities.ToDecimal(tmp16);
+                    loadResult.IndoorCoolingLHTime.Value16 = ConvertUtilities.ToDecimal(tmp16);
                 }
 
                 //（２）機器負荷計算書：冷房＿外気冷房負荷）
@@ -108,25 +108,25 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
                 else
                 {
                     var tmp9 = spaceLoadValues[SefrConstants.ParameterKeys.冷房外気12時];
-                    loadResult.OutdoorAirCoolingTime.Value9 = (decimal?)ConvertUtilities.ToDecimal(tmp9);
+                    loadResult.OutdoorAirCoolingTime.Value9 = ConvertUtilities.ToDecimal(tmp9);
 
                     var tmp12 = spaceLoadValues[SefrConstants.ParameterKeys.冷房外気13時];
-                    loadResult.OutdoorAirCoolingTime.Value12 = (decimal?)ConvertUtilities.ToDecimal(tmp12);
+                    loadResult.OutdoorAirCoolingTime.Value12 = ConvertUtilities.ToDecimal(tmp12);
 
                     var tmp14 = spaceLoadValues[SefrConstants.ParameterKeys.冷房外気14時];
-                    loadResult.OutdoorAirCoolingTime.Value14 = (decimal?)ConvertUtilities.ToDecimal(tmp14);
+                    loadResult.OutdoorAirCoolingTime.Value14 = ConvertUtilities.ToDecimal(tmp14);
 
                     var tmp16 = spaceLoadValues[SefrConstants.ParameterKeys.冷房外気16時];
-                    loadResult.OutdoorAirCoolingTime.Value16 = (decimal?)ConvertUtilities.ToDecimal(tmp16);
+                    loadResult.OutdoorAirCoolingTime.Value16 = ConvertUtilities.ToDecimal(tmp16);
                 }
 
                 //（２）機器負荷計算書：暖房負荷（w）
                 var heating = spaceLoadValues[SefrConstants.ParameterKeys.暖房];
-                loadResult.IndoorHeating = (decimal?)ConvertUtilities.ToDecimal(heating);
+                loadResult.IndoorHeating = ConvertUtilities.ToDecimal(heating);
 
                 //（２）機器負荷計算書：外気暖房負荷（w）
                 var outSideHeating = spaceLoadValues[SefrConstants.ParameterKeys.外気暖房];
-                loadResult.OutdoorAirHeating = (decimal?)ConvertUtilities.ToDecimal(outSideHeating);
+                loadResult.OutdoorAirHeating = ConvertUtilities.ToDecimal(outSideHeating);
             });
         }
 

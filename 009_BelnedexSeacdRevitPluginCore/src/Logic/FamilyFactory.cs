@@ -115,7 +115,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
                 System.Guid floorUid = System.Guid.Empty;
                 if (System.Guid.TryParse(this.ApplianceInfo.Spec.GetStringValue(ApplianceSpecItemKeys.VSpaceFloor), out floorUid))
                 {
-                    var floor = ((Belnedex.Seacd.Model.Project)this.SeacdDocument).FloorContainer.Items.TryItem(floorUid);
+                    var floor = this.SeacdDocument.FloorContainer.Items.TryItem(floorUid);
                     if (floor != null)
                     {
                         this.Installation = new FloorAdapter(this.SeacdDocument, this.RevitDocument, floor.Uid, installType);
