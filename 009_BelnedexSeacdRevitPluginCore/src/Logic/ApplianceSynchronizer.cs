@@ -494,16 +494,16 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
                         var set = new ApplianceInstanceSet(indoorInstance.ApplianceKey);
                         set.HasChanged = true;
                         {
-                            var group1 = group.FirstOrDefault();
-                            var keyValue = group1.FirstOrDefault();
+                            var firstGroup = group.FirstOrDefault();
+                            var keyValue = firstGroup.FirstOrDefault();
                             var currentSymbol = keyValue.Value;
                             {
                                 var family = FamilyEntity.GetFamilyEntity(currentSymbol.Family);
                                 {
                                     var entity = FamilySymbolEntity.GetFamilySymbolEntity(currentSymbol);
                                     {
-                                        var currentSet = new ApplianceSpecSet(SefrUtilities.GetApplianceSpecFromSymbolKey(sefrDocument, entity.ApplianceInfoKit, family.SelectionInfoKit), group1.Count());
-                                        foreach (var familyInstance in group1)
+                                        var currentSet = new ApplianceSpecSet(SefrUtilities.GetApplianceSpecFromSymbolKey(sefrDocument, entity.ApplianceInfoKit, family.SelectionInfoKit), firstGroup.Count());
+                                        foreach (var familyInstance in firstGroup)
                                         {
                                             ElementKeySet instanceKey = this.revitDocument.GetElement(familyInstance.Key).GetElementKeySet();
                                             currentSet.InstanceKeys.Add(instanceKey);
@@ -511,8 +511,8 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
                                         set.ApplianceSets.Add(currentSet);
                                         {
                                             var reductionSet = new ApplianceSpecSet(indoorInstance.ApplianceInfo.Spec.GetStringValue(ApplianceSpecItemKeys.HeatType),
-                                                group1.Count());
-                                            foreach (var familyInstance in group1)
+                                                firstGroup.Count());
+                                            foreach (var familyInstance in firstGroup)
                                             {
                                                 ElementKeySet instanceKey = this.revitDocument.GetElement(familyInstance.Key).GetElementKeySet();
                                                 reductionSet.InstanceKeys.Add(instanceKey);

@@ -108,8 +108,8 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
             var resourceName = default(string);
             foreach (string name in assembly.GetManifestResourceNames())
             {
-                var num = name.IndexOf(embeddedResourceRelativeName, 0);
-                if (num >= 0 && name.Length - num == embeddedResourceRelativeName.Length)
+                var index = name.IndexOf(embeddedResourceRelativeName, 0);
+                if (index >= 0 && name.Length - index == embeddedResourceRelativeName.Length)
                 {
                     resourceName = name;
                     break;

@@ -111,10 +111,10 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
                                 continue;
                             }
 
-                            var item1 = ApplianceFamilyMap.Current.ApplianceInstances.FirstOrDefault(instance1 => instance1.Element.Equals(instance));
-                            if (item1 != null)
+                            var registeredItem = ApplianceFamilyMap.Current.ApplianceInstances.FirstOrDefault(registered => registered.Element.Equals(instance));
+                            if (registeredItem != null)
                             {
-                                ApplianceFamilyMap.Current.ApplianceInstances.Remove(item1);
+                                ApplianceFamilyMap.Current.ApplianceInstances.Remove(registeredItem);
                             }
 
                             ApplianceInstance item = new ApplianceInstance(appInfo);
@@ -137,7 +137,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
                     {
                         foreach (var instance in appliances)
                         {
-                            var registeredItem = ApplianceFamilyMap.Current.ApplianceInstances.FirstOrDefault(instance1 => instance1.Element.Equals(instance));
+                            var registeredItem = ApplianceFamilyMap.Current.ApplianceInstances.FirstOrDefault(registered => registered.Element.Equals(instance));
                             if (registeredItem != null)
                             {
                                 ApplianceFamilyMap.Current.ApplianceInstances.Remove(registeredItem);
@@ -160,7 +160,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
 
             void BridgeInstance(FamilyInstance instance)
             {
-                bool isAlreadyRegistered = ApplianceFamilyMap.Current.ApplianceInstances.FirstOrDefault(instance1 => instance1.Element.Equals(instance)) != null;
+                bool isAlreadyRegistered = ApplianceFamilyMap.Current.ApplianceInstances.FirstOrDefault(registered => registered.Element.Equals(instance)) != null;
                 if (isAlreadyRegistered == false)
                 {
                     var itemValue = new ApplianceInstance(null);
@@ -202,10 +202,10 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
         public FamilyFactory GetFamilyFactory(ApplianceInfo applianceInfo)
         {
             // 後にファミリは複数個になったときに使用
-            var factory = new MakerFamilyFactory(this.seacdDocument, this.revitDocument, applianceInfo, this.offset);
-            var factory2 = new GenericFamilyFactory(this.seacdDocument, this.revitDocument, applianceInfo, this.offset);
+            var makerFactory = new MakerFamilyFactory(this.seacdDocument, this.revitDocument, applianceInfo, this.offset);
+            var genericFactory = new GenericFamilyFactory(this.seacdDocument, this.revitDocument, applianceInfo, this.offset);
 
-            return factory2;
+            return genericFactory;
         }
 
         public void ChangeFamilySymbol(FamilyFactory familyFactory, FamilyInstance familyInstance)

@@ -245,8 +245,8 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
       valueDictionary.Add(ParameterKeys.室番号, space.Number);
 
       // 天井高・床面積・部屋座標
-      ParameterMap<SefrConstants.ParameterKeys> parameterValue2 = SefrMaster.Current.ParameterMap.ParameterKeyCollection.TryItem(SefrConstants.ParameterKeys.天井高);
-      decimal ceilingHeight = SpaceUtilities.GetCeilingHeightProperty(space, parameterValue2.ParameterValue.Parameter, Application.SefrAppConfig.CeilingHeightParameter);
+      ParameterMap<SefrConstants.ParameterKeys> ceilingHeightParameterMap = SefrMaster.Current.ParameterMap.ParameterKeyCollection.TryItem(SefrConstants.ParameterKeys.天井高);
+      decimal ceilingHeight = SpaceUtilities.GetCeilingHeightProperty(space, ceilingHeightParameterMap.ParameterValue.Parameter, Application.SefrAppConfig.CeilingHeightParameter);
       valueDictionary.Add(ParameterKeys.天井高, ceilingHeight);
 
       // 階高

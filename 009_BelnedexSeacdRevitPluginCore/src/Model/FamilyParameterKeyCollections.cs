@@ -145,11 +145,11 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Model
 
                 var name = sheet[1];
 
-                var nameParameter = sheet[2];
+                var parameterName = sheet[2];
 
-                var nameParameter2 = new NameParameter(uid, name, nameParameter);
+                var nameParameter = new NameParameter(uid, name, parameterName);
 
-                parameters.Add(nameParameter2);
+                parameters.Add(nameParameter);
             }
         }
     }
