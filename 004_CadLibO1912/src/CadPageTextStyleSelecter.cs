@@ -18,17 +18,17 @@ namespace Belnedex.CadDrawing
       base.Load();
       if (this.PageData.Database != null)
       {
-        DBObject obj2 = this.PageData.Database.TextStyleTableId.GetObject(OpenMode.ForRead);
-        if (obj2 is TextStyleTable)
+        DBObject tableObject = this.PageData.Database.TextStyleTableId.GetObject(OpenMode.ForRead);
+        if (tableObject is TextStyleTable)
         {
-          foreach (ObjectId id in (TextStyleTable) obj2)
+          foreach (ObjectId id in (TextStyleTable) tableObject)
           {
             this.Items.Add(new CadPageTextStyle(id));
           }
         }
-        if (obj2 != null)
+        if (tableObject != null)
         {
-          obj2.Dispose();
+          tableObject.Dispose();
         }
       }
     }
@@ -63,10 +63,10 @@ namespace Belnedex.CadDrawing
         ta = this.PageData.CreateTransaction();
       }
       // CADテキストスタイルを作成
-      DBObject obj2 = ta.Ta.GetObject(this.PageData.Database.TextStyleTableId, OpenMode.ForWrite, false);
-      if (obj2 is TextStyleTable)
+      DBObject tableObject = ta.Ta.GetObject(this.PageData.Database.TextStyleTableId, OpenMode.ForWrite, false);
+      if (tableObject is TextStyleTable)
       {
-        TextStyleTable table = (TextStyleTable) obj2;
+        TextStyleTable table = (TextStyleTable) tableObject;
         TextStyleTableRecord record = new TextStyleTableRecord();
         Teigha.GraphicsInterface.FontDescriptor descriptor = new Teigha.GraphicsInterface.FontDescriptor(font.Name, font.Bold, font.Italic, 0x80, 50);
         record.Name = styleName;
@@ -75,9 +75,9 @@ namespace Belnedex.CadDrawing
         record.Dispose();
         item = new Belnedex.CadDrawing.CadPageTextStyle(lOId);
       }
-      if (obj2 != null)
+      if (tableObject != null)
       {
-        obj2.Dispose();
+        tableObject.Dispose();
       }
       // トランザクションが作成されたのならば、ここでトランザクションをコミットする
       if (taCreated == null)
@@ -89,16 +89,16 @@ namespace Belnedex.CadDrawing
 
     public Belnedex.CadDrawing.CadPageTextStyle NameOf(string name)
     {
-      Belnedex.CadDrawing.CadPageTextStyle show = null;
-      foreach (Belnedex.CadDrawing.CadPageTextStyle style2 in this.Items)
+      Belnedex.CadDrawing.CadPageTextStyle found = null;
+      foreach (Belnedex.CadDrawing.CadPageTextStyle style in this.Items)
       {
-        if (Operators.CompareString(style2.Name, name, false) == 0)
+        if (Operators.CompareString(style.Name, name, false) == 0)
         {
-          show = style2;
+          found = style;
           break;
         }
       }
-      return show;
+      return found;
     }
 
   }

@@ -105,7 +105,6 @@ namespace Belnedex.CadDrawing
       catch (System.Exception exception)
       {
         ProjectData.SetProjectError(exception);
-        System.Exception exception1 = exception;
         ProjectData.ClearProjectError();
         this.Dispose(true);
         throw;

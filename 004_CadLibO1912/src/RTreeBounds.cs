@@ -78,28 +78,28 @@ namespace Belnedex.CadDrawing
 
     public bool IsContact(Belnedex.CadDrawing.RTreeBounds bounds)
     {
-      bool flag = false;
+      bool isContact = false;
       if ((((bounds.MinX <= this.MaxX) && (bounds.MinY <= this.MaxY)) && (bounds.MaxX >= this.MinX)) && (bounds.MaxY >= this.MinY))
       {
-        flag = true;
+        isContact = true;
       }
-      return flag;
+      return isContact;
     }
 
     private void Refresh()
     {
       // ノードあふれを判定するための面積を算出する
-      double d = this.MaxX - this.MinX;
-      double num2 = this.MaxY - this.MinY;
-      if (d < 1.0)
+      double width = this.MaxX - this.MinX;
+      double height = this.MaxY - this.MinY;
+      if (width < 1.0)
       {
-        d = 1.0;
+        width = 1.0;
       }
-      if (num2 < 1.0)
+      if (height < 1.0)
       {
-        num2 = 1.0;
+        height = 1.0;
       }
-      this.AreaOfComp = d * num2;
+      this.AreaOfComp = width * height;
       // ここまで
     }
 
