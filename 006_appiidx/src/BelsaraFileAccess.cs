@@ -13,9 +13,7 @@ namespace Belnedex.AlmFileAccess
         static readonly Encoding _sjisEnc = Encoding.GetEncoding("Shift_JIS");
         static int GetShiftJISLength(string text)
         {
-            int num = 0;
-            num = _sjisEnc.GetByteCount(text);
-            return num;
+            return _sjisEnc.GetByteCount(text);
         }
         [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.NoOptimization)]
         public static bool GetHeader(string filePath, ref string appName, ref string version, ref string name, [Optional, DefaultParameterValue(false)] ref bool readOnlyStatus)
@@ -61,20 +59,20 @@ namespace Belnedex.AlmFileAccess
         static string GetFileString(int fileNum, bool memoType = false)
         {
             string returnValue = "";
-            int num = 0;
+            int dataLength = 0;
             if (memoType)
             {
-                FileSystem.FileGet(fileNum, ref num);
+                FileSystem.FileGet(fileNum, ref dataLength);
             }
             else
             {
-                byte num2 = 0;
-                FileSystem.FileGet(fileNum, ref num2);
-                num = (int)num2;
+                byte byteDataLength = 0;
+                FileSystem.FileGet(fileNum, ref byteDataLength);
+                dataLength = (int)byteDataLength;
             }
-            if (num != 0)
+            if (dataLength != 0)
             {
-                Array array = Array.CreateInstance(typeof(byte), num);
+                Array array = Array.CreateInstance(typeof(byte), dataLength);
                 FileSystem.FileGet(fileNum, ref array);
                 returnValue = _sjisEnc.GetString((byte[]) array);
             }
