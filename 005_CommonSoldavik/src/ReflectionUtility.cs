@@ -37,14 +37,12 @@ namespace AlriDex.Common
                 if (useJavaScriptSerializer)
                 {
                     var json = Jss.Serialize(value);
-                    var obj = Jss.Deserialize<T>(json);
-                    return obj;
+                    return Jss.Deserialize<T>(json);
                 }
                 else
                 {
-                    var bt1 = ReflectionUtility.Serialize(value);
-                    var obj2 = (T)ReflectionUtility.Deserialize(bt1, typeof(T));
-                    return obj2;
+                    var bytes = ReflectionUtility.Serialize(value);
+                    return (T)ReflectionUtility.Deserialize(bytes, typeof(T));
                 }
             }
             catch (Exception ex)
@@ -436,8 +434,7 @@ namespace AlriDex.Common
                 var instance = new System.Runtime.Serialization.Json.DataContractJsonSerializer(type, knownTypes);
                 using (var ms = new System.IO.MemoryStream(byteArry))
                 {
-                    var obj = instance.ReadObject(ms);
-                    return obj;
+                    return instance.ReadObject(ms);
                 }
             }
             catch (Exception ex)

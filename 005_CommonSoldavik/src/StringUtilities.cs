@@ -25,7 +25,7 @@ namespace AlriDex.Common
 
             var byteLen = Encoding.GetEncoding(CommonParams.メッセージ_文字コード_Shift_JIS).GetByteCount(str);
             var len = str.Length;
-            totalWidth = (int)(totalWidth + (len - byteLen));
+            totalWidth = totalWidth + (len - byteLen);
             totalWidth = Math.Max(0, totalWidth);
 
             return str.PadRight(totalWidth);
