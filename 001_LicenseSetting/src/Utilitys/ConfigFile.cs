@@ -472,12 +472,12 @@ namespace Belnedex.LicenseSetting.Utilitys
                 }
 
                 //属性設定
-                XmlAttribute attr1 = element.GetAttributeNode(attrName);
-                if (attr1 == null) {
-                    attr1 = this._xmlDocument.CreateAttribute(attrName);
-                    element.Attributes.Append(attr1);
+                XmlAttribute attrNode = element.GetAttributeNode(attrName);
+                if (attrNode == null) {
+                    attrNode = this._xmlDocument.CreateAttribute(attrName);
+                    element.Attributes.Append(attrNode);
                 }
-                attr1.Value = attr;
+                attrNode.Value = attr;
             }
         }
 

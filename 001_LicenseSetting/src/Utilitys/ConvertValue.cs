@@ -188,9 +188,9 @@ namespace Belnedex.LicenseSetting.Utilitys
         {
             System.Drawing.Color color = System.Drawing.Color.Empty;
             if (s != null && s.Trim().Length != 0) {
-                int num1 = ToInt(s);
-                if (num1 != 0) {
-                    color = System.Drawing.Color.FromArgb(num1);
+                int colorInt = ToInt(s);
+                if (colorInt != 0) {
+                    color = System.Drawing.Color.FromArgb(colorInt);
                 }
             }
             return color;

@@ -121,11 +121,11 @@ namespace Belnedex.Seacd.Revit.Addon.Core.Command
 
                 var afterFiles = System.IO.Directory.GetFiles(folderPath, "*", System.IO.SearchOption.AllDirectories);    //フォルダ内ファイルリスト取得（一旦全部取る）
 
-                var list1 = new List<string>(afterFiles);
+                var afterFileList = new List<string>(afterFiles);
 
-                var list2 = new List<string>(beforeFiles);
+                var beforeFileList = new List<string>(beforeFiles);
 
-                var deletedFiles = list1.Except(list2);
+                var deletedFiles = afterFileList.Except(beforeFileList);
 
                 foreach (var file in deletedFiles)
                 {
