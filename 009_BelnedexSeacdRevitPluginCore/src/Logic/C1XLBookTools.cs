@@ -31,19 +31,7 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
             C1XLBook reVal;
             try
             {
-                var plainBytes = File.ReadAllBytes(filePath);
-                var decryptedBlobBytes = plainBytes;
-                if (!string.IsNullOrWhiteSpace(passWord))
-                {
-                    decryptedBlobBytes = XorEncodeTools.EncodeBytes(plainBytes, passWord);
-
-                }
-
-                var ms = new MemoryStream(decryptedBlobBytes);
-                reVal = new C1XLBook();
-                reVal.Load(ms, FileFormat.OpenXml);
-
-                ms.Close();
+                reVal = DecryptExcelFile(filePath, passWord);
             }
             catch (Exception)
             {
