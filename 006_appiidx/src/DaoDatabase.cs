@@ -162,7 +162,14 @@ public class DaoDatabase
 
                     foreach (DaoField field in TempTable.Fields)
                     {
-                        NewLateBinding.LateCall(TempDaoRow, null, "SetValue", new object[] { field, row[field.IndexOf()] }, null, null, null, true);
+                        if (row.IsNull(field.IndexOf()))
+                        {
+                            TempDaoRow.SetValueNothing(field);
+                        }
+                        else
+                        {
+                            NewLateBinding.LateCall(TempDaoRow, null, "SetValue", new object[] { field, row[field.IndexOf()] }, null, null, null, true);
+                        }
                     }
                 }
             }
