@@ -273,20 +273,22 @@ namespace Belnedex.AlmFileAccess
             int fileNum = 0;
             bool dataWriteError = false;
             Exception ex = null;
+            //書き込みが完了するまで、同名のファイルは残しておく。
+            string writingFilePath = filePath + ".tmp";
 
-            //同名のファイルが存在していたら、削除する。
-            if (File.Exists(filePath))
+            //同名の書き込み中ファイルが存在していたら、削除する。
+            if (File.Exists(writingFilePath))
             {
                 try
                 {
-                    File.Delete(filePath);
+                    File.Delete(writingFilePath);
                 }
                 catch (Exception) { }
             }
 
             //書き込み用で開く
             fileNum = FileSystem.FreeFile();
-            FileSystem.FileOpen(fileNum, filePath, OpenMode.Binary, OpenAccess.Write);
+            FileSystem.FileOpen(fileNum, writingFilePath, OpenMode.Binary, OpenAccess.Write);
             try
             {
             //ヘッダー書き込み
@@ -458,7 +460,9 @@ namespace Belnedex.AlmFileAccess
 
             if (dataWriteError == false && ex == null)
             {
-                //正常にファイルへの書き込みが完了した場合
+                //正常にファイルへの書き込みが完了した場合、同名のファイルと置き換える
+                File.Copy(writingFilePath, filePath, true);
+                File.Delete(writingFilePath);
                 retunValue = true;
             }
             else
@@ -466,9 +470,9 @@ namespace Belnedex.AlmFileAccess
                 //エラー発生時は処理結果ファイルを削除する
                 try
                 {
-                    if (File.Exists(filePath))
+                    if (File.Exists(writingFilePath))
                     {
-                        File.Delete(filePath);
+                        File.Delete(writingFilePath);
                     }
                 }
                 catch (Exception)

@@ -173,6 +173,22 @@ namespace Belnedex.AlmFileAccess.Tests
         }
 
         [Fact]
+        public void Save_FailingOverAnExistingFile_KeepsThatFile()
+        {
+            var path = Path.Combine(_dir, "物件.belsara");
+            Assert.True(BelsaraFileAccess.Save(CreateDatabase(), path));
+            var db = CreateDatabase();
+            var room = db.Tables["室"];
+            room.Rows[0].SetValue(AddField(room, "単価", DaoDataTypes.dbCurrency), 1000);
+
+            Assert.False(BelsaraFileAccess.Save(db, path));
+
+            var loaded = BelsaraFileAccess.Load(path);
+            Assert.NotNull(loaded);
+            Assert.Equal("事務室（南）", loaded.Tables["室"].Rows[0].GetValueString("室名"));
+        }
+
+        [Fact]
         public void Load_MissingOrTruncatedFile_ReturnsNull()
         {
             var path = Path.Combine(_dir, "cut.belsara");
