@@ -243,12 +243,12 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
                     var point = startPostion.Translation(intervalEachCount);
                     pointCollection.Add(point);
                 }
+            }
 
-                // 長辺がY方向の場合は中心を基準に回転させる
-                if (this.degree == 90)
-                {
-                    pointCollection = pointCollection.Select(point => point.Lotate(this.Orientation)).ToList();
-                }
+            // 長辺がY方向の場合は中心を基準に回転させる
+            if (this.degree == 90)
+            {
+                pointCollection = pointCollection.Select(point => point.Lotate(this.Orientation)).ToList();
             }
 
             // 計算結果
