@@ -132,5 +132,14 @@ namespace Belnedex.Seacd.Revit.Tests
             var sets = (System.Collections.ICollection)getList.Invoke(new ApplianceSynchronizer(new Autodesk.Revit.DB.Document(), project), null);
             Assert.Empty(sets);
         }
+
+        [Fact]
+        public void ApplianceSpecOfAMakerMissingFromTheMasterData_IsNone()
+        {
+            MasterData.Current = EntityBase.DeserializeJsonFile<MasterData>(Path.Combine(Path.GetDirectoryName(typeof(MasterData).Assembly.Location), "MasterData", "MasterData.json"));
+
+            // マスターデータに無いメーカーの機器ファミリ (同期は仕様の無い機器として扱う)
+            Assert.Null(SefrUtilities.GetApplianceSpecFromSymbolKey(new Project(), new ApplianceInfoKit("none", "spec"), new SelectionInfoKit("none", default, "eq", "2020", "AcIndoor")));
+        }
     }
 }
