@@ -324,11 +324,16 @@ namespace AlriDex.SurfaceModel
 
             var targetLine = new Line(lineP1, lineP2);
 
-            for (int i = 0; i < this.Pelimeter.Count - 1; i++)
+            for (int i = 0; i < this.Pelimeter.Count; i++)
             {
                 var p1 = this.Pelimeter.CartesianPoints[i];
                 var p2 = this.Pelimeter.NextCartesianPoint(i);
                 var line = new Line(p1, p2);
+
+                if (!GeomUtil2D.IsPointOnLine(lineP1, line) || !GeomUtil2D.IsPointOnLine(lineP2, line))
+                {
+                    continue;
+                }
 
                 if (line.UnitDirection.IsAlmostEqual(targetLine.UnitDirection, 0.0001))
                 {

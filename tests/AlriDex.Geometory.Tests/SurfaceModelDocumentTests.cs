@@ -40,5 +40,24 @@ namespace AlriDex.Geometory.Tests
             Assert.Equal(3, loaded.GetNextId(Document.IdGenerateKey.Space));
             Assert.Equal(2, loaded.GetNextId(Document.IdGenerateKey.BuildingStorey));
         }
+
+        [Theory]
+        [InlineData(0, 4, 4, 4, DirectionTypes.N)]
+        [InlineData(0, 0, 0, 4, DirectionTypes.W)]
+        public void InteriorWall_FacesOutOfTheSpaceOnTheEdgeItLiesOn(double x1, double y1, double x2, double y2, DirectionTypes expected)
+        {
+            // 4 × 4 の反時計回りの空間の辺に立つ間仕切壁 (Revit の方位角は東)
+            var space = new Space { Id = "sp-1", Pelimeter = PolyLoopTests.Loop(0, 0, 0, 4, 0, 0, 4, 4, 0, 0, 4, 0) };
+            var wall = new Surface
+            {
+                ComponentType = ComponentTypes.InteriorWall,
+                Tilt = 90,
+                Azimuth = 90,
+                NormalVector = new CartesianPoint(y2 - y1, x1 - x2, 0),
+                PolyLoop = PolyLoopTests.Loop(x1, y1, 0, x2, y2, 0, x2, y2, 3, x1, y1, 3),
+            };
+
+            Assert.Equal(expected, Document.GetSurfaceDirection(new Document(), space, wall));
+        }
     }
 }
