@@ -37,6 +37,7 @@ namespace AlriDex.Revit
                 {
                     return file;
                 }
+                throw new FileNotFoundException(sharedParameterFilePath);
             }
             catch (Exception)
             {

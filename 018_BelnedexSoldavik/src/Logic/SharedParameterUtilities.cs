@@ -27,6 +27,7 @@ namespace AlriDex.Revit.Logic
 				{
 					return definitionFile;
 				}
+				throw new System.IO.FileNotFoundException(sharedParameterFilePath);
 			}
 			catch (Exception)
 			{
