@@ -140,11 +140,24 @@ namespace AlriDex.WPF
             var bitmap = new BitmapImage();
             if (img1 == null || img2 == null) return bitmap;
 
+            //img1の右(縦に並べる場合は下)にimg2を描く
+            var visual = new DrawingVisual();
+            using (var dc = visual.RenderOpen())
+            {
+                dc.DrawImage(img1, new Rect(0, 0, img1.Width, img1.Height));
+                dc.DrawImage(img2, new Rect(isHorizontal ? img1.Width : 0, isHorizontal ? 0 : img1.Height, img2.Width, img2.Height));
+            }
+            var chained = new RenderTargetBitmap(
+                (int)Math.Ceiling(isHorizontal ? img1.Width + img2.Width : Math.Max(img1.Width, img2.Width)),
+                (int)Math.Ceiling(isHorizontal ? Math.Max(img1.Height, img2.Height) : img1.Height + img2.Height),
+                96, 96, PixelFormats.Pbgra32);
+            chained.Render(visual);
+            var encoder = new PngBitmapEncoder();
+            encoder.Frames.Add(BitmapFrame.Create(chained));
+
             using (var ms = new MemoryStream())
             {
-                img1.StreamSource.CopyTo(ms);//img1を全部シークして、
-                ms.Seek(img1.StreamSource.Position, SeekOrigin.Current);//位置をcurrentにすれば逆算出来ず。
-                img2.StreamSource.CopyTo(ms);//img2を全部シークする。
+                encoder.Save(ms);
                 ms.Seek(0, SeekOrigin.Begin);//戻しておく
                 bitmap.BeginInit();
                 bitmap.CacheOption = BitmapCacheOption.OnLoad;
