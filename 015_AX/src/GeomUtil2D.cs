@@ -373,7 +373,7 @@ namespace AlriDex.Geometory
                 int num2 = (i + 1) % loop.CartesianPoints.Count;
                 CartesianPoint cartesianPoint = loop.CartesianPoints[i];
                 CartesianPoint cartesianPoint2 = loop.CartesianPoints[num2];
-                num += ExteriorProduct(cartesianPoint2, cartesianPoint);
+                num += ExteriorProduct(cartesianPoint, cartesianPoint2);
             }
             return num > (double)0;
         }

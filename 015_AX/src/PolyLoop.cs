@@ -276,7 +276,7 @@ namespace AlriDex.Geometory {
 			return false;
 		}
 
-		public bool GetHorizontalEdge2(CartesianPoint p1, CartesianPoint p2) {
+		public bool GetHorizontalEdge2(ref CartesianPoint p1, ref CartesianPoint p2) {
 			double bef_Z = 0;
 			bool first = true;
 			bool ret = true;
