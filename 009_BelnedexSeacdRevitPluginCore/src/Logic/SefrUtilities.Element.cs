@@ -117,10 +117,11 @@ namespace Belnedex.Seacd.Revit.Plugin.Core.Logic
         public static ApplianceSelectionInfo GetSelectionInfo(Project project, Model.SelectionInfoKit selectionInfoKit)
         {
             var makerUid = Model.SefrMaster.ToMakerUid(selectionInfoKit.MakerKey);
-            if (MasterData.Current.ApplianceMakerContainer.Items.TryItem(makerUid) == null) return null;
+            var maker = MasterData.Current.ApplianceMakerContainer.Items.TryItem(makerUid);
+            if (maker == null) return null;
             var selectionInfo = ApplianceSelectionInfo.CreateItem
             (
-                MasterData.Current.ApplianceMakerContainer.Items.TryItem(makerUid).Catalogs.FirstOrDefault(item => item.VAcType == selectionInfoKit.VAcType && item.EqTypeKey == selectionInfoKit.EqTypeKey && item.IssuedDate == selectionInfoKit.IssuedDate),
+                maker.Catalogs.FirstOrDefault(item => item.VAcType == selectionInfoKit.VAcType && item.EqTypeKey == selectionInfoKit.EqTypeKey && item.IssuedDate == selectionInfoKit.IssuedDate),
                 selectionInfoKit.GroupKey
             );
 
